@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+namespace Assets.Scripts.Engine.UI
+{
+    public class TabNavigation : MonoBehaviour
+    {
+        private EventSystem system;
+
+        private void Start()
+        {
+            this.system = EventSystem.current;
+        }
+
+
+        public void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Tab))
+            {
+                var shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+                var current = this.system.currentSelectedGameObject.GetComponent<Selectable>();
+                var next = shift ? current.FindSelectableOnUp() : current.FindSelectableOnDown();
+
+                if (next != null)
+                {
+                    var inputfield = next.GetComponent<InputField>();
+                    if (inputfield != null)
+                    {
+                        inputfield.OnPointerClick(new PointerEventData(this.system));
+                    }
+
+                    this.system.SetSelectedGameObject(next.gameObject, new BaseEventData(this.system));
+                }
+            }
+        }
+    }
+}

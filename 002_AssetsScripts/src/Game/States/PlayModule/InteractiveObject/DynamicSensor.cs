@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.States.PlayModule.InteractiveObject
+{
+    /// <summary>
+    /// A StaticSensor that requires a Rigidbody and carries an id.
+    /// </summary>
+    [RequireComponent(typeof(Rigidbody))]
+    public class DynamicSensor : StaticSensor
+    {
+
+        public int SensorID { get; set; }
+    }
+}
