@@ -1,7 +1,6 @@
 using Assets.Scripts.Engine.Assets;
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Engine.AssetBackend.Task;
 using UnityEngine;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Assets.Task;

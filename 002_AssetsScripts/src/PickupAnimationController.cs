@@ -1,4 +1,4 @@
-using Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerAudio;
+using static Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerAudio;
 using UnityEngine;
 using UnityEngine.Events;
 

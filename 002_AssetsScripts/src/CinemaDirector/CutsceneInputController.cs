@@ -2,6 +2,7 @@ using System.Linq;
 using Assets.Scripts.Game.States.PlayModule;
 using Assets.Scripts.Game.States.PlayModule.InteractiveObject;
 using Assets.Scripts.Game.States.PlayModule.System;
+using Assets.Scripts.Game.States.PlayModule.System.UserInput;
 using UnityEngine;
 
 namespace CinemaDirector
@@ -68,7 +69,7 @@ namespace CinemaDirector
 
             if (Input.GetMouseButtonUp(0) && cutscene.HasStarted && !PlayModuleAccessor.Get.Paused)
             {
-                UserInput.RaycastInfo info = BPMManager.Instance.UserInput.GetUserRequest(LayerMask.NameToLayer("HiddenObject"));
+                RaycastInfo info = BPMManager.Instance.UserInput.GetUserRequest(LayerMask.NameToLayer("HiddenObject"));
 
                 bool bHit = (info.Hit.collider != null);
 

@@ -2,11 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Engine.Audio;
-using Assets.Scripts.Engine.Audio.Task;
 using Assets.Scripts.Engine.Commerce.Task;
 using Assets.Scripts.Engine.Debug;
 using Assets.Scripts.Engine.Game;
-using Assets.Scripts.Engine.Properties;
+using static Assets.Scripts.Engine.Properties;
 using Assets.Scripts.Engine.Settings;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Game.Analytics;
@@ -26,10 +25,7 @@ using Assets.Scripts.Game.UI.Controller;
 using Assets.Scripts.Game.UI.Controller.CharacterCustomization;
 using Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts;
 using Assets.Scripts.Game.Web;
-using Assets.Scripts.Game.Web.Endpoints;
-using Assets.Scripts.Properties;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityHttp;
 
 namespace Assets.Scripts.Game
@@ -156,7 +152,7 @@ namespace Assets.Scripts.Game
 
             bootstrapTask.Add(new SetChannelVolumesTask());
 
-            bootstrapTask.AddFunctionCallTask(() => UserList.Load(), name: "GetUserList");
+            bootstrapTask.AddFunctionCallTask(() => UserList.Load(), taskName: "GetUserList");
 
             bootstrapTask.AddTaskDelegate(() =>
             {
@@ -172,7 +168,7 @@ namespace Assets.Scripts.Game
 
             // SetupUser completes only when the authorization flow calls back, so later tasks wait
             // for login.
-            bootstrapTask.Add(new FunctionCallTask(SetupUser, name: "SetupUserTask"));
+            bootstrapTask.Add(new FunctionCallTask(SetupUser, taskName: "SetupUserTask"));
 
             bootstrapTask.AddTaskDelegate(() => { return loadingController.GetActivationTasks(); });
 
@@ -187,7 +183,7 @@ namespace Assets.Scripts.Game
 
             bootstrapTask.Add(new BuildContentProductsTask());
             bootstrapTask.Add(new AddDefaultContentTask());
-            bootstrapTask.Add(new FunctionCallTask(() => { }, name: "Assert User exists"));
+            bootstrapTask.Add(new FunctionCallTask(() => { }, taskName: "Assert User exists"));
             // Runs after products are built so the inventory can link to them.
             bootstrapTask.Add(GetUserProfileSetupTasks());
             bootstrapTask.Add(new MarkPermanentTask());
@@ -237,12 +233,12 @@ namespace Assets.Scripts.Game
             var tasks = new TaskChain();
 
             tasks.Add(new FunctionCallTask(() => { User.Inventory.LinkToProducts(CommerceManager); },
-                name: "LinkCommerceToInventory"));
+                taskName: "LinkCommerceToInventory"));
 
             tasks.Add(new FunctionCallTask(() =>
             {
                 ((CubeProfile) User.Profile).BPMData.PopulateProfile(GameDefinitions);
-            }, name: "PopulateProfileWithBPMs"));
+            }, taskName: "PopulateProfileWithBPMs"));
 
             return tasks;
         }
@@ -264,8 +260,8 @@ namespace Assets.Scripts.Game
                 },
                 true,
                 false,
-                handleLoginSuccess: HandleLoginSuccess,
-                handleLoginError: HandleLoginFault
+                loginSuccessCallback: HandleLoginSuccess,
+                loginFaultCallback: HandleLoginFault
             );
             authController.GetInitialiseAndActivateTasks(null, authArgs).Execute(() => { });
         }

@@ -1,8 +1,5 @@
 using System;
-using Assets.Scripts.Engine.AssetBackend.Loading;
-using Assets.Scripts.Engine.Load;
 using Assets.Scripts.Engine.Task;
-using Assets.Scripts.Engine.Utility;
 using UnityEngine;
 using SimpleJson;
 

@@ -1,6 +1,5 @@
 using Assets.Scripts.Engine.Game.Entities;
 using Assets.Scripts.Engine.Input;
-using Assets.Scripts.Engine.Notification;
 
 using UnityEngine;
 

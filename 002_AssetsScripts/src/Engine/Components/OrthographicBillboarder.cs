@@ -1,7 +1,5 @@
 using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Game.Entities;
-using Assets.Scripts.Engine.Game.Layers;
-using Assets.Scripts.Engine.Graphics;
 
 using UnityEngine;
 

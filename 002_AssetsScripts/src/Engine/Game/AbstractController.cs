@@ -4,10 +4,12 @@ using System.Linq;
 using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Assets.Task;
+using Assets.Scripts.Engine.Audio;
 using Assets.Scripts.Engine.Events;
 using Assets.Scripts.Engine.Input;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Game;
+using Assets.Scripts.Game.UI.Controller;
 
 using UnityEngine;
 
@@ -56,6 +58,27 @@ public abstract class AbstractController : AbstractBubbleEventDispatcher {
     }
 
     protected GoogleAnalyticsDispatcher GoogleAnalytics { get { return gameManager.GoogleAnalytics; } }
+    protected AbstractGameManager jy { get { return gameManager; } }
+    protected AbstractGameManager gm { get { return gameManager; } }
+    protected AbstractGameManager GM { get { return gameManager; } }
+    protected AbstractGameManager Manager { get { return gameManager; } }
+    protected GameManager GameManager { get { return gameManager as GameManager; } }
+    protected User.User User { get { return gameManager.User; } }
+    protected MixpanelAnalytics MixpanelAnalytics { get { return gameManager.MixpanelAnalytics; } }
+    protected AudioManager AudioManager { get { return gameManager.AudioManager; } }
+    protected AssetDatabase AssetDatabase { get { return gameManager.AssetDatabase; } }
+
+    protected static UnityEngine.Object Instantiate(UnityEngine.Object original) {
+        return UnityEngine.Object.Instantiate(original);
+    }
+
+    protected static UnityEngine.Object Instantiate(UnityEngine.Object original, Vector3 position, Quaternion rotation) {
+        return UnityEngine.Object.Instantiate(original, position, rotation);
+    }
+
+    protected static void Destroy(UnityEngine.Object obj) {
+        UnityEngine.Object.Destroy(obj);
+    }
 
     protected AbstractController(AbstractGameManager gameManager, AbstractController parent) {
         this.gameManager = gameManager;

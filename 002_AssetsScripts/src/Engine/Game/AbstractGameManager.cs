@@ -18,9 +18,8 @@ using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.Settings;
 using Assets.Scripts.Engine.Utils;
 using Assets.Scripts.Game.Character;
-using Assets.Scripts.Game.Utils;
 using Assets.Scripts.Engine.Web;
-using Assets.Scripts.Engine.Resources;
+using DebugNotifications = Assets.Scripts.Game.Debug.DebugNotifications;
 
 namespace Assets.Scripts.Engine.Game
 {

@@ -33,7 +33,7 @@ namespace Assets.Scripts.Engine.Input
         /// </summary>
         public void Initialise(Touch touch)
         {
-            Initialise(touch.phase, touch.position, touch.fingerId);
+            Initialise((GameTouchState)touch.phase, touch.position, touch.fingerId);
         }
 
         public void Initialise(GameTouchState state, Vector2 position, int fingerID)

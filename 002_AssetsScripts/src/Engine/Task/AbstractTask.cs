@@ -135,7 +135,7 @@ namespace Assets.Scripts.Engine.Task {
 			Aborted = false;
 		}
 
-		protected void NotifyFault(string message, object data) {
+		protected void NotifyFault(string message, object data = null) {
 			IsRunning = false;
 			if (!Aborted) {
 				if (OnFault != null) {

@@ -32,7 +32,7 @@ namespace Assets.Scripts.Engine.Task {
 				// A System.Timers.Timer raises Elapsed on a thread-pool thread, so the function
 				// and the notifications then run on that thread. It is stopped after the first
 				// tick.
-				Timer delayTimer = new Timer(Delay);
+				System.Timers.Timer delayTimer = new System.Timers.Timer(Delay);
 				delayTimer.Elapsed += delegate(object o, ElapsedEventArgs e) {
 					ExecuteTask();
 					delayTimer.Stop();

@@ -172,7 +172,7 @@ namespace Assets.Scripts.Engine.Tween {
 			return this;
 		}
 
-		public AnimationSequence Activate(Transform transform, bool value) {
+		public AnimationSequence Activate(Transform transform, bool value = true) {
 			// value is captured when the sequence is built.
 			FunctionCallAnimation functionCall = new FunctionCallAnimation(delegate() {
 				transform.gameObject.SetActive(value);

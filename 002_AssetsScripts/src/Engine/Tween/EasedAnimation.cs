@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Assets.Scripts.Engine.DataStructure;
 
 using Assets.Scripts.Engine.Tween.Easings;
 

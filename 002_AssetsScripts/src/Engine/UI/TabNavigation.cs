@@ -16,9 +16,9 @@ namespace Assets.Scripts.Engine.UI
 
         public void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Tab))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Tab))
             {
-                var shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+                var shift = UnityEngine.Input.GetKey(KeyCode.LeftShift) || UnityEngine.Input.GetKey(KeyCode.RightShift);
                 var current = this.system.currentSelectedGameObject.GetComponent<Selectable>();
                 var next = shift ? current.FindSelectableOnUp() : current.FindSelectableOnDown();
 

@@ -6,7 +6,7 @@ namespace Assets.Scripts.Engine.User
     using Engine.Contact;
     using Engine.Persistence;
     using SimpleJson;
-    using Assets.Scripts.Engine.Clothing;
+    using global::Assets.Scripts.Engine.Clothing;
     using UnityEngine;
 
     public sealed class User : RootPersistable

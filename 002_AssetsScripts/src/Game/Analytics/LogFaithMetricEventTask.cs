@@ -1,6 +1,5 @@
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine;
-using Assets.Scripts.Game.Vo;
 
 namespace Assets.Scripts.Game.Analytics
 {

@@ -1,10 +1,8 @@
 using Assets.Scripts.Engine.Commerce;
 using Assets.Scripts.Engine.Commerce.Task;
-using Assets.Scripts.Engine.Content;
 using Assets.Scripts.Engine.Persistence;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.User;
-using Assets.Scripts.Engine.WorldDefinition;
 using Assets.Scripts.Game.Profile;
 using Assets.Scripts.Game.Profile.Tasks;
 using Assets.Scripts.Game.WorldDefinition;

@@ -3,7 +3,6 @@ using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Game.PhaseController;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Game.Analytics;
-using Assets.Scripts.Game.AssetManagement;
 using Assets.Scripts.Game.Profile;
 using Assets.Scripts.Game.States.DistrictMap;
 using Assets.Scripts.Game.States.PlayModule;

@@ -13,6 +13,7 @@ namespace Assets.Scripts.Game.UI {
 						Red = 0xCA7C83,
 						White = 0xFFFFFF,
 						Brown = 0x343025,
+						Blue = 0x7CA3CA,
 				}
 
 

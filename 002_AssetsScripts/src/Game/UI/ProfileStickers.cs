@@ -29,9 +29,9 @@ namespace Assets.Scripts.Game.UI
 			return null;
 		}
 
-		public override Assets.Scripts.Engine.Task.TaskChain GetInitialisationTasks()
+		public override global::Assets.Scripts.Engine.Task.TaskChain GetInitialisationTasks()
 		{
-			Assets.Scripts.Engine.Task.TaskChain chain = base.GetInitialisationTasks();
+			global::Assets.Scripts.Engine.Task.TaskChain chain = base.GetInitialisationTasks();
 
 			chain.AddFunctionCallTask(() => 
 			{

@@ -7,7 +7,7 @@ namespace Assets.Scripts.Game.Web
 {
     using System;
 	using SimpleJson;
-	using Assets.Scripts.Engine.Web;
+	using global::Assets.Scripts.Engine.Web;
 
     /// <summary>
     /// Sends queued transactions one at a time, in queue order, and raises an event for each

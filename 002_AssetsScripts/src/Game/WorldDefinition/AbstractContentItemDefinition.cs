@@ -3,8 +3,6 @@ using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Assets.Task;
 using Assets.Scripts.Engine.Localisation;
 using Assets.Scripts.Engine.Task;
-using Assets.Scripts.Engine.Utility;
-using Random = Assets.Scripts.Engine.Utility.Random;
 
 namespace Assets.Scripts.Game.WorldDefinition
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Engine.Assets;
-using Assets.Scripts.Engine.Utility;
-using Random = Assets.Scripts.Engine.Utility.Random;
 
 namespace Assets.Scripts.Game.WorldDefinition
 {
@@ -27,7 +25,7 @@ namespace Assets.Scripts.Game.WorldDefinition
 
         public override string ContentType { get { return "Bpm"; } }
 
-        public override Assets.Scripts.Engine.Task.ITask GetLoadConfigTask()
+        public override global::Assets.Scripts.Engine.Task.ITask GetLoadConfigTask()
         {
             return GetLoadAndParseConfigTask();
         }

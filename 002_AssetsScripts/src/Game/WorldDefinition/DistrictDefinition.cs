@@ -3,7 +3,6 @@ using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Assets.Task;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Game.Quests;
-using Random = Assets.Scripts.Engine.Utility.Random;
 
 namespace Assets.Scripts.Game.WorldDefinition
 {

@@ -1,6 +1,5 @@
 using SimpleJson;
 
-using Assets.Scripts.Engine.Serialisation;
 using Assets.Scripts.Engine.Localisation;
 using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Task;

@@ -1,6 +1,5 @@
 using SimpleJson;
 
-using Assets.Scripts.Engine.Serialisation;
 using Assets.Scripts.Engine.Localisation;
 
 namespace Assets.Scripts.Game.WorldDefinition

@@ -13,7 +13,7 @@ namespace Assets.Scripts.Engine.Contact.Tasks
 		private Contact contactToFollow;
 
 		public FollowUserTask(Contact contactToFollow)
-			: base(FormatWebServiceUrl(contactToFollow.ID), HttpVerb.Post, authenticated: true)
+			: base(FormatWebServiceUrl(contactToFollow.ID), HttpVerb.Post)
 		{
 			this.contactToFollow = contactToFollow;
 		}

@@ -1,7 +1,6 @@
 using Assets.Scripts.Engine.Persistence;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.User;
-using Assets.Scripts.Engine.Utility;
 using Assets.Scripts.Engine.Web;
 
 namespace Assets.Scripts.Engine.Contact.Tasks
@@ -13,7 +12,7 @@ namespace Assets.Scripts.Engine.Contact.Tasks
 	{
 		private readonly Contact contactToRemove;
 
-		public UnfollowUserTask(Contact contactToRemove) : base(FormatWebServiceUrl(contactToRemove.ID), HttpVerb.Delete, authenticated: true)
+		public UnfollowUserTask(Contact contactToRemove) : base(FormatWebServiceUrl(contactToRemove.ID), HttpVerb.Delete)
 		{
 			this.contactToRemove = contactToRemove;
 		}

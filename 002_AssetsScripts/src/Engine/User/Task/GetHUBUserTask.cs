@@ -1,7 +1,6 @@
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Web;
 using Assets.Scripts.Game.UI.Controller.HUB;
-using Properties;
 using SimpleJson;
 
 namespace Assets.Scripts.Engine.User.Task
@@ -17,7 +16,7 @@ namespace Assets.Scripts.Engine.User.Task
 
         private static string FormatWebServiceUrl(int userID)
         {
-            return string.Format(Endpoints.User, userID);
+            return string.Format(Properties.Endpoints.User, userID);
         }
 
         protected override void HandleResult(UnityHttp.Response response)

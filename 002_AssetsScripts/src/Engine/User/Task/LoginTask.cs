@@ -16,13 +16,13 @@ namespace Assets.Scripts.Engine.User.Task
         private User user;
 
         public LoginTask(User user)
-            : base(Properties.Endpoints.UserSession, HttpVerb.Post, requireAuthorizationToken: true, postData: CreatePostData(user.Descriptor.Username, user.Descriptor.Password))
+            : base(Properties.Endpoints.UserSession, HttpVerb.Post, jsonPostData: CreatePostData(user.Descriptor.Username, user.Descriptor.Password))
         {
             this.user = user;
         }
 
         protected LoginTask(string username, string password)
-           : base(Properties.Endpoints.UserSession, HttpVerb.Post, requireAuthorizationToken: true, postData: CreatePostData(username, password))
+           : base(Properties.Endpoints.UserSession, HttpVerb.Post, jsonPostData: CreatePostData(username, password))
         {
         }
 

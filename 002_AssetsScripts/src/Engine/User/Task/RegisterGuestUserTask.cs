@@ -9,7 +9,7 @@ namespace Assets.Scripts.Engine.User.Task
         private User user;
 
         public RegisterGuestUserTask(User user)
-            : base(Properties.Endpoints.Guest, HttpVerb.Post, requireAuthorizationToken: true, postData: GetJsonPostData(user))
+            : base(Properties.Endpoints.Guest, HttpVerb.Post, jsonPostData: GetJsonPostData(user))
         {
             this.user = user;
         }

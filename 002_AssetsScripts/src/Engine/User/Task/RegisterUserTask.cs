@@ -12,7 +12,7 @@ namespace Assets.Scripts.Engine.User.Task
         private string password;
 
         public RegisterUserTask(string username, string password, string email, User user)
-            : base(Properties.Endpoints.UserRegistration, HttpVerb.Post, requireAuthorizationToken: true, postData: GetJsonPostData(username, password, email, user))
+            : base(Properties.Endpoints.UserRegistration, HttpVerb.Post, jsonPostData: GetJsonPostData(username, password, email, user))
         {
             this.user = user;
             this.username = username;

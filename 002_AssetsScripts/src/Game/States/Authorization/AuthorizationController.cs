@@ -1,4 +1,3 @@
-using Assets.Scripts.Engine.Debugging;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.User;
@@ -9,7 +8,6 @@ using Assets.Scripts.Game.UI.Controller;
 using Assets.Scripts.Game.UI.Controller.Auth;
 using Assets.Scripts.Game.UI.Controller.CharacterCustomization;
 using System.Collections.Generic;
-using Assets.Scripts.Game.UI.Controller.CharacterCustomization.Task;
 using Assets.Scripts.Game.WorldDefinition;
 using Assets.Scripts.Engine.Clothing;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Engine.Command;
-using Assets.Scripts.Engine.Common;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Input;
 using Assets.Scripts.Engine.Task;

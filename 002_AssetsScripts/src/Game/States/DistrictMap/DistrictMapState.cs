@@ -13,7 +13,6 @@ using Assets.Scripts.Game.States.PlayModule;
 using Assets.Scripts.Game.UI.Controller;
 using Assets.Scripts.Game.UI.Controller.HUD;
 using Assets.Scripts.Game.UI.Controller.NpcInteraction;
-using Assets.Scripts.Game.UI.Model.NpcInteraction;
 
 using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Audio;
@@ -159,7 +158,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
             // Activated with empty positions and no target; real start and end points are set on
             // each generous citizen tap.
             var arrowHelperArgs = new FlyingFirebugControllerArgs(null, Vector2.zero, Vector2.zero, 1.0f, 1.0f);
-            flyingFirebugController.Activate(args: arrowHelperArgs);
+            flyingFirebugController.Activate(activationData: arrowHelperArgs);
 
             //hud links
             tasks.AddFunctionCallTask(()=>
@@ -203,8 +202,8 @@ namespace Assets.Scripts.Game.States.DistrictMap
 
         protected virtual TaskChain GetHudControllerActivationTasks()
         {
-            // HUD panels activate in parallel, so their order here sets no sequence.
-            var tasks = new TaskChain(runInParallel: true, isIdempotent: false);
+            // HUD panels activate one after another, in the order added here.
+            var tasks = new TaskChain();
 
             tasks.Add(darknessOverlayCanvasController.GetActivationTasks());
             tasks.Add(cameraFeedbackController.GetActivationTasks());
@@ -274,7 +273,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
         {
             // A wrong data type gives null args to the quest canvas.
             var questCanvasArgs = bubbleEvent.Data as QuestCanvasArgs;
-            questCanvasController.Activate(args: questCanvasArgs);
+            questCanvasController.Activate(activationData: questCanvasArgs);
 
             DisableHud();
         }

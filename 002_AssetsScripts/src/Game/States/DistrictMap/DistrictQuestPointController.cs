@@ -91,7 +91,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
                 }
                 else
                 {
-                    Debug.LogError("Cannot find QuestPointsHolder in the world");
+                    UnityEngine.Debug.LogError("Cannot find QuestPointsHolder in the world");
                 }
             }
 

@@ -96,7 +96,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
                     if (node != null)
                     {
                         Vector3 dirToPlayer = node.transform.position - transform.position;
-                        Debug.DrawRay(this.transform.position, dirToPlayer, Color.red);
+                        UnityEngine.Debug.DrawRay(this.transform.position, dirToPlayer, Color.red);
                     }
                 }
             }

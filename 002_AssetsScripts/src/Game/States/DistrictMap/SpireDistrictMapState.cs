@@ -1,21 +1,15 @@
 using Assets.Scripts.Engine.Commerce.Task;
 using Assets.Scripts.Game.Analytics;
 using Assets.Scripts.Game.Character;
-using Assets.Scripts.Game.Environment.Map;
 using Assets.Scripts.Game.Profile;
 using Assets.Scripts.Game.Quiz;
-using Assets.Scripts.Game.Receipt;
 using Assets.Scripts.Game.States.DistrictMap.SpireAnimation;
-using Assets.Scripts.Game.States.Region;
-using Assets.Scripts.Game.UI.Controller.BPM;
 using Assets.Scripts.Game.UI.Controller.HUD;
 using Assets.Scripts.Game.UI.Controller.Quiz;
 using Assets.Scripts.Game.States.Spire;
 using Assets.Scripts.Game.States.Video;
 using Assets.Scripts.Game.Web;
 using Assets.Scripts.Game.WorldDefinition;
-using Assets.Scripts.Game.Utils.Task;
-using Assets.Scripts.Game.UI.Controller.DailyGift;
 using Assets.Scripts.Game.UI.Controller;
 using Assets.Scripts.Engine.Commerce;
 using Assets.Scripts.Engine.Debug;
@@ -143,7 +137,7 @@ namespace Assets.Scripts.Game.States.DistrictMap {
 			activateTasks.Add( contentSelectorIconsController.GetActivationTasks() );
 			// Turning the notifications root off and on again re-runs Unity's OnDisable and
 			// OnEnable for everything under it, after the content selector has been activated.
-			activateTasks.AddFunctionCallTask( delegate {
+			activateTasks.AddFunctionCallTask( delegate () {
 				GameObject notificationsObject = notificationsController.RootTransform.gameObject;
 				notificationsObject.SetActive( false );
 				notificationsObject.SetActive( true );
@@ -187,7 +181,7 @@ namespace Assets.Scripts.Game.States.DistrictMap {
 			contentSelectorIconsController.AddEventListener( "QuizzesClicked", HandleQuizzesClicked );
 			contentSelectorIconsController.AddEventListener( "VideosClicked", HandleVideosClicked );
 
-			spireAnimationController.AddEventListener( "RequestDisplayCurrencyBar", delegate {
+			spireAnimationController.AddEventListener( "RequestDisplayCurrencyBar", delegate () {
 				currencyIndicatorController.Activate(null);
 			});
 

@@ -1,4 +1,5 @@
 using Assets.Scripts.Engine.Game;
+using Assets.Scripts.Game.Profile;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Utils.Extensions;
 using UnityEngine;

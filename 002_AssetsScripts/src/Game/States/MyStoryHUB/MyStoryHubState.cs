@@ -3,7 +3,6 @@ using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.User;
 using Assets.Scripts.Engine.User.Task;
 using Assets.Scripts.Engine.Utils;
-using Assets.Scripts.Game.Navigation;
 using Assets.Scripts.Game.States.DistrictMap;
 using Assets.Scripts.Game.UI.Controller;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.ModularAssets.Scripts;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Game.UI.Controller;

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Engine.Debugging;
 using Assets.Scripts.Engine.Events;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Utils.Extensions;
@@ -11,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Clothing;
-using Assets.Scripts.Game.UI.Controller.CharacterCustomization.Task;
 
 namespace Assets.Scripts.Game.States.ValtevoMap
 {

@@ -1,5 +1,4 @@
 using Assets.Scripts.Engine.Game;
-using Assets.Scripts.Engine.Scene;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Game.UI.Controller.Video;
 

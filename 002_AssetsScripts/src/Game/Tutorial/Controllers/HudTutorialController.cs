@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Engine.Animator;
-using Assets.Scripts.Engine.Controller;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Tween;

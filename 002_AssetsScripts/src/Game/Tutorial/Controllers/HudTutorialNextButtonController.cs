@@ -24,7 +24,7 @@ namespace Assets.Scripts.Game.Tutorial.Controllers
 
         public Button NextButton { get; private set; }
 
-        public override TaskChain GetInitialisationTasks(object initData)
+        public override TaskChain GetInitialisationTasks(object initData = null)
         {
             TaskChain tasks = base.GetInitialisationTasks(initData);
 
@@ -46,7 +46,7 @@ namespace Assets.Scripts.Game.Tutorial.Controllers
             return tasks;
         }
 
-        public override TaskChain GetActivationTasks(object activationData)
+        public override TaskChain GetActivationTasks(object activationData = null)
         {
             TaskChain tasks = base.GetActivationTasks(activationData);
             // The raycaster is added only on activation, so the button cannot be pressed before

@@ -3,13 +3,9 @@ using Assets.Scripts.Engine.Audio;
 using Assets.Scripts.Engine.Clothing;
 using Assets.Scripts.Game.Analytics;
 using Assets.Scripts.Game.Audio;
-using Assets.Scripts.Game.Character.Controller;
-using PopUps;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Game.Character;
-using Assets.Scripts.Game.Level.VisualCreator;
-using Assets.Scripts.Game.Severity;
 
 namespace Assets.Scripts.Game.UI.Controller
 {

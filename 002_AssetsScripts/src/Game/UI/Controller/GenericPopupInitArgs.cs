@@ -7,7 +7,7 @@ namespace Assets.Scripts.Game.UI.Controller
     {
         public class Option
         {
-            public Option(string text, UnityEngine.Color colour, UnityEngine.Events.UnityAction action)
+            public Option(string text, UnityEngine.Color colour, UnityEngine.Events.UnityAction action = null)
             {
                 Text = text;
                 Colour = colour;

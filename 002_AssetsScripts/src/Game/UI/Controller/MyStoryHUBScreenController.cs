@@ -2,16 +2,16 @@ namespace Assets.Scripts.Game.UI.Controller
 {
     using System;
     using System.Collections.Generic;
-    using Assets.Scripts.Engine.Assets;
-    using Assets.Scripts.Engine.Game;
-    using Assets.Scripts.Engine.Task;
-    using Assets.Scripts.Engine.Utils.Extensions;
-    using Assets.Scripts.Game.States.ValtevoMap;
-    using Assets.Scripts.Game.States.MyStoryHUB;
-    using Assets.Scripts.Game.States.MyStoryHUB.Posts;
-    using Assets.Scripts.Game.States.MyStoryHUB.Tasks;
-    using Assets.Scripts.Game.UI.Controller.HUB;
-    using Assets.Scripts.Game.UI.Elements;
+    using global::Assets.Scripts.Engine.Assets;
+    using global::Assets.Scripts.Engine.Game;
+    using global::Assets.Scripts.Engine.Task;
+    using global::Assets.Scripts.Engine.Utils.Extensions;
+    using global::Assets.Scripts.Game.States.ValtevoMap;
+    using global::Assets.Scripts.Game.States.MyStoryHUB;
+    using global::Assets.Scripts.Game.States.MyStoryHUB.Posts;
+    using global::Assets.Scripts.Game.States.MyStoryHUB.Tasks;
+    using global::Assets.Scripts.Game.UI.Controller.HUB;
+    using global::Assets.Scripts.Game.UI.Elements;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -2,15 +2,12 @@ using System;
 using Assets.Scripts.Engine.Clothing;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
-using Assets.Scripts.Engine.UI.Transition;
 using Assets.Scripts.Engine.Utils;
 using Assets.Scripts.Game.Analytics;
 using Assets.Scripts.Game.Character;
 using Assets.Scripts.Game.Profile;
 using Assets.Scripts.Game.States.PlayModule;
 using Assets.Scripts.Game.UI.Controller;
-using jy;
-using jy.Overworld.Progression;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.Controller
@@ -42,7 +39,7 @@ namespace Assets.Scripts.Game.UI.Controller
                 new System.Collections.Generic.KeyValuePair<string, object> ("Bpm id", args.PlaythroughState.Definition.ID));
             // Started as an initialisation task so that the elapsed time read in Deactivate is
             // measured from this point.
-            chain.AddFunctionCallTask (() => MixpanelAnalytics.BeginTimer ("Bpm start"), initialisationTask: true);
+            chain.AddFunctionCallTask (() => MixpanelAnalytics.BeginTimer ("Bpm start"));
 
             return chain;
         }
@@ -72,7 +69,7 @@ namespace Assets.Scripts.Game.UI.Controller
 
         public TaskChain GetSceneLoadTasks (string sceneName, bool displayLoadingScreen)
         {
-            var chain = new TaskChain (transitionOffTasks: false);
+            var chain = new TaskChain ();
 
             if (displayLoadingScreen) {
                 LoadingController loadingScreen = CreateController<LoadingController> ();
@@ -81,7 +78,7 @@ namespace Assets.Scripts.Game.UI.Controller
                 });
                 chain.Add (new LoadSceneTask (sceneName));
 
-                chain.AddFunctionCallTask ((onComplete) => {
+                chain.Add (new FunctionCallTask ((onComplete) => {
                     float fadeSpeed = 3f; // Speed of fade transition in seconds.
                     float fadeAlpha = 1f; // Alpha value from which the fade starts.
                     var accessor = PlayModuleAccessor.Get;
@@ -91,7 +88,7 @@ namespace Assets.Scripts.Game.UI.Controller
                         accessor.NotifyLoadingScreenFadeComplete ();
                         onComplete ();
                     });
-                });
+                }));
                 chain.AddFunctionCallTask (loadingScreen.Destroy);
 
             } else {

@@ -1,10 +1,6 @@
 namespace Assets.Scripts.Game.UI.Controller
 {
-    using Assets.Scripts.Engine.Game.States;
-    using Assets.Scripts.Engine.Startup;
-    using Assets.Scripts.Game.Profile;
-    using Assets.Scripts.Game.States.BeatPuzzles.Articy;
-    using Assets.Scripts.Game.UI.Controller.PlayModule;
+    using global::Assets.Scripts.Game.Profile;
 
     /// <summary>
     /// Carries the beat playthrough state to the play module; it is set once and cannot be changed

@@ -1,10 +1,8 @@
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Utils.Extensions;
-using Assets.Scripts.Game.Cube;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.Game.Utility;
 
 namespace Assets.Scripts.Game.UI.Controller
 {
@@ -43,7 +41,7 @@ namespace Assets.Scripts.Game.UI.Controller
 
 
         public PopupNotificationController(AbstractGameManager gameManager, AbstractController parent)
-            : base(gameManager, parent, isMultiInstanced:true)
+            : base(gameManager, parent, isInChargeOfCanvas: true)
         {
 
         }

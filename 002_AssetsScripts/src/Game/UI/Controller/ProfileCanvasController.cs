@@ -1,14 +1,11 @@
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
-using Assets.Scripts.Engine.UI.Screen;
 using Assets.Scripts.Engine.Utils;
 using Assets.Scripts.Game.Character;
-using Assets.Scripts.Game.Cube;
 using Assets.Scripts.Game.Profile;
 using Assets.Scripts.Game.UI.Controller;
 using Assets.Scripts.Game.UI.Controller.Elements;
 using Assets.Scripts.Game.UI.Controller.HUB.ProfileStates;
-using Assets.Scripts.Game.UI.Display;
 using UnityEngine;
 using UnityEngine.Events;
 using Assets.Scripts.Engine.User;
@@ -34,7 +31,7 @@ namespace Assets.Scripts.Game.UI.Controller
         /// Requires a GameManager rather than the abstract base, because the user is read from it.
         /// </summary>
         public ProfileCanvasController(GameManager gameManager, AbstractController parent)
-            : base(gameManager, parent, isMultiInstanced: true)
+            : base(gameManager, parent, isInChargeOfCanvas: true)
         {
             this.user = gameManager.User;
         }

@@ -13,7 +13,7 @@ namespace Assets.Scripts.Game.UI.Controller
         private readonly RankData rankData;
 
         public ProfileSummaryController(GameManager gameManager, AbstractController parent)
-            : base(gameManager, parent, isMultiInstanced: true)
+            : base(gameManager, parent, isInChargeOfCanvas: true)
         {
             this.user = gameManager.User;
             // Rank data is read when the controller is built, so later changes show only if the

@@ -21,7 +21,6 @@ using Assets.Scripts.Engine.Utils;
 using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Game.Profile.Tasks;
 using Assets.Scripts.Game.UI.Controller.Rewards;
-using SmartLocalization;
 
 namespace Assets.Scripts.Game.UI.Controller
 {
@@ -170,7 +169,7 @@ namespace Assets.Scripts.Game.UI.Controller
             costText.text = args.Quest.Cost.ToString();
 
             CubeTextEffect costTextEffect = costText.gameObject.GetComponent<CubeTextEffect>();
-            CubeTextEffect.Colour textColour = canAfford ? CubeTextEffect.Colour.BLUE : CubeTextEffect.Colour.RED;
+            CubeTextEffect.Colour textColour = canAfford ? CubeTextEffect.Colour.Blue : CubeTextEffect.Colour.Red;
             costTextEffect.SetColour(textColour);
             costTextEffect = costTitle.gameObject.GetComponent<CubeTextEffect>();
             costTextEffect.SetColour(textColour);

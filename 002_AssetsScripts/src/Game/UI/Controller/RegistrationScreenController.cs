@@ -99,7 +99,7 @@ namespace Assets.Scripts.Game.UI.Controller
                 inputField.text = authField.TextField.text;
                 inputField.contentType = authField.ContentType;
                 
-                EventSystem current = EventSystem.current;
+                EventSystem current = UnityEngine.EventSystems.EventSystem.current;
                 current.SetSelectedGameObject( inputField.gameObject );
                 // Simulating a click opens the input for typing straight away, which on mobile
                 // brings up the keyboard.

@@ -6,16 +6,9 @@ using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Game.Analytics;
 using Assets.Scripts.Game.Audio;
-using Assets.Scripts.Game.Character.Controller;
-using Assets.Scripts.Game.Level;
-using Assets.Scripts.Engine.Previews;
 using Assets.Scripts.Game.States.PlayModule.System;
 using Assets.Scripts.Game.UI.Controller.Elements;
-using Assets.Scripts.Game.UI.Controller.Previews;
-using Assets.Scripts.Game.UI.Model;
-using Assets.Scripts.Game.UI.View.Elements;
 using UnityEngine;
-using PopUps;
 using Assets.Scripts.Game.Character;
 using Action = System.Action;
 using Image = UnityEngine.UI.Image;
@@ -42,7 +35,7 @@ namespace Assets.Scripts.Game.UI.Controller
             var outerInitTaskChain = base.GetInitialisationTasks(initData);
             outerInitTaskChain.Add(CreateLoadAssetsTask(UICanvasNames.SelectAvatarCanvas));
             outerInitTaskChain.Add(CreateLoadAssetsTask(AudioDefines.Music.ValtevoTheme));
-            outerInitTaskChain.Add(() => { InstantiateRootElement(UICanvasNames.SelectAvatarCanvas, false); });
+            outerInitTaskChain.AddFunctionCallTask(() => { InstantiateRootElement(UICanvasNames.SelectAvatarCanvas, false); });
 
             return outerInitTaskChain;
         }
@@ -50,8 +43,8 @@ namespace Assets.Scripts.Game.UI.Controller
         public override TaskChain GetActivationTasks(object activationData = null)
         {
             var outerActivationTaskChain = base.GetActivationTasks(activationData);
-            outerActivationTaskChain.Add(() => { ActivateUI(); });
-            outerActivationTaskChain.Add(() => { PlayMusic(); });
+            outerActivationTaskChain.AddFunctionCallTask(() => { ActivateUI(); });
+            outerActivationTaskChain.AddFunctionCallTask(() => { PlayMusic(); });
             outerActivationTaskChain.MixPanelEvent("Onboarding 1");
             return outerActivationTaskChain;
         }

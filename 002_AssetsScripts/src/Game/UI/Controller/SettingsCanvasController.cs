@@ -8,8 +8,6 @@ using Assets.Scripts.Engine.Localisation;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Tween;
 using Assets.Scripts.Engine.Tween.UI;
-using Assets.Scripts.Engine.Tween.Tweeners;
-using Assets.Scripts.Engine.Tween.Tweeners.Vector3Tweeners;
 using Assets.Scripts.Engine.User;
 using UnityEngine;
 using UnityEngine.EventSystems;

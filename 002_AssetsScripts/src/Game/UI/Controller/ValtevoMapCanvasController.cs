@@ -4,36 +4,26 @@ using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Audio;
 using Assets.Scripts.Engine.Commerce;
 using Assets.Scripts.Engine.Game;
-using Assets.Scripts.Engine.Previews;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Tween;
 using Assets.Scripts.Engine.Tween.Easings;
 using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Game.States.DistrictMap;
-using Assets.Scripts.Game.UI.View.Elements;
 using UnityEngine;
-using UnityEngine.Analytics;
 using Assets.Scripts.Game.Analytics;
 using Assets.Scripts.Game.Audio;
-using Assets.Scripts.Game.Character.Controller;
-using Assets.Scripts.Game.Level;
 using Assets.Scripts.Game.Profile;
 using Assets.Scripts.Game.Profile.Helpers;
 using Assets.Scripts.Game.Profile.Tasks;
 using Assets.Scripts.Game.Quests;
 using Assets.Scripts.Game.UI.Controller.Elements;
 using Assets.Scripts.Game.UI.Controller.HUD;
-using Assets.Scripts.Game.UI.Controller.Previews;
 using Assets.Scripts.Game.UI.Elements;
-using Assets.Scripts.Game.UI.Model;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Assets.Scripts.Engine.Utils;
-using Assets.Scripts.Game.UI.PopUps;
-using Assets.Scripts.Game.Level.ModelVisuals;
 using Assets.Scripts.Game.States.PlayModule.System;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 using Action = System.Action;
 using Image = UnityEngine.UI.Image;
 using Object = UnityEngine.Object;
@@ -101,7 +91,7 @@ namespace Assets.Scripts.Game.UI.Controller
 			outerInitTaskChain.Add(CreateLoadAssetsTask(UICanvasNames.ValtevoMapCanvas,
 			                                            AudioDefines.SoundFX.FirebugArrive,
 			                                            AudioDefines.SoundFX.FirebugCollect));
-			outerInitTaskChain.Add(() => { InstantiateRootElement(UICanvasNames.ValtevoMapCanvas, false); });
+			outerInitTaskChain.AddFunctionCallTask(() => { InstantiateRootElement(UICanvasNames.ValtevoMapCanvas, false); });
 			// The quest controller is created after the root element is instantiated and is later
 			// activated by UnlockDistrict.
 			outerInitTaskChain.Add(CreateController(out questController).GetInitialisationTasks());
@@ -112,7 +102,7 @@ namespace Assets.Scripts.Game.UI.Controller
 		public override TaskChain GetActivationTasks(object activationData = null)
 		{
 			TaskChain outerActivationTaskChain = base.GetActivationTasks(activationData);
-			outerActivationTaskChain.Add(() => { ActivateUI(); }, true);
+			outerActivationTaskChain.AddFunctionCallTask(() => { ActivateUI(); }, true);
 
 			// The positions are set later per unlock, so activation only passes the flight speed.
 			var flyingFirebugControllerArgs = new FlyingFirebugControllerArgs(null, null, null, 0.0f, FIREBUG_ANIMATION_SPEED);
@@ -311,7 +301,7 @@ namespace Assets.Scripts.Game.UI.Controller
 					)
 					// Switch DistrictButtonLocked for DistrictButtonUnlocked
 					.Call(() => { buttonElements.Setup(districtInfo, wallet.Currency); })
-					.Scale(buttonTransform, 0, 1)
+					.Scale(buttonTransform, 0, 0, 1)
 					// Flip new district button into place
 					.Parallel(
 						buttonTransform.RotateZ(UNLOCK_ANIMATION_DURATION, UNLOCK_ANIMATION_BUTTON_ROTATION, 0),

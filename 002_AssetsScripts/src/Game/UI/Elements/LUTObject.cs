@@ -1,6 +1,5 @@
 using Assets.Scripts.Engine.Utils;
 using Assets.Scripts.Engine.Utils.Extensions;
-using Assets.Scripts.Game.Graphics;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.Elements

@@ -1,5 +1,4 @@
-using Assets.Scripts.Engine.Debugging;
-using Assets.Scripts.Engine.Properties;
+using static Assets.Scripts.Engine.Properties;
 using Assets.Scripts.Engine.Web;
 using SimpleJson;
 using System.Collections.Generic;

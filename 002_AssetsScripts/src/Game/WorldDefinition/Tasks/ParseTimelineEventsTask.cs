@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Assets.Scripts.Engine.Task;
-using Assets.Scripts.Engine.Serialisation;
 using Assets.Scripts.Game.Timeline;
 
 using SimpleJson;

@@ -71,7 +71,7 @@ namespace Assets.Scripts.Game.States.DistrictMap.SpireAnimation
 			{
 				var centerLight = lights.GetChild(lights.childCount - 1);
 
-				var lightScale = centerLight.ScaleY(MAIN_BEAM_RISE_DURATION);
+				var lightScale = centerLight.ScaleY(MAIN_BEAM_RISE_DURATION, 0, 1);
 				var lightAnimationTask = new PlayAnimationTask(lightScale);
 				lightAnimationTask.Execute();
 

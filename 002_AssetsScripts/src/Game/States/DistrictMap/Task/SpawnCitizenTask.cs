@@ -1,8 +1,5 @@
-using Assets.Scripts.Engine.Character;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Game.Character;
-using Assets.Scripts.Game.Environment.Map;
-using Assets.Scripts.Game.Navigation;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.States.DistrictMap.Task {

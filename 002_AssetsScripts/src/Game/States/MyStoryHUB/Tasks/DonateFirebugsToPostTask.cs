@@ -4,7 +4,7 @@ using Assets.Scripts.Game.States.MyStoryHUB.Posts;
 using Assets.Scripts.Game.Web;
 using Assets.Scripts.Engine.Commerce;
 using Assets.Scripts.Engine.Task;
-using Assets.Scripts.Engine.Properties;
+using static Assets.Scripts.Engine.Properties;
 
 namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 {
@@ -47,7 +47,7 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 			//Send Persisted Object
 			string localURL = string.Format(Endpoints.DonateFirebugs, donatedPost.PostID);
 			WebServiceTransaction transaction = new WebServiceTransaction(localURL, Endpoints.DonateFirebugs);
-            GameManager.WebServiceTransactionProcessor.ProcessTransaction(transaction);
+            ((GameManager)GameManager).WebServiceTransactionProcessor.ProcessTransaction(transaction);
 
             this.NotifyResult("Donated " + AMOUNT_TO_DONATE + " firebugs to creator " + donatedPost.Creator + " for post " + donatedPost.PostID);
 		}

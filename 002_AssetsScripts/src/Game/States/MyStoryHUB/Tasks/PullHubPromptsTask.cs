@@ -1,5 +1,5 @@
 using Assets.Scripts.Engine.Web;
-using Assets.Scripts.Engine.Properties;
+using static Assets.Scripts.Engine.Properties;
 using UnityHttp;
 using SimpleJson;
 using System;
@@ -44,7 +44,7 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 			{
 				int id = iQuestion["id"].AsInt;
 				//only add the prompt if we have not responded to it already
-				if(!GameManager.Profile.HubPromptsData.QuestionIDsRespondedTo.Contains(id))
+				if(!((GameManager)GameManager).Profile.HubPromptsData.QuestionIDsRespondedTo.Contains(id))
 				{
 					string description = iQuestion["title"].Value;
 					string imageUrl = iQuestion["imageUrl"].Value;

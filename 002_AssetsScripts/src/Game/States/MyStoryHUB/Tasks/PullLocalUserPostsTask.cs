@@ -29,7 +29,7 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 
 		protected override void RunTask()
 		{
-			List<PrayerDef> localPosts = GameManager.Profile.HUBCreations.Creations;
+			List<PrayerDef> localPosts = ((GameManager)GameManager).Profile.HUBCreations.Creations;
 
 			// postsAfterId is used as a list index, not a post ID: 4 starts at index 5, and any
 			// negative value starts at 0.

@@ -1,6 +1,6 @@
 using Assets.Scripts.Engine.Web;
 using Assets.Scripts.Engine.User;
-using Assets.Scripts.Engine.Properties;
+using static Assets.Scripts.Engine.Properties;
 using Assets.Scripts.Game.Profile;
 using SimpleJson;
 using UnityHttp;

@@ -1,5 +1,5 @@
 using Assets.Scripts.Engine.Web;
-using Assets.Scripts.Engine.Properties;
+using static Assets.Scripts.Engine.Properties;
 using Assets.Scripts.Game.States.MyStoryHUB.Posts;
 using SimpleJson;
 using UnityHttp;

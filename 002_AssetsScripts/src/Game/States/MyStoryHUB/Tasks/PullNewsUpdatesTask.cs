@@ -1,5 +1,5 @@
 using Assets.Scripts.Engine.Web;
-using Assets.Scripts.Engine.Properties;
+using static Assets.Scripts.Engine.Properties;
 using UnityHttp;
 using SimpleJson;
 using System.Collections.Generic;

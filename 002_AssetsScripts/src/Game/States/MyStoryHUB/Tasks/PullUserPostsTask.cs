@@ -1,5 +1,5 @@
 using Assets.Scripts.Game.States.MyStoryHUB.Posts;
-using Assets.Scripts.Engine.Properties;
+using static Assets.Scripts.Engine.Properties;
 using Assets.Scripts.Engine.Web;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 using System.IO;
-using Assets.Scripts.Engine.Properties;
+using static Assets.Scripts.Engine.Properties;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Engine.Web;
@@ -34,7 +34,7 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 		{
 			GoogleAnalytics.LogEvent("MyStoryHUB", "PrayerCreated", prayerDef.Visibility, "PrayerInspiration", prayerDef.InspirationID);
 			GameManager.MixpanelAnalytics.SendEvent("Post created", Pairing.Of("Post visibility", prayerDef.Visibility.ToString()));
-			CubeProfile profile = GameManager.Profile;
+			CubeProfile profile = ((GameManager)GameManager).Profile;
 			HUBCreations creations = profile.HUBCreations;
 			byte[] audioData = null;
 			byte[] imageData = null;
@@ -68,7 +68,7 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 			if (audioData != null)
 				form.AddBinaryData("post[audio[file]]", audioData);
 			transaction.FromWWWForm(form);
-			GameManager.WebServiceTransactionProcessor.ProcessTransaction(transaction);
+			((GameManager)GameManager).WebServiceTransactionProcessor.ProcessTransaction(transaction);
 
 			// Reports true once the transaction is handed to the processor, not once the server
 			// has answered.
@@ -83,7 +83,7 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 		/// </summary>
 		private byte[] StoreImage()
 		{
-			HUBCreations creations = GameManager.Profile.HUBCreations;
+			HUBCreations creations = ((GameManager)GameManager).Profile.HUBCreations;
 
 			int nextID = creations.NextID;
 			string imageURL = IMAGES_DIR + "CreationImage_" + nextID + ".png";
@@ -108,7 +108,7 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 		/// </summary>
 		private byte[] StoreAudio()
 		{
-			HUBCreations creations = GameManager.Profile.HUBCreations;
+			HUBCreations creations = ((GameManager)GameManager).Profile.HUBCreations;
 
 			int nextID = creations.NextID;
 			string audioURL = AUDIO_DIR + "CreationAudio_" + nextID + ".wav";

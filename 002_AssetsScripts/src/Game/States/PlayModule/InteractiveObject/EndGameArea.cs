@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace Assets.Scripts.Game.States.PlayModule.InteractiveObject
 {

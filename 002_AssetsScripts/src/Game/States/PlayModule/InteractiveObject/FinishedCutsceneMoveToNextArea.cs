@@ -1,6 +1,5 @@
 using CinemaDirector;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace Assets.Scripts.Game.States.PlayModule.InteractiveObject
 {

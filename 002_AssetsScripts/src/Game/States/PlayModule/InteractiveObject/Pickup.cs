@@ -1,5 +1,5 @@
 using Assets.Scripts.Game.States.PlayModule.Character.Player;
-using Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerAudio;
+using static Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerAudio;
 using Assets.Scripts.Game.States.PlayModule.System;
 using Assets.Scripts.Game.States.PlayModule.UI;
 using UnityEngine;

@@ -1,5 +1,5 @@
 using Assets.Scripts.Engine.Utils.Extensions;
-using Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerAudio;
+using static Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerAudio;
 using Assets.Scripts.Game.States.PlayModule.Tools;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using Assets.Scripts.Game.States.PlayModule.Character.Player;
 using Assets.Scripts.Game.States.PlayModule.Tilemap;
 using Assets.Scripts.Engine.Utils;
 using Assets.Scripts.Game.States.PlayModule.UI;
-using Assets.Scripts.Engine.Display.UI;
 using Assets.Scripts.Game.Profile;
 
 namespace Assets.Scripts.Game.States.PlayModule.System

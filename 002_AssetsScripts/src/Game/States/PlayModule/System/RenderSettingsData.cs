@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.Game.States.PlayModule.System
 {
-    [System.Serializable]
+    [global::System.Serializable]
     public class RenderSettingsData : ScriptableObject
     {
         public const string RESOURCE_SAVE_PATH = "Assets/Resources/BPM/RenderSettingsData/";

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Game.States.PlayModule.Utility;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.States.PlayModule.Tilemap
@@ -16,7 +15,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Tilemap
         public int Column;
         public int Layer;
 
-        public Grid(int row, int col, int layer)
+        public Grid(int row, int col, int layer = 0)
         {
             Row = row;
             Column = col;

@@ -57,7 +57,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Tilemap
         /// NOTE: The grid system was designed for Y axis as IZ in the grid method X as Gr , Z as Gc
         /// </summary>
         public List<Mesh> Meshes = new List<Mesh>();
-        public List<MaterialFactory.MaterialSetData> MaterialSets = new List<MaterialFactory.MaterialSetData>();
+        public List<Tools.MaterialFactory.MaterialSetData> MaterialSets = new List<Tools.MaterialFactory.MaterialSetData>();
         public DebugDraws DebugDraw;
         public ClickBoxes ClickBox;
         public Colliders Collider;

@@ -151,7 +151,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Tilemap
 			else
 			{
 				// maps stays null here, so CurrentMap, ActivateMap and GetTile will throw.
-				Debug.LogWarning("No Tile exist in current map!");
+				UnityEngine.Debug.LogWarning("No Tile exist in current map!");
 			}
 		}
 	}

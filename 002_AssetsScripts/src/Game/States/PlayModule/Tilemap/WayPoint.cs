@@ -14,6 +14,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Tilemap
             GrabRight,
             EdgeLeft,
             EdgeRight,
+            Air,
 	    }
 
 		private const float FLICK_DURATION = 0.3f;
@@ -59,7 +60,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Tilemap
 					triggerCollider = gameObject.GetComponentInChildren<SphereCollider>();
 					if(triggerCollider == null)
 					{
-						Debug.LogWarning("There is a waypoint have no trigger in!");
+						UnityEngine.Debug.LogWarning("There is a waypoint have no trigger in!");
 					}
 				}
 				return triggerCollider;

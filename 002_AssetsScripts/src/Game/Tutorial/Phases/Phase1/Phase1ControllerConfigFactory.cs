@@ -93,7 +93,7 @@ namespace Assets.Scripts.Game.Tutorial.Phases.Phase1
             var task = new TaskChain();
 
             // The HUD is hidden so only the dimmer and tutorial cues show during the first phase.
-            var mapArgs = new SpireDistrictMapStateChangeArgs(null) {ShowHud = false, Delay = 2.0f, FadeTime = 1.0f};
+            var mapArgs = new SpireDistrictMapStateChangeArgs() {ShowHud = false, Delay = 2.0f, FadeTime = 1.0f};
             // Not waiting for the loading fade lets the intro start as soon as the state change
             // completes.
             task.Add(new VerifyGameStateTask<SpireDistrictMapState>(mapArgs, waitForLoadingScreenTransition: false));

@@ -4,9 +4,6 @@ using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Game.Analytics;
 using Assets.Scripts.Game.Profile.Helpers;
-using Assets.Scripts.Game.UI.PopUps;
-using Assets.Scripts.Game.UI.View.Elements.Auth;
-using PopUps;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -18,7 +18,7 @@ namespace Assets.Scripts.Game.UI.Controller.DebugMenu
             this.gameManager = gameManager;
         }
 
-        public override TaskChain GetInitialisationTasks(object initData)
+        public override TaskChain GetInitialisationTasks(object initData = null)
         {
             TaskChain chain = base.GetInitialisationTasks(initData);
             chain.Add(CreateLoadAssetsTask(UICanvasNames.CheatMenuAccessorCanvas));

@@ -11,7 +11,7 @@ namespace Assets.Scripts.Game.UI.Controller.DebugMenu
     /// </summary>
     internal class CheatMenuCanvasController : AbstractDebugMenuController
     {
-        public CheatMenuCanvasController(GameManager gameManager, Assets.Scripts.Engine.Game.AbstractController parent)
+        public CheatMenuCanvasController(GameManager gameManager, global::Assets.Scripts.Engine.Game.AbstractController parent)
             : base(gameManager, parent)
         {
         }

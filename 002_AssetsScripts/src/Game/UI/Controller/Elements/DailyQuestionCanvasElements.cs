@@ -1,6 +1,4 @@
 using Assets.Scripts.Game.Assets;
-using Assets.Scripts.Game.Questions;
-using Assets.Scripts.Game.Questions.Elements;
 using Assets.Scripts.Game.UI.Elements;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using Assets.Scripts.Game.Character;
 using Assets.Scripts.Game.States.PlayModule.System;
 using Assets.Scripts.Game.UI.Elements;
-using Assets.Scripts.Utils.DeltaDNA;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

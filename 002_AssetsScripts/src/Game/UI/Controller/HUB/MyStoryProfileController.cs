@@ -7,7 +7,6 @@ using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Utils;
 
-using Assets.Scripts.Engine.GarsaTo.DataTypes;
 
 using Assets.Scripts.Engine.User.Task;
 using Assets.Scripts.Engine.Contact.Tasks;
@@ -17,8 +16,6 @@ using Assets.Scripts.Game.Profile.Tasks;
 
 using Assets.Scripts.Game.UI.Controller.HUB.ProfileStates;
 using Assets.Scripts.Game.UI.Elements;
-using Assets.Scripts.Game.UI.Elements.MyStoryScroll;
-using Assets.Scripts.Game.UI.DataTypes;
 
 using Assets.Scripts.Engine.Contact;
 using Assets.Scripts.Engine.User;

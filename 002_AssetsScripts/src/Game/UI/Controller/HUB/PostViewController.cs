@@ -7,13 +7,10 @@ using Assets.Scripts.Engine.Web;
 using Assets.Scripts.Game.States.MyStoryHUB.Posts;
 using Assets.Scripts.Game.States.MyStoryHUB.Tasks;
 using Assets.Scripts.Game.UI.Elements;
-using Assets.Scripts.Game.UI.Panels;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Event = Assets.Scripts.Engine.Game.Event;
 
-using UnityEngineX;
 
 namespace Assets.Scripts.Game.UI.Controller.HUB
 {

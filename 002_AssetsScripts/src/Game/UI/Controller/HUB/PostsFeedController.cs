@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Utils.Extensions;
-using Assets.Scripts.Engine.Utils.Calc;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Events;
 

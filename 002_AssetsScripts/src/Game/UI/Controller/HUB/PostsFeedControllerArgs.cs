@@ -8,7 +8,6 @@ using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Engine.Contact;
 using Assets.Scripts.Engine.Assets;
 
-using Assets.Scripts.Game.UI.Elements.MyStoryScroll;
 using Assets.Scripts.Game.UI.Elements;
 
 using Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts;

@@ -8,12 +8,9 @@ using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Engine.Tween.Easings;
-using Assets.Scripts.Engine.Utils.Calc;
 
 using Assets.Scripts.Game.UI.Controller.HUB.CreationTools;
 using Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Layers;
-using Assets.Scripts.Game.UI.Data.HUB.CreationTools.Stickers;
-using Assets.Scripts.Game.UI.Controller.GraffitiScreen;
 using Assets.Scripts.Game.States.MyStoryHUB.Posts;
 
 namespace Assets.Scripts.Game.UI.Controller.HUB
@@ -82,7 +79,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
         }
 
         public PrayerCreationToolController(AbstractGameManager gameManager, AbstractController parent)
-            : base (gameManager, parent)
+            : base (gameManager, parent, false)
         {
         }
 

@@ -40,7 +40,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
 
         public Action OnCancel;
 
-        public PrayerPreviewController(AbstractGameManager gameManager, AbstractController parent) : base(gameManager, parent, autoDestroy: true)
+        public PrayerPreviewController(AbstractGameManager gameManager, AbstractController parent) : base(gameManager, parent, seperateCanvas: true)
         {
         }
 

@@ -2,7 +2,6 @@ using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Utils.Extensions;
-using Assets.Scripts.Game.UI.Interface;
 using System;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using Assets.Scripts.Game.States.Register;
 using Assets.Scripts.Game.States.Spire;
 using Assets.Scripts.Game.States.MyStoryHUB;
 using Assets.Scripts.Game.States.Video;
-using Assets.Scripts.Game.UI.Utils;
 using Assets.Scripts.Game.WorldDefinition;
 using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Game;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.Profile;
-using Assets.Scripts.Game.UI.Utils;
 using System.Linq;
 using System;
 

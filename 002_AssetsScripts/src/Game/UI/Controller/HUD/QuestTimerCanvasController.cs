@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.UI.Utils;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Game.Profile;

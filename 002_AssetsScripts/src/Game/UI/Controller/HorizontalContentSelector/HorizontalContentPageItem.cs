@@ -105,7 +105,7 @@ namespace Assets.Scripts.Game.UI.Controller.HorizontalContentSelector
 		/// Only as many stars as the array holds are updated. A longer array than the star images
 		/// throws; a shorter one leaves the remaining stars unchanged.
 		/// </summary>
-		public void SetStars( bool[] starsAchieved )
+		public void SetStars( params bool[] starsAchieved )
 		{
 			scoreContainer.gameObject.SetActive( false );
 			starContainer.gameObject.SetActive( true );

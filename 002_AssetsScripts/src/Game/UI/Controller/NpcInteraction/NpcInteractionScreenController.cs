@@ -1,12 +1,12 @@
 namespace Assets.Scripts.Game.UI.Controller.NpcInteraction
 {
-    using Assets.Scripts.Engine.Assets;
-    using Assets.Scripts.Engine.Audio;
-    using Assets.Scripts.Engine.Game;
-    using Assets.Scripts.Engine.Task;
-    using Assets.Scripts.Game.UI.Controller.NpcInteraction.Animations;
-    using Assets.Scripts.Game.UI.Controller.NpcInteraction.Args;
-    using Assets.Scripts.Game.UI.Controller.NpcInteraction.Elements;
+    using global::Assets.Scripts.Engine.Assets;
+    using global::Assets.Scripts.Engine.Audio;
+    using global::Assets.Scripts.Engine.Game;
+    using global::Assets.Scripts.Engine.Task;
+    using global::Assets.Scripts.Game.UI.Controller.NpcInteraction.Animations;
+    using global::Assets.Scripts.Game.UI.Controller.NpcInteraction.Args;
+    using global::Assets.Scripts.Game.UI.Controller.NpcInteraction.Elements;
     using UnityEngine;
 
     public class NpcInteractionScreenController : AbstractCanvasController

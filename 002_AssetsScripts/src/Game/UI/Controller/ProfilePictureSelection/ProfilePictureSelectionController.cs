@@ -3,7 +3,6 @@ using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Game.UI.Controller;
 using Assets.Scripts.Game.UI.Controller.HUB.ProfileStates;
-using jy;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,7 +18,7 @@ namespace Assets.Scripts.Game.UI.Controller.ProfilePictureSelection
         private ProfileDescriptionController profileDescriptionController;
 
         public ProfilePictureSelectionController(GameManager gameManager, AbstractController parent)
-            : base(gameManager, parent, isMultiInstanced: true)
+            : base(gameManager, parent, isInChargeOfCanvas: true)
         {
             this.profilePictures = gameManager.ProfileStickers;
             this.profilePictureElements = new List<SelectedButtonElements>();

@@ -2,13 +2,10 @@
 
 using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Game;
-using Assets.Scripts.Engine.Service.Assets.Tasks;
 using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Tween;
 using Assets.Scripts.Engine.Tween.Easings;
 using Assets.Scripts.Engine.Tween.UI;
-using Assets.Scripts.Engine.UI.Components;
-using Assets.Scripts.Engine.UI.Elements;
 using Assets.Scripts.Engine.Utils;
 using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Game.Profile;

@@ -2,7 +2,6 @@ using System;
 using Assets.Scripts.Game.UI.Controller;
 using Assets.Scripts.Game.UI.Controller.HUD;
 using Assets.Scripts.Engine.Game;
-using Assets.Scripts.Engine.GameStates;
 using Assets.Scripts.Engine.Task;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using Assets.Scripts.Game.UI.Controller;
 using Assets.Scripts.Engine.Game;
-using Assets.Scripts.Engine.GameStates;
 using Assets.Scripts.Engine.Task;
 using UnityEngine;
 

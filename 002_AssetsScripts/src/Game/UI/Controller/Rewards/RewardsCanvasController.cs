@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.Profile;
-using Assets.Scripts.Game.UI.Controller.CompleteAreas;
 using Assets.Scripts.Game.UI.Controller.HUD;
 using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Game;

@@ -4,17 +4,17 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using Assets.Scripts.Engine.Assets;
-    using Assets.Scripts.Engine.Events;
-    using Assets.Scripts.Engine.Game;
-    using Assets.Scripts.Engine.Task;
-    using Assets.Scripts.Engine.Utils.Extensions;
-    using Assets.Scripts.Game.Analytics;
-    using Assets.Scripts.Game.Profile;
-    using Assets.Scripts.Game.Profile.Tasks;
-    using Assets.Scripts.Game.Timeline;
-    using Assets.Scripts.Game.UI.Controller.NpcInteraction.Elements;
-    using Assets.Scripts.Game.WorldDefinition;
+    using global::Assets.Scripts.Engine.Assets;
+    using global::Assets.Scripts.Engine.Events;
+    using global::Assets.Scripts.Engine.Game;
+    using global::Assets.Scripts.Engine.Task;
+    using global::Assets.Scripts.Engine.Utils.Extensions;
+    using global::Assets.Scripts.Game.Analytics;
+    using global::Assets.Scripts.Game.Profile;
+    using global::Assets.Scripts.Game.Profile.Tasks;
+    using global::Assets.Scripts.Game.Timeline;
+    using global::Assets.Scripts.Game.UI.Controller.NpcInteraction.Elements;
+    using global::Assets.Scripts.Game.WorldDefinition;
     using UnityEngine;
     using UnityEngine.UI;
     using TaskChain = Engine.Task.TaskChain;
@@ -75,7 +75,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
         /// </summary>
         private readonly Stack<TimelineEvent> loadEventsStack; 
 
-        public TimelineCanvasController(GameManager gameManager, AbstractController parent) : base(gameManager, parent, isFullScreenCanvas: true)
+        public TimelineCanvasController(GameManager gameManager, AbstractController parent) : base(gameManager, parent, isInChargeOfCanvas: true)
         {
             this.gameDefinitions = gameManager.GameDefinitions;
             this.profile = gameManager.Profile;
@@ -174,7 +174,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
             if (prompt != null)
             {
                 PromptCanvasControllerArgs promptArgs = new PromptCanvasControllerArgs(prompt);
-                this.promptController.Activate(promptArgs: promptArgs);
+                this.promptController.Activate(activationData: promptArgs);
             }
         }
 

@@ -2,18 +2,17 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
 {
     using System;
     using System.Collections.Generic;
-    using Assets.Scripts.Engine.Assets;
-    using Assets.Scripts.Engine.Commerce;
-    using Assets.Scripts.Engine.Events;
-    using Assets.Scripts.Engine.Game;
-    using Assets.Scripts.Engine.Utils.Extensions;
-    using Assets.Scripts.Engine.Web;
-    using Assets.Scripts.Game.Analytics;
-    using Assets.Scripts.Game.Profile;
-    using Assets.Scripts.Game.Profile.Tasks;
-    using Assets.Scripts.Game.UI.Controller.NpcInteraction.Elements;
-    using Assets.Scripts.Jy;
-    using Assets.Scripts.Game.Timeline;
+    using global::Assets.Scripts.Engine.Assets;
+    using global::Assets.Scripts.Engine.Commerce;
+    using global::Assets.Scripts.Engine.Events;
+    using global::Assets.Scripts.Engine.Game;
+    using global::Assets.Scripts.Engine.Utils.Extensions;
+    using global::Assets.Scripts.Engine.Web;
+    using global::Assets.Scripts.Game.Analytics;
+    using global::Assets.Scripts.Game.Profile;
+    using global::Assets.Scripts.Game.Profile.Tasks;
+    using global::Assets.Scripts.Game.UI.Controller.NpcInteraction.Elements;
+    using global::Assets.Scripts.Game.Timeline;
     using TaskChain = Engine.Task.TaskChain;
     using UnityEngine;
     using UnityEngine.UI;
@@ -46,7 +45,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
         private Dictionary<string, GameObject> promptsDictionary;
         private GameObject currentPromptGameObject;
 
-        public TimelineEventDetailsController(GameManager gameManager, AbstractController parent) : base(gameManager, parent, isFullScreenCanvas: true)
+        public TimelineEventDetailsController(GameManager gameManager, AbstractController parent) : base(gameManager, parent, isInChargeOfCanvas: true)
         {
             this.audioPlayer = new StoryAudioPlayer(gameManager.AudioManager);
             this.textScroller = new StoryTextScroller();

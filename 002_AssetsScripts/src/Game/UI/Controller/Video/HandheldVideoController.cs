@@ -16,13 +16,13 @@ namespace Assets.Scripts.Game.UI.Controller.Video
 		{
 		}
 
-		public override TaskChain GetActivationTasks (object activationData)
+		public override TaskChain GetActivationTasks (object activationData = null)
 		{
 			var tasks = base.GetActivationTasks (activationData);
 
 			tasks.AddFunctionCallTask (() =>
 			{
-				videoPath = Assets.Scripts.Engine.Properties.WebServiceUrl + PlayerArgs.VideoFilename;
+				videoPath = global::Assets.Scripts.Engine.Properties.WebServiceUrl + PlayerArgs.VideoFilename;
 				Manager.AddApplicationPauseListener (this, ApplicationPauseListener);
 			});
 
@@ -44,7 +44,7 @@ namespace Assets.Scripts.Game.UI.Controller.Video
 			// Play does nothing until activation has built the path.
 			if (!string.IsNullOrEmpty (videoPath))
 			{
-				Handheld.PlayFullScreenMovie (videoPath, Color.black, PlayerArgs.ControlMode, PlayerArgs.ScaleMode);
+				Handheld.PlayFullScreenMovie (videoPath, Color.black, (FullScreenMovieControlMode)PlayerArgs.ControlMode, (FullScreenMovieScalingMode)PlayerArgs.ScaleMode);
 			}
 		}
 	}

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Engine.UI.Constants;
 using Assets.Scripts.Engine.Web;
 using Assets.Scripts.Game.Video;
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Engine.Utils;
 using Assets.Scripts.Game.States.PlayModule.System;
-using Assets.Scripts.Game.States.PlayModule.World.Tile;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.States.PlayModule.Character.Player

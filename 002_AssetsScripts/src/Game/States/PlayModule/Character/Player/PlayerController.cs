@@ -259,7 +259,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player
 			base.OnStart();
 			UserInput = BPMManager.Instance.UserInput;
 			tilemap = BPMManager.Instance.Tilemap;
-			tilemap.Init(Assets.Scripts.Game.States.PlayModule.Tilemap.Grid.GetLayer(transform.position.z));
+			tilemap.Init(global::Assets.Scripts.Game.States.PlayModule.Tilemap.Grid.GetLayer(transform.position.z));
 
 			// create planners
 			AutoMovePlanner = new AutoMovePlanner(this);
@@ -468,7 +468,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player
 			if(CurrentFloorTile != null) {
 				// fetch the edge waypoint closest to the current player facing direction (which is the row+column)
 				WayPoint targetEdgeWaypoint = CurrentFloorTile.GetWayPointsByType(column > 0 ?
-					WayPoint.WayPointTypes.EdgeEnd : WayPoint.WayPointTypes.EdgeStart)[0];
+					WayPoint.WayPointTypes.EdgeRight : WayPoint.WayPointTypes.EdgeLeft)[0];
 
 				// calculate directional distance
 				float toEdge = targetEdgeWaypoint.transform.position.x - transform.position.x;

@@ -232,7 +232,7 @@ namespace Assets.Scripts.Game.States.PlayModule.System.UserInput
             {
                 direction = Directions.W;
             }
-            Debug.Log(angle + "--" + direction);
+            UnityEngine.Debug.Log(angle + "--" + direction);
             return direction;
         }
 

@@ -32,14 +32,14 @@ namespace Assets.Scripts.Game.States.PlayModule.Tilemap.SpecialAction
             if (Tent == null)
             {
                 var tile = GetComponent<Tile>();
-                Debug.LogError("Tent Jump TSA: You need a tent! @" + tile.Grid);
+                UnityEngine.Debug.LogError("Tent Jump TSA: You need a tent! @" + tile.Grid);
                 return;
             }
 
             if (TargetTile == null)
             {
                 var tile = GetComponent<Tile>();
-                Debug.LogError("Tent Jump TSA: You need a target tile! @" + tile.Grid);
+                UnityEngine.Debug.LogError("Tent Jump TSA: You need a target tile! @" + tile.Grid);
                 return;
             }
 

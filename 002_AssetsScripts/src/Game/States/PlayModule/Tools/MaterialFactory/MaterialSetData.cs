@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.Game.States.PlayModule.Tools.MaterialFactory
 {
-    [System.Serializable]
+    [global::System.Serializable]
     public class MaterialSetData : ScriptableObject
 	{
 	    [SerializeField]
@@ -131,7 +131,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Tools.MaterialFactory
 			}
 
 			var materialName = material.name;
-			var separatorIndex = materialName.LastIndexOf("_", System.StringComparison.Ordinal);
+			var separatorIndex = materialName.LastIndexOf("_", global::System.StringComparison.Ordinal);
 			if(separatorIndex >= 0)
 			{
 				// Strips the last "_" suffix. "rock_02" becomes "material_set_rock".

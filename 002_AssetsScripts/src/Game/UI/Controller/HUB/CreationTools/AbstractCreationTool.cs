@@ -1,5 +1,4 @@
 using Assets.Scripts.Engine.Assets;
-using Assets.Scripts.Engine.Dop;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Input;
 using Assets.Scripts.Engine.Task;

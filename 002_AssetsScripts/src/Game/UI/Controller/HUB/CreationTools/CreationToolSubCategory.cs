@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Assets.Scripts.Game.Characters;
 using Assets.Scripts.Game.UI.Elements;
 
 namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.Game.Characters;
 using Assets.Scripts.Game.UI.Elements;
 
 namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools

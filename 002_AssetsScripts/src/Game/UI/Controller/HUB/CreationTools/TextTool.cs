@@ -2,7 +2,6 @@ using Assets.Scripts.Engine.Assets;
 using Assets.Scripts.Engine.Game;
 using Assets.Scripts.Engine.Input;
 using Assets.Scripts.Engine.Task;
-using Assets.Scripts.Engine.UI.Controller;
 using Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Layers;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using Assets.Scripts.Engine.Task;
 using Assets.Scripts.Engine.Tween;
 using Assets.Scripts.Engine.Utils.Extensions;
 using Assets.Scripts.Engine.Web;
-using Assets.Scripts.Game.States.MyStoryHUD.Profile.Tasks;
 using Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts;
 using Assets.Scripts.Game.UI.Elements;
 using System.Collections.Generic;

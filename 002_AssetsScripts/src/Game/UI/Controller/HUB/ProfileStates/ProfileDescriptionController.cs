@@ -12,7 +12,6 @@ using Assets.Scripts.Game.UI.Controller.ProfilePictureSelection;
 using Assets.Scripts.Engine.Tween;
 using Assets.Scripts.Game.Profile;
 using Assets.Scripts.Engine.Game;
-using Assets.Scripts.Game.HUBMessages;
 
 namespace Assets.Scripts.Game.UI.Controller.HUB.ProfileStates
 {

@@ -1,17 +1,12 @@
 using UnityEngine;
 using Assets.Scripts.Engine.Task;
-using Assets.Scripts.Game.Task;
 using System.Collections.Generic;
 using Assets.Scripts.Engine.Contact.Tasks;
 using Assets.Scripts.Engine.Events;
-using Assets.Scripts.Engine.UI.Utils;
 using Assets.Scripts.Engine.Contact;
 using Assets.Scripts.Game.UI.Elements;
 using Assets.Scripts.Engine.Assets;
-using Assets.Scripts.Engine.Assets.Tasks;
 using Assets.Scripts.Engine.Utils.Extensions;
-using Assets.Scripts.Game.GUI;
-using Assets.Scripts.Game.Constants;
 using Assets.Scripts.Engine.Game;
 
 namespace Assets.Scripts.Game.UI.Controller.HUB.ProfileStates

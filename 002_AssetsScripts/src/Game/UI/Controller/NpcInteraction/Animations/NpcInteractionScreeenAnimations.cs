@@ -1,10 +1,10 @@
 namespace Assets.Scripts.Game.UI.Controller.NpcInteraction.Animations
 {
     using System;
-    using Assets.Scripts.Engine.Animator;
-    using Assets.Scripts.Engine.Tween;
-    using Assets.Scripts.Engine.Tween.UI;
-    using Assets.Scripts.Game.UI.Controller.NpcInteraction.Elements;
+    using global::Assets.Scripts.Engine.Animator;
+    using global::Assets.Scripts.Engine.Tween;
+    using global::Assets.Scripts.Engine.Tween.UI;
+    using global::Assets.Scripts.Game.UI.Controller.NpcInteraction.Elements;
     using UnityEngine;
     using UnityEngine.UI;
 

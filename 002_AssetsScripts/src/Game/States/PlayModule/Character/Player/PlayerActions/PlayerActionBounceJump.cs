@@ -57,8 +57,8 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
 			var bjArgs = (PlayerActionBounceJumpArgs)args;
 			tent = bjArgs.Tent;
 
-			Player.LastDirection = Player.DirectionX > 0f ? PlayerController.Directions.RIGHT
-				: PlayerController.Directions.LEFT;
+			Player.LastDirection = Player.DirectionX > 0f ? PlayerController.Directions.Right
+				: PlayerController.Directions.Left;
 			Player.FaceToPosition(tent.transform.position);
 			Animator.Play(AnimNodes.BounceJumpStart);
 		}

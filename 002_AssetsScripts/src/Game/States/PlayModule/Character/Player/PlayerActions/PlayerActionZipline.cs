@@ -1,10 +1,8 @@
 using System;
 using Assets.Scripts.Game.States.PlayModule.InteractiveObject;
 using Assets.Scripts.Game.States.PlayModule.System;
-using Assets.Scripts.Game.States.PlayModule.World.Tile;
 using UnityEngine;
 using Assets.Scripts.Engine.Utils.Extensions;
-using Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions.Data;
 
 namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
 {
@@ -52,7 +50,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
             Player.LastDirection = Player.DirectionX > 0 ? PlayerController.Directions.Right : PlayerController.Directions.Left;
             var direction = zipline.ZiplineSwingTSA.FinishDirection;
             // A zipline with no FinishDirection keeps the player's current heading.
-            direction = direction == PlayerController.Directions.None ? Player.LastDirection : direction;
+            direction = direction == PlayerController.Directions.Default ? Player.LastDirection : direction;
             Player.DirectionX = direction == PlayerController.Directions.Left ? -1 : 1;
 
             var direction2 = zipline.GripPoint.position - Position;
@@ -128,7 +126,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
             Player.IsGravityIgnored = false;
             Player.IsZAxisIgnored = true;
             var direction = zipline.ZiplineSwingTSA.FinishDirection;
-            if (direction == PlayerController.Directions.None)
+            if (direction == PlayerController.Directions.Default)
             {
                 direction = Player.LastDirection;
             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Assets.Scripts.Engine.Dop;
 
 namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Elements {
     /// <summary>

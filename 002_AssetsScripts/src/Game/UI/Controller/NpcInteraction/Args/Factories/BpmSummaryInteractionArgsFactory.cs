@@ -1,8 +1,8 @@
 namespace Assets.Scripts.Game.UI.Controller.NpcInteraction.Args.Factories
 {
     using System;
-    using Assets.Scripts.Engine.Localisation;
-    using Assets.Scripts.Game.Profile;
+    using global::Assets.Scripts.Engine.Localisation;
+    using global::Assets.Scripts.Game.Profile;
 
     /// <summary>
     /// Builds args for the voiced overlay that prompts the player to light the spire after a
