@@ -1,0 +1,91 @@
+// The host: does what the Unity player does with the boot scene — creates its objects and runs
+// frames — and lets a person play through stdin: click NAME|PATH, type NAME|PATH TEXT, screen,
+// wait SECONDS, quit.
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            var lines = new BlockingCollection<string>();
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                {
+                    lines.Add(line);
+                }
+            });
+            reader.IsBackground = true;
+            reader.Start();
+
+            Player.Start();
+            Boot.CreateScene();
+            while (!Player.QuitRequested)
+            {
+                string line;
+                if (lines.TryTake(out line))
+                {
+                    if (!Run(line.Trim()))
+                    {
+                        break;
+                    }
+                }
+                else
+                {
+                    Player.Step();
+                    Thread.Sleep(1);
+                }
+                if (Player.ScreenChanged())
+                {
+                    Console.WriteLine(Player.Screen());
+                    Console.WriteLine("----");
+                }
+            }
+        }
+
+        private static bool Run(string line)
+        {
+            string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return true;
+            }
+            try
+            {
+                switch (words[0])
+                {
+                    case "click":
+                        Player.Click(words[1]);
+                        break;
+                    case "type":
+                        Player.Type(words[1], words.Length > 2 ? words[2] : "");
+                        break;
+                    case "screen":
+                        Console.WriteLine(Player.Screen());
+                        Console.WriteLine("----");
+                        break;
+                    case "wait":
+                        Player.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                        break;
+                    case "quit":
+                        return false;
+                    default:
+                        Console.WriteLine("commands: click NAME|PATH, type NAME|PATH TEXT, screen, wait SECONDS, quit");
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
+            return true;
+        }
+    }
+}
