@@ -10,5 +10,13 @@ namespace Assets.Scripts.Game.States.PlayModule.InteractiveObject
     {
 
         public int SensorID { get; set; }
+
+        /// <summary>
+        /// Sensor IDs; the player's bottom sensor carries Character.
+        /// </summary>
+        public static class Sensors
+        {
+            public const int Character = 1;
+        }
     }
 }

@@ -118,7 +118,7 @@ namespace Assets.Scripts.Game.UI.Controller.Rewards
 			wallet.AddCurrency( totalAmountToReward );
 	        
 			var profile = (CubeProfile) GameManager.User.Profile;
-			CubeNotificationData notificationData = profile.NotificationData;
+			NotificationData notificationData = profile.NotificationData;
 			notificationData.RemoveNotificationsOfType( NotificationType.Donation );
 
 			new WaitTillEndOfFrameTask().Execute( Destroy );    

@@ -48,7 +48,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts
 			post = null;
 		
 			// Private posts are always rebuilt from sticker data instead of using a stored image.
-			if (prayerDef.Visibility == PostVisibility.Private)
+			if (prayerDef.Visibility == PrayerVisibilityType.Private)
 			{
 				// The creator is sized to the feed width so its render matches the post width.
 				prayerCreator.GetInitialiseAndActivateTasks(null, new PrayerCreatorArgs(parentRect.rect.width)).Execute(OnCreatorReady, HandleLoadError, null);

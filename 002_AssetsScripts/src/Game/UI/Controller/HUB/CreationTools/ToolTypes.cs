@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools
+{
+    public enum ToolTypes
+    {
+        Stickers,
+        Paint,
+        Text,
+        Picture
+    }
+}
