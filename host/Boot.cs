@@ -29,14 +29,14 @@ namespace Host
         /// </summary>
         public static GameManager CreateScene()
         {
-            var managerObject = new GameObject("GameManager");
+            var managerObject = new GameObject("Gamemanager");
             managerObject.SetActive(false);
             GameManager gameManager = managerObject.AddComponent<GameManager>();
-            managerObject.AddComponent<CUBEAssetDatabase>();
+            CUBEAssetDatabase assetDatabase = managerObject.AddComponent<CUBEAssetDatabase>();
             managerObject.AddComponent<InputManager>();
             managerObject.AddComponent<AudioManager>();
             managerObject.AddComponent<CommerceManager>();
-            managerObject.AddComponent<CharacterPackages>();
+            SetField(managerObject.AddComponent<CharacterPackages>(), "assetDatabase", assetDatabase);
             managerObject.AddComponent<GoogleAnalyticsDispatcher>().GoogleAnalytics = managerObject.AddComponent<GoogleAnalyticsV3>();
             managerObject.AddComponent<MixpanelAnalytics>();
             CubeGlobalEntities globalEntities = managerObject.AddComponent<CubeGlobalEntities>();
@@ -54,6 +54,7 @@ namespace Host
             managerObject.AddComponent<TutorialManager>();
 
             var splashObject = new GameObject("SplashScreen");
+            splashObject.SetActive(false);
             splashObject.AddComponent<Canvas>();
             SplashScreen splashScreen = splashObject.AddComponent<SplashScreen>();
             SetField(splashScreen, "screenCanvasGroup", splashObject.AddComponent<CanvasGroup>());
@@ -61,6 +62,7 @@ namespace Host
             SetField(splashScreen, "backgroundAndroid", CreateChild(splashObject, "BackgroundAndroid"));
             SetField(splashScreen, "backgroundIOs", CreateChild(splashObject, "BackgroundIOs"));
             SetField(splashScreen, "gameManager", gameManager);
+            splashObject.SetActive(true);
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
             return gameManager;
