@@ -1,5 +1,6 @@
 // Stand-in of the Unity player's frame pump, input devices and screen: the one non-Unity API, used by the host and the tests (never by game code).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -47,6 +48,9 @@ namespace UnityEngine
         }
 
         public static bool QuitRequested => FrameLoop.QuitRequested;
+
+        /// <summary>What the game's messages, coroutines and handlers threw since Start (each was logged and the frame went on).</summary>
+        public static IReadOnlyList<Exception> Errors => FrameLoop.Errors;
 
         /// <summary>
         /// The active object named so, or whose path from its root ("Root/Child/Name") ends with the argument.

@@ -94,6 +94,7 @@ namespace UnityEngine
             }
             var ext = Path.GetExtension(file).ToLowerInvariant();
             if (ext == ".wav" && (type == typeof(AudioClip) || type == typeof(Object))) return WWW.ClipFromWav(name, data, false);
+            if (ext == ".prefab" && (type == typeof(GameObject) || type == typeof(Object))) return Placeholders.PrefabFromFile(name, data);
             if (ext == ".prefab" || ext == ".ttf" || ext == ".otf" || ext == ".mat") return Placeholders.Asset(type == typeof(Object) ? Placeholders.TypeOfPath(file) : type, name);
             return type == typeof(TextAsset) || type == typeof(Object) ? new TextAsset(name, data) : Placeholders.Asset(type, name);
         }
