@@ -13,14 +13,13 @@ namespace UnityEngine
         internal static bool QuitRequested;
         internal static int FrameCount;
         internal static readonly List<Exception> Errors = new List<Exception>();
-        static readonly LoopContext context = new LoopContext();
+        static LoopContext context = new LoopContext();
 
         // One frame: starts, FixedUpdate, Update, posted completions, coroutines, LateUpdate, end-of-frame waits, destroys.
         internal static void Step()
         {
-            var outer = SynchronizationContext.Current;
+            // The loop thread keeps the loop's context, so completions started outside a frame come back to the loop too.
             SynchronizationContext.SetSynchronizationContext(context);
-            try
             {
                 FrameCount++;
                 Time.Advance();
@@ -34,7 +33,6 @@ namespace UnityEngine
                 World.EndOfFrame();
                 Input.EndFrame();
             }
-            finally { SynchronizationContext.SetSynchronizationContext(outer); }
         }
 
         // Destroys the whole world for a fresh start.
@@ -43,7 +41,9 @@ namespace UnityEngine
             foreach (var root in World.roots.ToArray()) World.DestroyNow(root);
             World.Clear();
             Scheduler.Clear();
-            context.Clear();
+            // Completions still in flight from the old world post to the old context, which no frame runs.
+            context = new LoopContext();
+            SynchronizationContext.SetSynchronizationContext(context);
             FrameCount = 0;
             QuitRequested = false;
             Errors.Clear();
@@ -79,7 +79,6 @@ namespace UnityEngine
                 }
             }
 
-            internal void Clear() { while (queue.TryDequeue(out _)) { } }
         }
     }
 

@@ -44,6 +44,37 @@ namespace Game.Tests
             GameManager = Host.Boot.CreateScene();
         }
 
+        /// <summary>J02: picks an avatar on the new-player screen and waits until the guest is registered and saved.</summary>
+        protected void CreatePlayer(string avatarButton = "Buttons/Female/button")
+        {
+            RunUntil(() => Player.Find("nextButton") != null, "the avatar screen");
+            Player.Run(0.5f);
+            Player.Click(avatarButton);
+            Player.Click("nextButton");
+            RunUntil(() => GameManager.User != null && GameManager.User.IsGuestUser
+                && File.Exists(Path.Combine(DataPath, GameManager.User.ID + ".json")) && GameManager.IsInitialised, "the registered and saved player");
+        }
+
+        /// <summary>Starts the game again on the same data folder, as a player reopening the app.</summary>
+        protected void Restart()
+        {
+            Player.Start();
+            GameManager = Host.Boot.CreateScene();
+        }
+
+        /// <summary>
+        /// A player who has finished the tutorial: creates the player, marks the tutorial done in the
+        /// saved profile and restarts, so the game opens on the daily question or the map.
+        /// </summary>
+        protected void StartPastTutorial()
+        {
+            CreatePlayer();
+            GameManager.Profile.TutorialData.Skip();
+            GameManager.Save();
+            Restart();
+            RunUntil(() => GameManager.CurrentGameState != null && GameManager.User != null, "the first state after the restart");
+        }
+
         /// <summary>Runs frames until the condition holds, failing the test after the game-time limit.</summary>
         protected void RunUntil(Func<bool> condition, string what, float seconds = 60f)
         {

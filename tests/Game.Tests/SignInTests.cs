@@ -20,18 +20,22 @@ namespace Game.Tests
         [Fact]
         public void NewPlayerPicksAvatarAndIsRegisteredAsGuest()
         {
-            RunUntil(() => Player.Find("nextButton") != null, "the avatar screen");
-            Player.Run(0.5f);
-            Player.Click("Buttons/Female/button");
-            Player.Click("nextButton");
-            RunUntil(() => GameManager.User != null && GameManager.User.IsGuestUser, "the guest registration");
+            CreatePlayer("Buttons/Female/button");
 
             var user = GameManager.User;
             Assert.Equal(1000, user.Wallet.Currency);
             Assert.Contains(user.Inventory.Items, item => item.ID == "jesus_and_the_fishermen_bpm");
             Assert.Equal("f", server.User(user.ID).Gender);
             RunUntil(() => server.Sessions.ContainsValue(user.ID), "the login");
-            RunUntil(() => File.Exists(Path.Combine(DataPath, user.ID + ".json")), "the saved player");
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ReturningPlayerPastTutorialOpensOnDailyQuestionOrMap()
+        {
+            StartPastTutorial();
+            string state = GameManager.CurrentGameState.GetType().Name;
+            Assert.Contains(state, new[] { "DailyQuestionState", "ValtevoMapState" });
             Assert.Empty(Player.Errors);
         }
     }
