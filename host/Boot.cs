@@ -41,7 +41,7 @@ namespace Host
             managerObject.AddComponent<MixpanelAnalytics>();
             CubeGlobalEntities globalEntities = managerObject.AddComponent<CubeGlobalEntities>();
             globalEntities.UtilsParent = CreateChild(managerObject, "Utils");
-            globalEntities.CanvasParent = CreateChild(managerObject, "Canvases");
+            globalEntities.CanvasParent = CreateChild(managerObject, "Screens");
             globalEntities.DebugParent = CreateChild(managerObject, "Debug");
             ProfileStickers profileStickers = managerObject.AddComponent<ProfileStickers>();
             profileStickers.stickers = new List<Sprite>();

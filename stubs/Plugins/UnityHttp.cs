@@ -79,6 +79,9 @@ namespace UnityHttp
 
         private async Task<Response> Fetch()
         {
+            // A device without internet gets no answer.
+            if (UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable)
+                return new Response(0, "No internet connection", new byte[0]);
             try
             {
                 using (var message = new HttpRequestMessage(new HttpMethod(method), uri))

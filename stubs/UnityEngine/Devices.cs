@@ -37,7 +37,8 @@ namespace UnityEngine
     public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
     public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
 
-    // Nothing is shown: the last movie asked for and the vibrations are recorded.
+    // Nothing is shown: the last movie asked for and the vibrations are recorded. As on a device, the app is paused
+    // while the (blank, so instant) movie plays: OnApplicationPause(true), then (false) when it ends, on the next frame.
     public sealed class Handheld
     {
         internal static string LastMoviePath { get; private set; }
@@ -58,6 +59,7 @@ namespace UnityEngine
             LastMovieControlMode = controlMode;
             LastMovieScalingMode = scalingMode;
             MoviesPlayed++;
+            System.Threading.SynchronizationContext.Current?.Post(_ => { FrameLoop.Pause(true); FrameLoop.Pause(false); }, null);
             return true;
         }
         public static void Vibrate() => Vibrations++;

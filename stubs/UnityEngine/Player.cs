@@ -49,6 +49,16 @@ namespace UnityEngine
 
         public static bool QuitRequested => FrameLoop.QuitRequested;
 
+        /// <summary>The app going to the background (true) or coming back (false): OnApplicationPause and OnApplicationFocus, then one frame.</summary>
+        public static void Pause(bool paused)
+        {
+            FrameLoop.Pause(paused);
+            FrameLoop.Step();
+        }
+
+        /// <summary>The path of the last full-screen movie the game played (Handheld), null when none.</summary>
+        public static string LastMovie => Handheld.LastMoviePath;
+
         /// <summary>What the game's messages, coroutines and handlers threw since Start (each was logged and the frame went on).</summary>
         public static IReadOnlyList<Exception> Errors => FrameLoop.Errors;
 
@@ -80,9 +90,11 @@ namespace UnityEngine
         /// (enter, down, up, click, exit), as Unity's event system routes them; the click presses a Button, flips a Toggle or
         /// opens an InputField. Then one frame runs. Throws when nothing there takes the tap or the control is not interactable.
         /// </summary>
-        public static void Click(string nameOrPath)
+        public static void Click(string nameOrPath) => Click(FindOrThrow(nameOrPath));
+
+        /// <summary>A tap on this object, as <see cref="Click(string)"/>; for one of several objects with the same path.</summary>
+        public static void Click(GameObject target)
         {
-            var target = FindOrThrow(nameOrPath);
             for (var t = target.transform; t != null; t = t.parent)
             {
                 var go = t.gameObject;

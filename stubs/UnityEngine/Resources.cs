@@ -52,11 +52,16 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync(string path) =>
             AsyncOperation.NextFrame(new ResourceRequest { assetField = Load(path) });
 
-        // The assets of the files in the folder at path, or of the file at path; a missing sheet holds no sprites.
+        // The assets of the files in the folder at path, or of the file at path. Sprites: a missing texture is a blank one imported
+        // as a single sprite (named after the file); a sprite sheet's data file "<path>.sheet" names its sprites, one a line.
         public static T[] LoadAll<T>(string path) where T : Object
         {
             var dir = Path.Combine(Root, path);
             var file = FindFile(path);
+            if (file != null && file.EndsWith(".sheet") && typeof(T) == typeof(Sprite))
+                return File.ReadAllLines(file).Where(n => n.Trim() != "").Select(n => (T)Placeholders.Asset(typeof(Sprite), n.Trim())).ToArray();
+            if (file == null && !Directory.Exists(dir) && typeof(T) == typeof(Sprite))
+                return new[] { (T)Placeholders.Asset(typeof(Sprite), Path.GetFileName(path)) };
             var files = Directory.Exists(dir) ? Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal).ToArray()
                 : file != null ? new[] { file } : new string[0];
             return files.Select(f => FromFile(f, typeof(T), Path.GetFileNameWithoutExtension(f))).OfType<T>().ToArray();
@@ -95,7 +100,7 @@ namespace UnityEngine
             var ext = Path.GetExtension(file).ToLowerInvariant();
             if (ext == ".wav" && (type == typeof(AudioClip) || type == typeof(Object))) return WWW.ClipFromWav(name, data, false);
             if (ext == ".prefab" && (type == typeof(GameObject) || type == typeof(Object))) return Placeholders.PrefabFromFile(name, data);
-            if (ext == ".prefab" || ext == ".ttf" || ext == ".otf" || ext == ".mat") return Placeholders.Asset(type == typeof(Object) ? Placeholders.TypeOfPath(file) : type, name);
+            if (ext == ".prefab" || ext == ".ttf" || ext == ".otf" || ext == ".mat" || ext == ".sheet") return Placeholders.Asset(type == typeof(Object) ? Placeholders.TypeOfPath(file) : type, name);
             return type == typeof(TextAsset) || type == typeof(Object) ? new TextAsset(name, data) : Placeholders.Asset(type, name);
         }
     }

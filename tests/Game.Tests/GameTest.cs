@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts.Engine.Game.Entities;
+using Assets.Scripts.Game.States.DistrictMap;
 using GameServer;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
@@ -75,10 +80,31 @@ namespace Game.Tests
             RunUntil(() => GameManager.CurrentGameState != null && GameManager.User != null, "the first state after the restart");
         }
 
-        /// <summary>Runs frames until the condition holds, failing the test after the game-time limit.</summary>
+        /// <summary>
+        /// Runs frames until the condition holds, failing the test after the game-time limit. District
+        /// scenes are blank placeholders, so each World that appears gets the two navigation nodes its
+        /// scene would hold (a spawn point and a street node), which the citizens need to walk.
+        /// </summary>
         protected void RunUntil(Func<bool> condition, string what, float seconds = 60f)
         {
-            Assert.True(Player.RunUntil(condition, seconds), "timed out waiting for " + what + "\n" + Player.Screen());
+            Assert.True(Player.RunUntil(() =>
+            {
+                foreach (var world in UnityEngine.Object.FindObjectsOfType<World>().Where(w => w.GetComponentsInChildren<NavigationNode>().Length == 0))
+                {
+                    NavigationNode spawn = AddNode(world, NodeType.SpawnPoint);
+                    spawn.AddNeighbor(AddNode(world, NodeType.Regular));
+                }
+                return condition();
+            }, seconds), "timed out waiting for " + what + "\n" + Player.Screen());
+        }
+
+        private static NavigationNode AddNode(World world, NodeType type)
+        {
+            var node = new GameObject(type.ToString()).AddComponent<NavigationNode>();
+            node.transform.SetParent(world.transform);
+            typeof(NavigationNode).GetField("nodeType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(node, type);
+            typeof(NavigationNode).GetField("neighbors", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(node, new List<NavigationNode>());
+            return node;
         }
 
         public void Dispose()

@@ -42,6 +42,8 @@ namespace Assets.Scripts.Game.Quiz
 			this.Definition = quizDefinition;
 
 			Reset();
+			// A quiz completed on an earlier play stays complete: it pays the repeat reward.
+			IsComplete = gameManager.Profile.QuizData.Get(ID).Completed;
 		}
 		#endregion
 

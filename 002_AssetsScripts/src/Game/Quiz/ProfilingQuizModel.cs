@@ -56,7 +56,7 @@ namespace Assets.Scripts.Game.Quiz
 			base.Persist(quizInfo);
 			
 			// Traits are only written for completed quizzes, when every question has an answer.
-			if (!quizInfo.Completed)
+			if (!quizInfo.Completed || System.Array.IndexOf(SelectedAnswers, -1) >= 0)
 				return;
 
 			int traitIndex = GetMostSelectedIndex();

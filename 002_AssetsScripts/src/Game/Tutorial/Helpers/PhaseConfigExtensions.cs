@@ -11,7 +11,7 @@ namespace Assets.Scripts.Game.Tutorial.Helpers
     /// </summary>
     internal static class PhaseConfigExtensions
     {
-        public static void OverrideButton(this PhaseControllerArgs config, ComponentGrabber<Button> buttonGrabber, Action overrideAction, bool removeDefaultBehaviour = true)
+        public static void OverrideButton(this PhaseControllerArgs config, ComponentGrabber<Button> buttonGrabber, Action overrideAction, bool removeDefaultBehaviour = false)
         {
             // The button completes the phase; overrideAction is never used.
             config.AddChild<ButtonFunctionOverrider>(

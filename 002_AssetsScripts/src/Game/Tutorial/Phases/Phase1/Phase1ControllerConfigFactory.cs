@@ -55,8 +55,8 @@ namespace Assets.Scripts.Game.Tutorial.Phases.Phase1
             step2.AddChild<DimmerCanvasController>();
             step2.AddChild<ComponentFocusController>(bpmButtonGrabber);
             step2.AddChild<PointyArrowCanvasController>(new PointyArrowArgs(bpmButtonGrabber, 0.08f));
-            // Clicking the focused button ends this step rather than, or along with, its usual
-            // action; the next step opens the story itself.
+            // Clicking the focused button ends this step along with its usual action, which opens
+            // the story selector; the next step opens the first story from it.
             step2.OverrideButton(bpmButtonGrabber, step2.CompletePhase);
             
             // Step 3

@@ -36,7 +36,11 @@ namespace Assets.Scripts.Game.UI.Controller.Video
 		private void ApplicationPauseListener (bool pause)
 		{
 			if (!pause)
+			{
+				// Once only: a later pause of the app is no movie ending.
+				Manager.RemoveApplicationPauseListener (this);
 				OnVideoCompleted();
+			}
 		}
 
 		public override void Play ()

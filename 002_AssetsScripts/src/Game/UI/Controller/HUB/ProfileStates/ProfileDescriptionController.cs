@@ -85,7 +85,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.ProfileStates
 
 		private AnimationSequence fadeInSequence;
 
-		public ProfileDescriptionController(GameManager gameManager, AbstractController parent) : base(gameManager, parent, false)
+		public ProfileDescriptionController(GameManager gameManager, AbstractController parent) : base(gameManager, parent, true)
 		{
 			notificationData = gameManager.Profile.NotificationData;
 		}

@@ -1,0 +1,258 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using Microsoft.Extensions.DependencyInjection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The MyStory hub (J23–J29): feed, prayers, donations, profiles, follows, find users, profile picture.</summary>
+    public class HubTests : GameTest
+    {
+        private readonly ServerState server;
+
+        public HubTests(ServerFixture fixture)
+        {
+            server = fixture.Server.Services.GetRequiredService<ServerState>();
+            // The post template is cached in a static for the app's lifetime; each test is a new world in the same process.
+            typeof(Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts.Prayer).GetField("prefabPrayer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        private string State => GameManager.CurrentGameState?.GetType().Name;
+        private int Count(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == name && t.gameObject.activeInHierarchy);
+
+        /// <summary>Another member with one public post, as the server would hold them.</summary>
+        private UserRecord SeedMember(string name)
+        {
+            var member = new UserRecord { Id = server.NextId(), Username = name, DisplayName = name, StickerId = 1, Gender = "f" };
+            server.Users.Add(member);
+            server.Files["/images/" + name + ".png"] = ServerState.Blank(".png");
+            server.Posts.Add(new PostRecord { Id = server.NextId(), UserId = member.Id, ImageUrl = "/images/" + name + ".png", CreatedAt = DateTime.Now });
+            return member;
+        }
+
+        /// <summary>From the start past the tutorial (the daily question skipped) to the map, then the HUD's MyStory button: the new-post screen.</summary>
+        private void OpenHub(Action<int> beforeRestart = null)
+        {
+            CreatePlayer();
+            beforeRestart?.Invoke(GameManager.User.ID);
+            GameManager.Profile.TutorialData.Skip();
+            GameManager.Save();
+            Restart();
+            RunUntil(() => State == "DailyQuestionState" || State == "ValtevoMapState", "the daily question or the map");
+            if (State == "DailyQuestionState")
+            {
+                RunUntil(() => Player.Find("SkipButton") != null, "the daily question");
+                Player.Click("SkipButton");
+                Player.Run(1);
+                Player.Click("ClaimButton");
+            }
+            RunUntil(() => State == "ValtevoMapState" && Player.Find("myStoryButton") != null, "the map");
+            Player.Run(1);
+            Player.Click("myStoryButton");
+            RunUntil(() => State == "MyStoryHUBState" && Player.Find("PublicButton") != null && Player.Find("LoadingCanvas(Clone)") == null, "the hub");
+        }
+
+        /// <summary>The News tab, then the first post of the feed opened in the post view.</summary>
+        private void OpenFeedPost()
+        {
+            Player.Click("News");
+            RunUntil(() => Player.Find("LeftPosts/PrefabPrayer(Clone)") != null, "the feed's posts");
+            Player.Click("LeftPosts/PrefabPrayer(Clone)/PrayerImageButton");
+            RunUntil(() => Player.Find("DonateFirebugsButton") != null, "the post view");
+        }
+
+        /// <summary>Picks the first sticker in the creation tool and posts it from the preview.</summary>
+        private void StickerAndPost(string description = null)
+        {
+            RunUntil(() => Player.Find("SelectionItem(Clone)") != null, "the stickers");
+            Player.Click("SelectionItem(Clone)");
+            Player.Click("PrayerCreationToolCanvas/PostButton");
+            RunUntil(() => Player.Find("PrayerPreviewCanvas(Clone)/PostButton") != null, "the preview");
+            if (description != null)
+                Player.Type("DescriptionBox", description);
+            Player.Click("PrayerPreviewCanvas(Clone)/PostButton");
+        }
+
+        [Fact]
+        public void FeedShowsPostsPromptsAndNewsAndOpensAPost()
+        {
+            SeedMember("ann");
+            OpenHub();
+            OpenFeedPost();
+
+            Assert.Equal(2, Count("StoryResponseBox(Clone)"));
+            Assert.Contains("\"New stories this week!\"", Player.Screen());
+            Assert.True(Player.Find("DonateFirebugsButton").GetComponent<Button>().interactable);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void PublicPrayerIsStoredAndPostedThenTheProfileOpens()
+        {
+            OpenHub();
+            Player.Click("PublicButton");
+            StickerAndPost();
+
+            int id = GameManager.User.ID;
+            RunUntil(() => server.Posts.Any(p => p.UserId == id), "the post on the server");
+            var post = server.Posts.Single(p => p.UserId == id);
+            Assert.Equal("Public", post.Visibility);
+            Assert.Contains("StickerLayer", post.StickerJsonData.ToJsonString());
+            Assert.NotNull(post.ImageUrl);
+            Assert.True(File.Exists(Path.Combine(DataPath, id.ToString(), "HUB/Creations/Images/CreationImage_0.png")));
+            Assert.Single(GameManager.Profile.HUBCreations.Creations);
+            RunUntil(() => Player.Find("MyStoryProfileCanvas/Feed/Content/PostsHolder/LeftPosts/PrefabPrayer(Clone)") != null, "the own profile with the creation");
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void RespondingToAPromptPostsAPrivatePrayerAndHidesThatPrompt()
+        {
+            OpenHub();
+            Player.Click("News");
+            RunUntil(() => Count("StoryResponseBox(Clone)") == 2, "the prompt cards");
+            Player.Click("StoryResponseBox(Clone)/ResponseButton");
+            RunUntil(() => Player.Find("PaintButton") != null, "the private creation tool");
+            Player.Click("StickersButton");
+            StickerAndPost("thanks");
+
+            int id = GameManager.User.ID;
+            RunUntil(() => server.Posts.Any(p => p.UserId == id), "the post on the server");
+            var post = server.Posts.Single(p => p.UserId == id);
+            Assert.Equal("Private", post.Visibility);
+            Assert.Equal("thanks", post.Text);
+            Assert.Null(post.StickerJsonData);
+            Assert.Single(GameManager.Profile.HubPromptsData.QuestionIDsRespondedTo);
+
+            RunUntil(() => Player.Find("News") != null && Player.Find("MyStoryProfileCanvas") != null, "the profile");
+            Player.Click("News");
+            RunUntil(() => Count("TextPost(Clone)") == 2, "the feed again");
+            Assert.Equal(1, Count("StoryResponseBox(Clone)"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void DonatingToAPublicPostSpendsTenFirebugsOnce()
+        {
+            var ann = SeedMember("ann");
+            OpenHub();
+            int before = GameManager.User.Wallet.Currency;
+            OpenFeedPost();
+            Player.Click("DonateFirebugsButton");
+
+            Assert.Equal(before - 10, GameManager.User.Wallet.Currency);
+            Assert.False(Player.Find("DonateFirebugsButton").GetComponent<Button>().interactable);
+            RunUntil(() => server.Transactions.Any(t => t.PostId != null), "the donation on the server");
+            var donation = server.Transactions.Single(t => t.PostId != null);
+            Assert.Equal(ann.Id.ToString(), donation.Receiver);
+            Assert.Equal(GameManager.User.ID.ToString(), donation.Sender);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void DonationIsRefusedUnderTenFirebugs()
+        {
+            SeedMember("ann");
+            OpenHub();
+            GameManager.User.Wallet.RemoveCurrency(GameManager.User.Wallet.Currency - 9);
+            OpenFeedPost();
+            Player.Click("DonateFirebugsButton");
+            Player.Run(2);
+
+            Assert.Equal(9, GameManager.User.Wallet.Currency);
+            Assert.DoesNotContain(server.Transactions, t => t.PostId != null && t.Sender == GameManager.User.ID.ToString());
+        }
+
+        [Fact]
+        public void MemberProfileShowsTheirCreationsAndFollowers()
+        {
+            var ann = SeedMember("ann");
+            var ben = SeedMember("ben");
+            server.Follows.Add((ben.Id, ann.Id));
+            OpenHub();
+            OpenFeedPost();
+            Player.Click("SelectProfileButton");
+
+            RunUntil(() => Player.Find("MyStoryProfileCanvas/Feed/Content/PostsHolder/LeftPosts/PrefabPrayer(Clone)") != null, "ann's creations");
+            Assert.Equal("Follow", Player.Find("FollowOrEditButton/Text").GetComponent<Text>().text);
+            Player.Click("InfoPanel/Followers");
+            RunUntil(() => Count("ProfileDesc(Clone)") == 2, "ann's follower card " + Count("ProfileDesc(Clone)"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void OwnProfileFollowersClearNewFollowerNotifications()
+        {
+            var ben = SeedMember("ben");
+            OpenHub(id => server.Follows.Add((ben.Id, id)));
+            var notifications = GameManager.Profile.NotificationData;
+            Assert.NotEmpty(notifications.GetNotificationsOfType(Assets.Scripts.Game.Profile.NotificationType.NewFollower));
+            Player.Click("Profile");
+            RunUntil(() => Player.Find("InfoPanel/Followers") != null, "the own profile");
+            Player.Click("InfoPanel/Followers");
+
+            RunUntil(() => notifications.GetNotificationsOfType(Assets.Scripts.Game.Profile.NotificationType.NewFollower).Count == 0, "the notification cleared");
+            Assert.Single(GameManager.User.ContactList.Followers);
+        }
+
+        [Fact]
+        public void FollowThenTwoTapsUnfollow()
+        {
+            var ann = SeedMember("ann");
+            OpenHub();
+            OpenFeedPost();
+            Player.Click("SelectProfileButton");
+            RunUntil(() => Player.Find("FollowOrEditButton") != null, "ann's profile");
+            int me = GameManager.User.ID;
+
+            Player.Click("FollowOrEditButton");
+            RunUntil(() => server.Follows.Contains((me, ann.Id)), "the follow on the server");
+            RunUntil(() => GameManager.User.ContactList.Following.ContainsKey(ann.Id), "the contact list");
+            Player.Click("FollowOrEditButton");
+            Player.Run(1);
+            Assert.Contains((me, ann.Id), server.Follows);
+            Player.Click("FollowOrEditButton");
+            RunUntil(() => !server.Follows.Contains((me, ann.Id)), "the unfollow on the server");
+            RunUntil(() => GameManager.User.ContactList.Following.Count == 0, "the contact removed");
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void FindUsersShowsThreeTitledGrids()
+        {
+            SeedMember("ann");
+            OpenHub();
+            Player.Click("FindUsers");
+
+            RunUntil(() => Count("TitleBar(Clone)") == 3, "the three sections");
+            var screen = Player.Screen();
+            Assert.Contains("\"Popular\"", screen);
+            Assert.Contains("\"Active\"", screen);
+            Assert.True(Count("ProfileDesc(Clone)") >= 3);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ChosenProfilePictureIsSavedWithTheUser()
+        {
+            OpenHub();
+            Player.Click("Profile");
+            RunUntil(() => Player.Find("ProfilePic") != null, "the own profile");
+            Player.Click("ProfilePic");
+            RunUntil(() => Player.Find("ProfilePicSelectionCanvas(Clone)") != null, "the picture choice");
+            Player.Click("pictureGrid/profileSquarePrefab(Clone)/selectButton");
+            Player.Click("ProfilePicSelectionCanvas(Clone)/selectButton");
+
+            // Player.Find takes the newest button: the last sticker's.
+            Assert.Equal(GameManager.ProfileStickers.stickers.Count - 1, GameManager.User.ProfilePictureID);
+            GameManager.Save();
+            Assert.Contains(GameManager.User.ProfilePictureID.ToString(), File.ReadAllText(Path.Combine(DataPath, GameManager.User.ID + ".json")));
+            Assert.Empty(Player.Errors);
+        }
+    }
+}

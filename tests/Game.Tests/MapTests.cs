@@ -1,0 +1,168 @@
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Engine.Game.Entities;
+using Assets.Scripts.Game.Profile;
+using Assets.Scripts.Game.States.DistrictMap;
+using Assets.Scripts.Game.States.ValtevoMap;
+using GameServer;
+using Microsoft.Extensions.DependencyInjection;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+    public class MapTests : GameTest
+    {
+        private readonly ServerState server;
+        private readonly ITestOutputHelper output;
+
+        public MapTests(ServerFixture fixture, ITestOutputHelper output)
+        {
+            server = fixture.Server.Services.GetRequiredService<ServerState>();
+            this.output = output;
+        }
+
+        private CubeProfile Profile => GameManager.Profile;
+
+        /// <summary>A player past the tutorial who answered today's question: the game opens on the map.</summary>
+        private void StartOnMap(System.Action<Assets.Scripts.Engine.User.User> setup = null)
+        {
+            CreatePlayer();
+            setup?.Invoke(GameManager.User);
+            GameManager.Profile.TutorialData.Skip();
+            GameManager.Profile.DailyQuestionData.AddAnsweredQuestion("daily_question_1");
+            GameManager.Save();
+            Restart();
+            GameManager.LoadingScreenFadeComplete += () => fades++;
+            RunUntil(() => fades > 0 && GameManager.CurrentGameState is ValtevoMapState, "the map");
+        }
+
+        private int fades;
+
+        /// <summary>Taps the button and waits until the state is entered and the loading screen has faded, as a player must.</summary>
+        private void Go(string button, string state)
+        {
+            int n = fades;
+            Player.Click(button);
+            RunUntil(() => fades > n && GameManager.CurrentGameState?.GetType().Name == state, state);
+        }
+
+        /// <summary>A navigation node of the district scene (scene data the test has to put in).</summary>
+        private static NavigationNode Node(Transform world, NodeType type, float x)
+        {
+            var node = new GameObject(type + "Node").AddComponent<NavigationNode>();
+            node.transform.SetParent(world);
+            node.transform.position = new Vector3(x, 0, 0);
+            typeof(NavigationNode).GetField("nodeType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(node, type);
+            return node;
+        }
+
+        /// <summary>
+        /// Taps a district on the map. The district scene is a blank placeholder, so once it is loaded the test puts
+        /// in what the scene would hold (no other way): quest points named after the district's NPCs, and two
+        /// generous citizens.
+        /// </summary>
+        private void EnterDistrict(string button, params string[] npcs)
+        {
+            int n = fades;
+            Player.Click(button);
+            RunUntil(() => Object.FindObjectsOfType<World>().Any(), "the district scene");
+            var world = Object.FindObjectsOfType<World>().Single();
+            var holder = world.gameObject.AddComponent<QuestPointsHolder>();
+            var points = holder.AllQuestPoints;
+            for (int i = 0; i < points.Length; i++)
+                points[i].NPCName = npcs[i % npcs.Length];
+            Node(world.transform, NodeType.SpawnPoint, 0).AddNeighbor(Node(world.transform, NodeType.Regular, 10));
+            var citizens = new GameObject("GenerousCitizens");
+            for (int i = 0; i < 2; i++)
+            {
+                var citizen = new GameObject("Citizen" + i).AddComponent<GenerousCitizen>();
+                citizen.transform.SetParent(citizens.transform);
+                citizen.ButtonHolder = new GameObject("ButtonHolder");
+                citizen.ButtonHolder.transform.SetParent(citizen.transform);
+                citizen.Button = citizen.ButtonHolder.AddComponent<UnityEngine.UI.Button>();
+            }
+            RunUntil(() => fades > n && GameManager.CurrentGameState is DistrictMapState, "the district");
+        }
+
+        /// <summary>J07: the map and its HUD show rank and badges; a district, its map button and the profile button lead to their states.</summary>
+        [Fact]
+        public void MapAndHudLeadToDistrictsAndProfile()
+        {
+            StartOnMap();
+            Assert.Equal("1", Player.Find("rankIndicator").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Null(Player.Find("mapButton"));
+            Assert.NotNull(Player.Find("theSpireButton/Notification"));
+            Assert.Null(Player.Find("theGuild/Unlocked"));
+            EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper");
+            Go("mapButton", "ValtevoMapState");
+            try { Go("myStoryButton", "MyStoryHUBState"); } finally { foreach (var e in Player.Errors) output.WriteLine(e.ToString()); }
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>J08: the unlock flies the firebugs, spends the cost on the server, unlocks the district and generates its quests.</summary>
+        [Fact]
+        public void UnlockingDistrictSpendsFirebugsAndGeneratesQuests()
+        {
+            StartOnMap();
+            var guild = Profile.DistrictData.Districts["TheGuild"];
+            Player.Click("theGuild/Locked/UnlockButton");
+            RunUntil(() => guild.IsUnlocked && Player.Find("theGuild/Unlocked") != null, "the unlocked Guild");
+            Assert.Equal(900, GameManager.User.Wallet.Currency);
+            Assert.Contains(server.Transactions, t => t.Receiver == "DistrictUnlock" && t.Amount == 100);
+            Assert.True(guild.QuestCount > 0);
+            Player.Run(1); // the flip animation ends
+            EnterDistrict("theGuild/Unlocked", "GuildMaster", "Kal");
+            Assert.Empty(Player.Errors);
+            Restart();
+            RunUntil(() => GameManager.CurrentGameState is ValtevoMapState, "the map");
+            Assert.True(Profile.DistrictData.Districts["TheGuild"].IsUnlocked);
+            Assert.Equal(900, GameManager.User.Wallet.Currency);
+        }
+
+        /// <summary>J09: the district world runs its camera and citizens, one of them standing for the followed user, and speech bubbles.</summary>
+        [Fact]
+        public void ExploringDistrictShowsCitizensAndFollowedUsers()
+        {
+            StartOnMap(user => user.ContactList.AddFollowing(new Assets.Scripts.Engine.Contact.Contact(42, "Friend")));
+            EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper");
+            RunUntil(() => Object.FindObjectsOfType<MonoBehaviour>().Any(c => c.name.EndsWith("Friend: Friend")), "the followed user's citizen", 300);
+            Assert.Equal("Friend", Player.Find("NameTag(Clone)").GetComponentInChildren<UnityEngine.UI.Text>().text);
+            // The Spire was never lit, so the district is dark and citizens say the dark phrase.
+            RunUntil(() => Player.Find("SpeechBubble(Clone)") != null, "a speech bubble", 120);
+            Assert.Equal("It is getting dark...", Player.Find("SpeechBubble(Clone)").GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>J10: a ready generous citizen pays its firebugs, then its slot cools down for the configured minutes.</summary>
+        [Fact]
+        public void GenerousCitizenPaysAndCoolsDown()
+        {
+            StartOnMap();
+            EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper");
+            Assert.Equal(2, Object.FindObjectsOfType<GenerousCitizen>().Count(c => c.ButtonHolder.activeSelf));
+            Player.Click("Citizen0/ButtonHolder");
+            RunUntil(() => GameManager.User.Wallet.Currency == 1005, "the citizen's firebugs");
+            var slots = Profile.DistrictData.Districts["TheMuseum"].GenerousCitizens;
+            Assert.Single(slots, t => t > System.DateTime.Now.AddMinutes(-1));
+            Go("mapButton", "ValtevoMapState");
+            EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper");
+            Assert.Equal(1, Object.FindObjectsOfType<GenerousCitizen>().Count(c => c.ButtonHolder.activeSelf));
+            Assert.Equal(1005, GameManager.User.Wallet.Currency);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void Explore()
+        {
+            var log = new StringWriter(); System.Console.SetError(log);
+            StartOnMap();
+            try { EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper"); } catch (System.Exception ex) { output.WriteLine(ex.Message); }
+            Player.Run(3);
+            output.WriteLine(log.ToString());
+            output.WriteLine(Player.Screen());
+            foreach (var e in Player.Errors) output.WriteLine(e.ToString());
+        }
+    }
+}

@@ -1,0 +1,233 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts.Engine.Commerce;
+using Assets.Scripts.Engine.Game.Entities;
+using Assets.Scripts.Game.Profile;
+using Assets.Scripts.Game.Profile.Tasks;
+using Assets.Scripts.Game.States.DistrictMap;
+using Assets.Scripts.Game.States.PlayModule;
+using GameServer;
+using Microsoft.Extensions.DependencyInjection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The Spire district: its content menu, the BPM selector, the Spire sequence after a BPM, the timeline and story prompts (J12, J13, J17, J20, J21).</summary>
+    public class SpireTests : GameTest
+    {
+        private const string Fishermen = "jesus_and_the_fishermen_bpm";
+        private static readonly Type Spawner = typeof(World).Assembly.GetType("Assets.Scripts.Game.States.DistrictMap.SpireAnimation.FirebugSwirlSpawner");
+        private readonly ServerState server;
+
+        public SpireTests(ServerFixture fixture)
+        {
+            server = fixture.Server.Services.GetRequiredService<ServerState>();
+        }
+
+        /// <summary>The state, once it is active and the loading screen has gone (until then the loading screen takes the taps).</summary>
+        private string State => Player.Find("LoadingCanvas(Clone)") == null && GameManager.CurrentGameState != null && GameManager.CurrentGameState.IsActive
+            ? GameManager.CurrentGameState.GetType().Name : null;
+
+        /// <summary>J12: the content menu's four buttons; BPM opens the selector over the district and Close brings the menu back; Timeline opens the Spire state.</summary>
+        [Fact]
+        public void SpireMenuOpensBpmSelectorAndTimeline()
+        {
+            ToSpire();
+            Assert.NotNull(Player.Find("Toolbar/QuizzesButton"));
+            Assert.NotNull(Player.Find("Toolbar/VideosButton"));
+            Player.Click("BPMButton");
+            RunInWorldUntil(() => Player.Find("HorizontalContentSelectorCanvas(Clone)/TitleText") != null, "the BPM selector");
+            Assert.Equal("Bible Quests", Player.Find("HorizontalContentSelectorCanvas(Clone)/TitleText").GetComponent<Text>().text);
+            Assert.Null(Player.Find("TimelineButton"));
+            Player.Click("HorizontalContentSelectorCanvas(Clone)/CloseButton");
+            RunInWorldUntil(() => Player.Find("TimelineButton") != null, "the content menu again");
+            Player.Click("TimelineButton");
+            RunInWorldUntil(() => State == "SpireState", "the timeline");
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>J13: the owned BPM is available and marked new, the unowned one locked; Play starts a playthrough in the play-module state.</summary>
+        [Fact]
+        public void ChoosingOwnedBpmStartsPlayModule()
+        {
+            ToSpire();
+            Player.Click("BPMButton");
+            RunInWorldUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
+            Assert.False(Player.Find("noah_and_the_ark_bpm").GetComponent<Button>().interactable);
+            Assert.Equal("Quest 1", Player.Find(Fishermen + "/title").GetComponent<Text>().text);
+            Assert.NotNull(GameManager.Profile.NotificationData.Get(NotificationType.Bpm, Fishermen));
+            Player.Click(Fishermen);
+            RunInWorldUntil(() => Player.Find("PlayButton") != null, "the BPM launcher");
+            Assert.Equal("Jesus and the Fishermen", Player.Find("BiblePlayModuleLauncher(Clone)/TitleText").GetComponent<Text>().text);
+            Player.Click("PlayButton");
+            RunUntil(() => State == "PlayModuleState", "the play module");
+            Assert.Equal(1, GameManager.Profile.BPMData.Get(Fishermen).PlayedCount);
+            Assert.Null(GameManager.Profile.NotificationData.Get(NotificationType.Bpm, Fishermen));
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>J17: after a completed BPM (one star) the player lights the Spire and taps the firebugs: 1200 + 200 firebugs, the BPM's reward story with its notification, darkness lifted.</summary>
+        [Fact]
+        public void LightingTheSpirePaysFirebugsAndRewardStory()
+        {
+            ToSpire();
+            CompleteBpm();
+            int before = GameManager.User.Wallet.Currency;
+            Player.Click("nextButton");
+            RunInWorldUntil(() => Player.Find("FirebugCollectionTutorialCanvas(Clone)") != null, "the firebugs in orbit");
+            Player.Click("FirebugCollectionTutorialCanvas(Clone)");
+            CollectFirebugs();
+            RunInWorldUntil(() => Player.Find("TimelineButton") != null, "the end of the Spire sequence");
+            Assert.Equal(before + 1400, GameManager.User.Wallet.Currency);
+            Assert.NotNull(GameManager.User.Inventory.GetItemByID("fishermen_story"));
+            Assert.NotNull(GameManager.Profile.NotificationData.Get(NotificationType.BibleStory, "fishermen_story"));
+            Assert.True(GameManager.Profile.TutorialData.FireBugCollectionTutorialComplete);
+            Assert.Equal(0f, GameManager.Profile.SpireLightData.SpireDarkness, 3);
+            RunUntil(() => server.Transactions.Any(t => t.Amount == 1400 && t.Receiver == GameManager.User.ID.ToString()), "the firebug transaction");
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void Explore()
+        {
+            ToSpire();
+            Own("fishermen_story", "fishermen_prompt");
+            Player.Click("TimelineButton");
+            RunInWorldUntil(() => State == "SpireState", "the timeline");
+            Dump("timeline");
+            Player.Click("TimelineTutorialCanvas(Clone)/CanvasButton");
+            Player.Click("timelineEventObjectPrefab(Clone)/button");
+            Player.Run(2);
+            Dump("story");
+            Player.Click("audioButton");
+            Player.Run(2);
+            File.AppendAllText("/tmp/spire-dump.txt", string.Join("\n", UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).Select(a => a.name + " " + a.clip?.name + " " + a.clip?.length)) + "\n");
+            Player.Click("TimelinePrompt(Clone)/Button");
+            Player.Run(2);
+            Dump("prompt");
+            Player.Click("RespondButton");
+            RunUntil(() => State != null && State != "SpireState", "next");
+            Player.Run(2);
+            Dump("respond");
+        }
+
+        private void Dump(string label)
+        {
+            File.AppendAllText("/tmp/spire-dump.txt", "=== " + label + " " + State + "\n" + Player.Screen() + "\n"
+                + string.Join("\n", Player.Errors.Select(e => string.Join("\n", e.ToString().Split('\n').Take(8)))) + "\n");
+        }
+
+        // ---- helpers ----
+
+        /// <summary>Gives the player content as a quest or BPM reward does (J11, J17): bought at price 0, each with its notification.</summary>
+        private void Own(params string[] ids)
+        {
+            var products = ids.Select(GameManager.CommerceManager.GetProductByID).ToList();
+            var buy = (Assets.Scripts.Engine.Task.ITask)Activator.CreateInstance(typeof(Product).Assembly.GetType("Assets.Scripts.Engine.Commerce.Task.BuyProductsTask"), products);
+            buy.Execute();
+            products.ForEach(p => new AddNotificationTask(new Notification(p)).Execute());
+        }
+
+        /// <summary>From the start to the Spire district's content menu: a returning player passes the daily question and taps the Spire on the map.</summary>
+        private void ToSpire()
+        {
+            StartPastTutorial();
+            RunUntil(() => State != null, "the first screen");
+            if (State == "DailyQuestionState")
+            {
+                RunUntil(() => Player.Find("SkipButton") != null, "the daily question");
+                Player.Click("SkipButton");
+                Player.Run(1);
+                Player.Click("ClaimButton");
+            }
+            RunUntil(() => Player.Find("theSpireButton") != null && State == "ValtevoMapState", "the map");
+            Player.Click("theSpireButton");
+            RunInWorldUntil(() => Player.Find("TimelineButton") != null && State == "SpireDistrictMapState", "the Spire district");
+        }
+
+        /// <summary>
+        /// J13 then J14/J16: plays the fishermen BPM to its end and continues to the Spire sequence's summary. The level scene is a
+        /// blank placeholder, so the test ends the mission as the level's end area would (its BPMManager is missing, hence the catch).
+        /// </summary>
+        private void CompleteBpm()
+        {
+            Player.Click("BPMButton");
+            RunInWorldUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
+            Player.Click(Fishermen);
+            RunInWorldUntil(() => Player.Find("PlayButton") != null, "the BPM launcher");
+            Player.Click("PlayButton");
+            RunUntil(() => State == "PlayModuleState", "the play module");
+            try { PlayModuleAccessor.Get.MissionOver(); } catch (NullReferenceException) { }
+            RunUntil(() => Player.Find("ContinueButton") != null, "the BPM complete screen");
+            Player.Click("ContinueButton");
+            RunInWorldUntil(() => Player.Find("NpcInteractionCanvas(Clone)/nextButton") != null && State == "SpireDistrictMapState", "the Spire summary");
+            var end = Time.time + 5;
+            RunInWorldUntil(() => Time.time > end, "the camera sweep");
+        }
+
+        /// <summary>Taps each firebug orbiting the Spire where the camera shows it.</summary>
+        private void CollectFirebugs()
+        {
+            var world = UnityEngine.Object.FindObjectsOfType<World>().Single();
+            var bugs = (List<GameObject>)Spawner.GetProperty("SpawnedFirebugs").GetValue(world.GetComponent(Spawner));
+            for (var taps = 0; bugs.Count > 0 && taps < 500; taps++)
+            {
+                Player.Touch(world.MainCamera.WorldToScreenPoint(bugs[0].transform.position));
+                Player.Step();
+            }
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds. District scenes are blank placeholders (scenes are not written), so each world that
+        /// appears gets what its scene would hold and the code needs: there is no other way to give it.
+        /// </summary>
+        private void RunInWorldUntil(Func<bool> condition, string what, float seconds = 60f)
+        {
+            RunUntil(() =>
+            {
+                foreach (var world in UnityEngine.Object.FindObjectsOfType<World>())
+                    Furnish(world);
+                return condition();
+            }, what, seconds);
+        }
+
+        /// <summary>A spawn point and a street for the citizens; for the Spire sequence the camera on a rig with its target, light beams, a firebug template that can be tapped.</summary>
+        private static void Furnish(World world)
+        {
+            if (world.MainCamera == null || world.MainCamera.transform.parent != null)
+                return;
+            Node(world, NodeType.SpawnPoint).AddNeighbor(Node(world, NodeType.Regular));
+            var rig = new GameObject("CameraRig").transform;
+            rig.SetParent(world.transform);
+            new GameObject("CameraTarget").transform.SetParent(rig);
+            var camera = new GameObject("Camera").AddComponent<Camera>();
+            camera.transform.SetParent(rig);
+            camera.orthographic = true;
+            typeof(World).GetProperty("MainCamera").SetValue(world, camera);
+            world.transform.Find("CameraAnimationEnd").position = new Vector3(0, 0, -50);
+            for (var i = 0; i < 3; i++)
+                new GameObject("Beam").transform.SetParent(world.transform.Find("LightBeams"));
+            var spawner = world.GetComponent(Spawner);
+            var capsule = spawner.GetComponent<CapsuleCollider>();
+            capsule.radius = 10;
+            capsule.height = 4;
+            var template = (GameObject)Spawner.GetField("template").GetValue(spawner);
+            template.AddComponent<SphereCollider>();
+            template.layer = LayerMask.NameToLayer("Firebug");
+        }
+
+        private static NavigationNode Node(World world, NodeType type)
+        {
+            var node = new GameObject(type.ToString()).AddComponent<NavigationNode>();
+            node.transform.SetParent(world.transform);
+            typeof(NavigationNode).GetField("nodeType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(node, type);
+            typeof(NavigationNode).GetField("neighbors", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(node, new List<NavigationNode>());
+            return node;
+        }
+    }
+}
