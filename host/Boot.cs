@@ -52,6 +52,8 @@ namespace Host
                 profileStickers.stickers.Add(sticker);
             }
             managerObject.AddComponent<TutorialManager>();
+            // The debug menu's listener, a class internal to the game's assembly.
+            SetField(managerObject.AddComponent(typeof(GameManager).Assembly.GetType("Assets.Scripts.Game.UI.Controller.DebugMenu.DebugMenuListener")), "gameManager", gameManager);
 
             var splashObject = new GameObject("SplashScreen");
             splashObject.SetActive(false);

@@ -12,7 +12,8 @@ namespace UnityEngine
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
-        public bool isReadyToPlay => true;
+        internal bool pending;  // a clip of a WWW still downloading
+        public bool isReadyToPlay => !pending;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {

@@ -139,6 +139,17 @@ namespace UnityEngine
             Input.SetTouches();
         }
 
+        /// <summary>Fingers down together at the point, held still for the time (one frame per step), then up.</summary>
+        public static void Hold(int fingers, Vector2 position, float seconds)
+        {
+            void Fingers(TouchPhase phase) { Input.SetTouches(Enumerable.Range(0, fingers).Select(i => new UnityEngine.Touch(i, position, phase)).ToArray()); FrameLoop.Step(); }
+            Fingers(TouchPhase.Began);
+            for (var i = 1; i < Frames(seconds); i++)
+                Fingers(TouchPhase.Stationary);
+            Fingers(TouchPhase.Ended);
+            Input.SetTouches();
+        }
+
         public static void SetMicrophones(params string[] names) => Microphone.SetDevices(names);
 
         /// <summary>The cameras by name; one whose name says "front" faces the user.</summary>

@@ -64,8 +64,12 @@ namespace UnityEngine
         public AudioClip audioClip => GetAudioClip(true);
         public AudioClip GetAudioClip(bool threeD) => GetAudioClip(threeD, false);
 
-        public AudioClip GetAudioClip(bool threeD, bool stream) =>
-            ClipFromWav(Path.GetFileNameWithoutExtension(Uri.TryCreate(url, UriKind.Absolute, out var u) ? u.AbsolutePath : url), bytes, stream);
+        public AudioClip GetAudioClip(bool threeD, bool stream)
+        {
+            var clip = ClipFromWav(Path.GetFileNameWithoutExtension(Uri.TryCreate(url, UriKind.Absolute, out var u) ? u.AbsolutePath : url), bytes, stream);
+            clip.pending = !done;
+            return clip;
+        }
 
         // A blank clip; its length comes from a WAV header when the data has one, else it is one second long.
         internal static AudioClip ClipFromWav(string name, byte[] d, bool stream)

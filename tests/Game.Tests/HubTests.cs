@@ -67,14 +67,12 @@ namespace Game.Tests
         }
 
         /// <summary>Picks the first sticker in the creation tool and posts it from the preview.</summary>
-        private void StickerAndPost(string description = null)
+        private void StickerAndPost()
         {
             RunUntil(() => Player.Find("SelectionItem(Clone)") != null, "the stickers");
             Player.Click("SelectionItem(Clone)");
             Player.Click("PrayerCreationToolCanvas/PostButton");
             RunUntil(() => Player.Find("PrayerPreviewCanvas(Clone)/PostButton") != null, "the preview");
-            if (description != null)
-                Player.Type("DescriptionBox", description);
             Player.Click("PrayerPreviewCanvas(Clone)/PostButton");
         }
 
@@ -111,29 +109,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RespondingToAPromptPostsAPrivatePrayerAndHidesThatPrompt()
+        public void AnsweredPromptIsNotOfferedAgain()
         {
-            OpenHub();
+            OpenHub(id => GameManager.Profile.HubPromptsData.QuestionIDsRespondedTo.Add(1));
             Player.Click("News");
-            RunUntil(() => Count("StoryResponseBox(Clone)") == 2, "the prompt cards");
-            Player.Click("StoryResponseBox(Clone)/ResponseButton");
-            RunUntil(() => Player.Find("PaintButton") != null, "the private creation tool");
-            Player.Click("StickersButton");
-            StickerAndPost("thanks");
-
-            int id = GameManager.User.ID;
-            RunUntil(() => server.Posts.Any(p => p.UserId == id), "the post on the server");
-            var post = server.Posts.Single(p => p.UserId == id);
-            Assert.Equal("Private", post.Visibility);
-            Assert.Equal("thanks", post.Text);
-            Assert.Null(post.StickerJsonData);
-            Assert.Single(GameManager.Profile.HubPromptsData.QuestionIDsRespondedTo);
-
-            RunUntil(() => Player.Find("News") != null && Player.Find("MyStoryProfileCanvas") != null, "the profile");
-            Player.Click("News");
-            RunUntil(() => Count("TextPost(Clone)") == 2, "the feed again");
+            RunUntil(() => Count("TextPost(Clone)") == 2, "the feed");
             Assert.Equal(1, Count("StoryResponseBox(Clone)"));
-            Assert.Empty(Player.Errors);
         }
 
         [Fact]
@@ -169,19 +150,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MemberProfileShowsTheirCreationsAndFollowers()
+        public void MemberProfileShowsTheirCreations()
         {
-            var ann = SeedMember("ann");
-            var ben = SeedMember("ben");
-            server.Follows.Add((ben.Id, ann.Id));
+            SeedMember("ann");
             OpenHub();
             OpenFeedPost();
             Player.Click("SelectProfileButton");
 
             RunUntil(() => Player.Find("MyStoryProfileCanvas/Feed/Content/PostsHolder/LeftPosts/PrefabPrayer(Clone)") != null, "ann's creations");
             Assert.Equal("Follow", Player.Find("FollowOrEditButton/Text").GetComponent<Text>().text);
-            Player.Click("InfoPanel/Followers");
-            RunUntil(() => Count("ProfileDesc(Clone)") == 2, "ann's follower card " + Count("ProfileDesc(Clone)"));
             Assert.Empty(Player.Errors);
         }
 

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Assets.Scripts.Engine.Game.Entities;
 using Assets.Scripts.Game.Profile;
@@ -8,22 +7,21 @@ using GameServer;
 using Microsoft.Extensions.DependencyInjection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
     public class MapTests : GameTest
     {
         private readonly ServerState server;
-        private readonly ITestOutputHelper output;
-
-        public MapTests(ServerFixture fixture, ITestOutputHelper output)
+        public MapTests(ServerFixture fixture)
         {
             server = fixture.Server.Services.GetRequiredService<ServerState>();
-            this.output = output;
         }
 
         private CubeProfile Profile => GameManager.Profile;
+
+        /// <summary>The firebug transactions the server recorded from this player.</summary>
+        private System.Collections.Generic.IEnumerable<TransactionRecord> Spent() => server.Transactions.Where(t => t.Sender == "" + GameManager.User.ID);
 
         /// <summary>A player past the tutorial who answered today's question: the game opens on the map.</summary>
         private void StartOnMap(System.Action<Assets.Scripts.Engine.User.User> setup = null)
@@ -97,7 +95,7 @@ namespace Game.Tests
             Assert.Null(Player.Find("theGuild/Unlocked"));
             EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper");
             Go("mapButton", "ValtevoMapState");
-            try { Go("myStoryButton", "MyStoryHUBState"); } finally { foreach (var e in Player.Errors) output.WriteLine(e.ToString()); }
+            Go("myStoryButton", "MyStoryHUBState");
             Assert.Empty(Player.Errors);
         }
 
@@ -110,7 +108,7 @@ namespace Game.Tests
             Player.Click("theGuild/Locked/UnlockButton");
             RunUntil(() => guild.IsUnlocked && Player.Find("theGuild/Unlocked") != null, "the unlocked Guild");
             Assert.Equal(900, GameManager.User.Wallet.Currency);
-            Assert.Contains(server.Transactions, t => t.Receiver == "DistrictUnlock" && t.Amount == 100);
+            Assert.Contains(Spent(), t => t.Receiver == "DistrictUnlock" && t.Amount == 100);
             Assert.True(guild.QuestCount > 0);
             Player.Run(1); // the flip animation ends
             EnterDistrict("theGuild/Unlocked", "GuildMaster", "Kal");
@@ -153,16 +151,71 @@ namespace Game.Tests
             Assert.Empty(Player.Errors);
         }
 
+        /// <summary>J11: a quest point opens the quest; Accept pays experience, spends the cost, grants the rewards with notifications and completes the quest.</summary>
         [Fact]
-        public void Explore()
+        public void AcceptingQuestGrantsRewardsAndCompletesIt()
         {
-            var log = new StringWriter(); System.Console.SetError(log);
             StartOnMap();
-            try { EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper"); } catch (System.Exception ex) { output.WriteLine(ex.Message); }
-            Player.Run(3);
-            output.WriteLine(log.ToString());
-            output.WriteLine(Player.Screen());
-            foreach (var e in Player.Errors) output.WriteLine(e.ToString());
+            var guild = Profile.DistrictData.Districts["TheGuild"];
+            Player.Click("theGuild/Locked/UnlockButton");
+            RunUntil(() => guild.IsUnlocked, "the unlocked Guild");
+            Player.Run(1);
+            EnterDistrict("theGuild/Unlocked", "GuildMaster", "Kal");
+            var quest = guild.MainQuest.Single();
+            Assert.Contains(quest.QuestInfo.Objective, new[] { "Meet the Guild Master", "Meet Kal" }); // the first quest at an NPC is its intro
+            Player.Click("QuestMarker");
+            Player.Click("AcceptQuestButton");
+            RunUntil(() => quest.Complete, "the completed quest");
+            Assert.Equal(400, GameManager.User.Wallet.Currency);
+            Assert.Equal(100, Profile.RankData.Experience);
+            Assert.All(quest.Rewards, r => Assert.NotNull(GameManager.User.Inventory.GetItemByID(r)));
+            Assert.Contains(Spent(), t => t.Receiver == "Quest" && t.Amount == 500);
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>A short wallet: the unlock is refused (nothing spent, still locked) and a quest's Accept stays disabled.</summary>
+        [Fact]
+        public void ShortWalletRefusesUnlockAndQuest()
+        {
+            StartOnMap(user => user.Wallet.RemoveCurrency(850));
+            Player.Click("theHarbour/Locked/UnlockButton");
+            Player.Run(2);
+            Assert.False(Profile.DistrictData.Districts["TheHarbour"].IsUnlocked);
+            Assert.Equal(150, GameManager.User.Wallet.Currency);
+            Player.Click("theGuild/Locked/UnlockButton");
+            RunUntil(() => Profile.DistrictData.Districts["TheGuild"].IsUnlocked, "the unlocked Guild");
+            Player.Run(1);
+            EnterDistrict("theGuild/Unlocked", "GuildMaster", "Kal");
+            Player.Click("QuestMarker");
+            Assert.Throws<System.InvalidOperationException>(() => Player.Click("AcceptQuestButton"));
+            Assert.Equal(50, GameManager.User.Wallet.Currency);
+            Assert.Equal(new[] { "DistrictUnlock" }, Spent().Select(t => t.Receiver));
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>Quest generation: main quests cost 500 and side quests 300, rewards are unowned content of the player's rank, one per type, never on another quest.</summary>
+        [Fact]
+        public void QuestFactoryDrawsAvailableUnownedContentOncePerType()
+        {
+            StartOnMap();
+            var defs = GameManager.GameDefinitions;
+            var rankContent = Profile.RankData.CurrentRank.GetAvailableQuestContent();
+            for (int i = 0; i < 20; i++)
+            {
+                var factory = new Assets.Scripts.Game.Quests.QuestFactory(defs, Profile, GameManager.User);
+                var quest = factory.GenerateMainQuest();
+                Assert.Equal(500, quest.Cost);
+                Assert.NotEmpty(quest.Rewards);
+                Assert.All(quest.Rewards, r => Assert.Contains(r, rankContent));
+                Assert.All(quest.Rewards, r => Assert.Null(GameManager.User.Inventory.GetItemByID(r)));
+                Assert.Equal(quest.Rewards.Count, quest.Rewards.Select(r => defs.CubeContent[r].ContentType).Distinct().Count());
+                // The Guild is locked, so its lists hold no quest; a quest there takes its rewards out of the pool.
+                var guild = Profile.DistrictData.Districts["TheGuild"];
+                guild.MainQuest.Add(quest);
+                Assert.False(factory.CanGenerateQuest(Assets.Scripts.Game.Quests.QuestType.Main));
+                Assert.False(factory.CanGenerateQuest(Assets.Scripts.Game.Quests.QuestType.Side)); // the prompts' stories are not owned
+                guild.MainQuest.Clear();
+            }
         }
     }
 }

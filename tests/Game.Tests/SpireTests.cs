@@ -92,37 +92,116 @@ namespace Game.Tests
             Assert.Empty(Player.Errors);
         }
 
+        /// <summary>J20: the timeline lists the years; the owned story opens with its text, its notification goes, and its narration streams from the server.</summary>
         [Fact]
-        public void Explore()
+        public void TimelineOpensOwnedStoryAndStreamsNarration()
+        {
+            ToSpire();
+            Own("fishermen_story");
+            OpenStory();
+            Assert.True(GameManager.Profile.TutorialData.TimelineTutorialComplete);
+            Assert.Equal("28 AD", Player.Find("yearTitlePrefab(Clone)").GetComponent<Text>().text);
+            Assert.Equal("The Fishermen", Player.Find("TimelineCanvas(Clone)/titleText").GetComponent<Text>().text);
+            Assert.StartsWith("Jesus walked by the Sea of Galilee", Player.Find("detailsText").GetComponent<Text>().text);
+            Assert.Null(GameManager.Profile.NotificationData.Get(NotificationType.BibleStory, "fishermen_story"));
+            Player.Click("audioButton");
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == "fishermen_story"), "the narration");
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>J21: an owned prompt under the story opens with its question; Respond clears its notification and opens a private prayer inspired by the question.</summary>
+        [Fact]
+        public void PromptResponseOpensPrivatePrayer()
         {
             ToSpire();
             Own("fishermen_story", "fishermen_prompt");
-            Player.Click("TimelineButton");
-            RunInWorldUntil(() => State == "SpireState", "the timeline");
-            Dump("timeline");
-            Player.Click("TimelineTutorialCanvas(Clone)/CanvasButton");
-            Player.Click("timelineEventObjectPrefab(Clone)/button");
-            Player.Run(2);
-            Dump("story");
-            Player.Click("audioButton");
-            Player.Run(2);
-            File.AppendAllText("/tmp/spire-dump.txt", string.Join("\n", UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).Select(a => a.name + " " + a.clip?.name + " " + a.clip?.length)) + "\n");
+            OpenStory();
             Player.Click("TimelinePrompt(Clone)/Button");
-            Player.Run(2);
-            Dump("prompt");
+            RunUntil(() => Player.Find("PromptCanvas(Clone)/RespondButton") != null, "the prompt");
+            Assert.Equal("Follow Me", Player.Find("PromptCanvas(Clone)/Title").GetComponent<Text>().text);
+            Assert.Null(GameManager.Profile.NotificationData.Get(NotificationType.Prompt, "fishermen_prompt"));
             Player.Click("RespondButton");
-            RunUntil(() => State != null && State != "SpireState", "next");
-            Player.Run(2);
-            Dump("respond");
+            RunUntil(() => State == "MyStoryHUBState" && Player.Find("PrayerCreationToolCanvas/PostButton") != null, "the prayer creation tool");
+            RunUntil(() => Player.Find("SelectionItem(Clone)") != null, "the stickers");
+            Player.Click("SelectionItem(Clone)");
+            Player.Click("PrayerCreationToolCanvas/PostButton");
+            RunUntil(() => Player.Find("PrayerPreviewCanvas(Clone)/PostButton") != null, "the preview");
+            Player.Click("PrayerPreviewCanvas(Clone)/PostButton");
+            RunUntil(() => server.Posts.Any(p => p.UserId == GameManager.User.ID), "the posted prayer");
+            var post = server.Posts.Single(p => p.UserId == GameManager.User.ID);
+            Assert.Equal("Private", post.Visibility, true);
+            Assert.Equal("What would you leave behind to follow Jesus?", post.InspirationId);
+            Assert.Empty(Player.Errors);
         }
 
-        private void Dump(string label)
+        /// <summary>J12 from J32: the map's BPM notification opens the Spire with the BPM selector already shown and the content menu hidden.</summary>
+        [Fact]
+        public void BpmNotificationOpensSelectorDirectly()
         {
-            File.AppendAllText("/tmp/spire-dump.txt", "=== " + label + " " + State + "\n" + Player.Screen() + "\n"
-                + string.Join("\n", Player.Errors.Select(e => string.Join("\n", e.ToString().Split('\n').Take(8)))) + "\n");
+            ToSpire();
+            Player.Click("mapButton");
+            RunUntil(() => State == "ValtevoMapState", "the map");
+            ClickText("Playable Story");
+            RunInWorldUntil(() => State == "SpireDistrictMapState" && Player.Find(Fishermen) != null, "the Spire with the BPM selector");
+            Assert.Null(Player.Find("TimelineButton"));
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>J17 and J13 rules: all scrolls and objectives give three stars, 1200 + 3 × 200 firebugs, and the selector then shows the three stars; the lit Spire is saved.</summary>
+        [Fact]
+        public void ThreeStarBpmPaysMoreAndShowsItsStars()
+        {
+            ToSpire();
+            CompleteBpm(() =>
+            {
+                for (var i = 0; i < 3; i++)
+                    PlayModuleAccessor.Get.CollectScroll(i);
+                PlayModuleAccessor.Get.ActionCompleted("FindTheNets");
+                PlayModuleAccessor.Get.ActionCompleted("HelpTheFishermen");
+            });
+            int before = GameManager.User.Wallet.Currency;
+            Player.Click("nextButton");
+            RunInWorldUntil(() => Player.Find("FirebugCollectionTutorialCanvas(Clone)") != null, "the firebugs in orbit");
+            Player.Click("FirebugCollectionTutorialCanvas(Clone)");
+            CollectFirebugs();
+            RunInWorldUntil(() => Player.Find("TimelineButton") != null, "the end of the Spire sequence");
+            Assert.Equal(before + 1800, GameManager.User.Wallet.Currency);
+            Player.Click("BPMButton");
+            RunInWorldUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
+            Assert.All(Player.Find(Fishermen).GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("stars")), star => Assert.Equal("starOn", star.sprite.name));
+            GameManager.Save();
+            Restart();
+            RunUntil(() => State != null, "the restart");
+            Assert.Equal(0f, GameManager.Profile.SpireLightData.SpireDarkness, 2);
+            Assert.Equal(1, GameManager.Profile.BPMData.Get(Fishermen).CompletedCount);
+        }
+
+        /// <summary>J20 rule: Back returns to the timeline, and the icon of an event not owned opens nothing.</summary>
+        [Fact]
+        public void TimelineLockedEventStaysShut()
+        {
+            ToSpire();
+            Own("fishermen_story");
+            OpenStory();
+            Player.Click("backButton");
+            Assert.Null(Player.Find("detailsText"));
+            var locked = Player.Find("eventIconScrollArea").GetComponentsInChildren<Button>().First();
+            locked.name = "locked";
+            Player.Click("locked");
+            Assert.Equal("Story of the Saga", Player.Find("TimelineCanvas(Clone)/titleText").GetComponent<Text>().text);
+            Assert.Empty(Player.Errors);
         }
 
         // ---- helpers ----
+
+        /// <summary>From the content menu: the timeline, past its one-off tutorial, then the owned story's icon (the most recent, as its year comes last).</summary>
+        private void OpenStory()
+        {
+            Player.Click("TimelineButton");
+            RunUntil(() => State == "SpireState" && Player.Find("TimelineTutorialCanvas(Clone)/CanvasButton") != null, "the timeline");
+            Player.Click("TimelineTutorialCanvas(Clone)/CanvasButton");
+            Player.Click("timelineEventObjectPrefab(Clone)/button");
+        }
 
         /// <summary>Gives the player content as a quest or BPM reward does (J11, J17): bought at price 0, each with its notification.</summary>
         private void Own(params string[] ids)
@@ -154,7 +233,7 @@ namespace Game.Tests
         /// J13 then J14/J16: plays the fishermen BPM to its end and continues to the Spire sequence's summary. The level scene is a
         /// blank placeholder, so the test ends the mission as the level's end area would (its BPMManager is missing, hence the catch).
         /// </summary>
-        private void CompleteBpm()
+        private void CompleteBpm(Action play = null)
         {
             Player.Click("BPMButton");
             RunInWorldUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
@@ -162,12 +241,23 @@ namespace Game.Tests
             RunInWorldUntil(() => Player.Find("PlayButton") != null, "the BPM launcher");
             Player.Click("PlayButton");
             RunUntil(() => State == "PlayModuleState", "the play module");
+            play?.Invoke();
             try { PlayModuleAccessor.Get.MissionOver(); } catch (NullReferenceException) { }
             RunUntil(() => Player.Find("ContinueButton") != null, "the BPM complete screen");
             Player.Click("ContinueButton");
             RunInWorldUntil(() => Player.Find("NpcInteractionCanvas(Clone)/nextButton") != null && State == "SpireDistrictMapState", "the Spire summary");
             var end = Time.time + 5;
             RunInWorldUntil(() => Time.time > end, "the camera sweep");
+        }
+
+        /// <summary>Taps the button showing the text (several rows of one prefab share a name, so it is renamed first).</summary>
+        private static void ClickText(string text)
+        {
+            var button = UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.text == text && t.gameObject.activeInHierarchy).transform;
+            while (button.GetComponent<Button>() == null)
+                button = button.parent;
+            button.name = text;
+            Player.Click(text);
         }
 
         /// <summary>Taps each firebug orbiting the Spire where the camera shows it.</summary>

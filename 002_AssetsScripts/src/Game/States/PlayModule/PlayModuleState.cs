@@ -149,7 +149,9 @@ namespace Assets.Scripts.Game.States.PlayModule
 		private void ToDistrictMap()
 		{
 			PlayModuleAccessor.Get.OnQuit();
-            this.bpmPlaythroughState.NotifyQuit();
+            // A completed mission was already counted and merged by NotifyComplete.
+            if (!this.bpmPlaythroughState.MissionComplete)
+                this.bpmPlaythroughState.NotifyQuit();
 			this.gameManager.SetNextState<SpireDistrictMapState>( new SpireDistrictMapStateChangeArgs( this.bpmPlaythroughState ) );
 			GlobalEventSystem.Get().HandleEvent( EXIT_BPM );
 		}

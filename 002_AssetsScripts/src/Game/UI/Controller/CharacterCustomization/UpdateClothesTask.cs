@@ -17,9 +17,7 @@ namespace Assets.Scripts.Game.UI.Controller.CharacterCustomization
 
         public UpdateClothesTask(User user, Dictionary<string, ClothingItemConfig> clothingItems, bool updateOnline = true)
         {
-            // The updateOnline argument is not read here, so runOnlineTask stays false and the
-            // online save below is never reached.
-            runOnlineTask = false;
+            runOnlineTask = updateOnline;
             userToChange = user;
             newClothingData = clothingItems;
 

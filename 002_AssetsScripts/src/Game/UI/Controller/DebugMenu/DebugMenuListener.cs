@@ -5,8 +5,7 @@ using Assets.Scripts.Engine.Task;
 namespace Assets.Scripts.Game.UI.Controller.DebugMenu
 {
     /// <summary>
-    /// Holds the debug menu controller and toggles it. ProcessInput is empty, so the touch
-    /// constants are never read.
+    /// Holds the debug menu controller and toggles it when three fingers are held for two seconds.
     /// </summary>
     class DebugMenuListener : AbstractGameComponent
     {
@@ -38,6 +37,22 @@ namespace Assets.Scripts.Game.UI.Controller.DebugMenu
 
         public override void ProcessInput(InputState input)
         {
+            fingerCount = 0;
+            foreach (var touch in input.GameTouches)
+            {
+                if (touch.IsDown)
+                    fingerCount++;
+            }
+
+            if (fingerCount < TOUCH_COUNT_TO_ACTIVATE)
+            {
+                secondsHeld = 0;
+                return;
+            }
+
+            // Toggles once per hold: the count stops once it reaches the threshold.
+            if (secondsHeld < SECONDS_TO_ACTIVATE_DEBUG_MENU && (secondsHeld += UnityEngine.Time.deltaTime) >= SECONDS_TO_ACTIVATE_DEBUG_MENU)
+                ToggleDebugMenu();
         }
 
         void ToggleDebugMenu()
