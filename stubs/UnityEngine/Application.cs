@@ -29,6 +29,8 @@ namespace UnityEngine
             }
         }
 
+        public static string loadedLevelName => LevelName;
+
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
         internal static void SetInternetReachability(NetworkReachability value) => internetReachability = value;

@@ -66,14 +66,13 @@ namespace Game.Tests
             RunUntil(() => Player.Find("DonateFirebugsButton") != null, "the post view");
         }
 
-        /// <summary>Picks the first sticker in the creation tool and posts it from the preview.</summary>
-        private void StickerAndPost()
+        /// <summary>Picks the first sticker in the creation tool and posts it to the preview.</summary>
+        private void StickerToPreview()
         {
             RunUntil(() => Player.Find("SelectionItem(Clone)") != null, "the stickers");
             Player.Click("SelectionItem(Clone)");
             Player.Click("PrayerCreationToolCanvas/PostButton");
             RunUntil(() => Player.Find("PrayerPreviewCanvas(Clone)/PostButton") != null, "the preview");
-            Player.Click("PrayerPreviewCanvas(Clone)/PostButton");
         }
 
         [Fact]
@@ -94,7 +93,8 @@ namespace Game.Tests
         {
             OpenHub();
             Player.Click("PublicButton");
-            StickerAndPost();
+            StickerToPreview();
+            Player.Click("PrayerPreviewCanvas(Clone)/PostButton");
 
             int id = GameManager.User.ID;
             RunUntil(() => server.Posts.Any(p => p.UserId == id), "the post on the server");
@@ -105,6 +105,59 @@ namespace Game.Tests
             Assert.True(File.Exists(Path.Combine(DataPath, id.ToString(), "HUB/Creations/Images/CreationImage_0.png")));
             Assert.Single(GameManager.Profile.HUBCreations.Creations);
             RunUntil(() => Player.Find("MyStoryProfileCanvas/Feed/Content/PostsHolder/LeftPosts/PrefabPrayer(Clone)") != null, "the own profile with the creation");
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void PrivatePrayerWithDescriptionAndVoiceIsStoredAndPostedPrivately()
+        {
+            OpenHub();
+            Player.SetMicrophones("mic");
+            Player.Click("PrivateButton");
+            RunUntil(() => Player.Find("PaintCanvasRenderer(Clone)") != null, "the paint tool");
+            Player.Click("StickersButton");
+            StickerToPreview();
+            Player.Type("DescriptionBox", "my prayer");
+            Player.Click("AddAudioButton");
+            RunUntil(() => Player.Find("RecordButton") != null, "the recorder");
+            Player.Click("RecordButton");
+            Player.Run(2);
+            Player.Click("DoneButton");
+            Player.Click("PrayerPreviewCanvas(Clone)/PostButton");
+
+            int id = GameManager.User.ID;
+            RunUntil(() => server.Posts.Any(p => p.UserId == id), "the post on the server");
+            var post = server.Posts.Single(p => p.UserId == id);
+            Assert.Equal(("Private", "my prayer", "[]"), (post.Visibility, post.Text, post.StickerJsonData.ToJsonString()));
+            Assert.NotNull(post.AudioUrl);
+            var creation = GameManager.Profile.HUBCreations.Creations.Single();
+            Assert.Equal("my prayer", creation.Text);
+            Assert.True(File.Exists(Path.Combine(DataPath, id.ToString(), creation.Audio.LocalURL)));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void RespondingToAPromptPostsAPrivatePrayerAndMarksItAnswered()
+        {
+            OpenHub();
+            Player.Click("News");
+            // The hub ignores a tap while the feed is still loading (its posts come in real time), so the player taps again.
+            RunUntil(() =>
+            {
+                var respond = Player.Find("StoryResponseBox(Clone)/ResponseButton");
+                if (respond != null) Player.Click(respond);
+                return Player.Find("PaintCanvasRenderer(Clone)") != null;
+            }, "the private creation tool");
+            StickerToPreview();
+            Player.Click("PrayerPreviewCanvas(Clone)/PostButton");
+
+            RunUntil(() => server.Posts.Any(p => p.UserId == GameManager.User.ID), "the post on the server");
+            var creation = GameManager.Profile.HUBCreations.Creations.Single();
+            int prompt = creation.PromptID;
+            Assert.Contains(prompt, new[] { 1, 2 });
+            Assert.Equal(prompt == 1 ? "What does courage mean to you?" : "Who helped you this week?", creation.InspirationID);
+            Assert.Contains(prompt, GameManager.Profile.HubPromptsData.QuestionIDsRespondedTo);
+            Assert.Equal("Private", server.Posts.Single(p => p.UserId == GameManager.User.ID).Visibility);
             Assert.Empty(Player.Errors);
         }
 

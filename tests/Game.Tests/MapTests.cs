@@ -46,16 +46,6 @@ namespace Game.Tests
             RunUntil(() => fades > n && GameManager.CurrentGameState?.GetType().Name == state, state);
         }
 
-        /// <summary>A navigation node of the district scene (scene data the test has to put in).</summary>
-        private static NavigationNode Node(Transform world, NodeType type, float x)
-        {
-            var node = new GameObject(type + "Node").AddComponent<NavigationNode>();
-            node.transform.SetParent(world);
-            node.transform.position = new Vector3(x, 0, 0);
-            typeof(NavigationNode).GetField("nodeType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(node, type);
-            return node;
-        }
-
         /// <summary>
         /// Taps a district on the map. The district scene is a blank placeholder, so once it is loaded the test puts
         /// in what the scene would hold (no other way): quest points named after the district's NPCs, and two
@@ -71,7 +61,6 @@ namespace Game.Tests
             var points = holder.AllQuestPoints;
             for (int i = 0; i < points.Length; i++)
                 points[i].NPCName = npcs[i % npcs.Length];
-            Node(world.transform, NodeType.SpawnPoint, 0).AddNeighbor(Node(world.transform, NodeType.Regular, 10));
             var citizens = new GameObject("GenerousCitizens");
             for (int i = 0; i < 2; i++)
             {

@@ -1,5 +1,9 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Assets.Scripts.Engine.Game.Entities;
+using Assets.Scripts.Game.States.DistrictMap;
 using Assets.Scripts.Game.Character;
 using Assets.Scripts.Game.States.Profile;
 using Assets.Scripts.Game.States.ValtevoMap;
@@ -126,7 +130,6 @@ namespace Game.Tests
             StartOnMap();
             Assert.Null(Player.Find("DebugMenuCanvas(Clone)"));
             HoldThreeFingers();
-            Assert.Contains("releaseInfoButton", Player.Screen());
             Assert.Equal("V1.0.0", Player.Find("releaseInfoButton").GetComponentInChildren<UnityEngine.UI.Text>().text);
             ClickEntry("Make it Rain!");
             ClickEntry("Stretch Mind");
@@ -153,6 +156,83 @@ namespace Game.Tests
             Assert.NotNull(Player.Find("DebugMenuCanvas(Clone)"));
             HoldThreeFingers();
             Assert.Null(Player.Find("DebugMenuCanvas(Clone)"));
+        }
+
+        /// <summary>J39 rule: Skip Tutorial takes a new player from the tutorial to the map; Restart Tutorial sets the phases back to none.</summary>
+        [Fact]
+        public void DebugSkipAndRestartTutorial()
+        {
+            CreatePlayer();
+            Assert.True(GameManager.Profile.TutorialData.IsTutorialActive);
+            RunUntil(() => Player.Find("NpcInteractionCanvas(Clone)/nextButton") != null, "the welcome dialogue");
+            HoldThreeFingers();
+            ClickEntry("Skip Tutorial");
+            RunUntil(() => In<ValtevoMapState>(), "the map");
+            Assert.False(GameManager.Profile.TutorialData.IsTutorialActive);
+            ClickEntry("Restart Tutorial");
+            RunUntil(() => Player.Find("DebugMenuCanvas(Clone)") == null, "the menu closing");
+            Assert.Equal(0, GameManager.Profile.TutorialData.PhasesComplete);
+        }
+
+        /// <summary>J39 rule: Lock Districts locks every district; Clear Cache forgets the player, so the next start asks for a new one.</summary>
+        [Fact]
+        public void DebugLockDistrictsAndClearCache()
+        {
+            StartOnMap();
+            var id = GameManager.User.ID;
+            HoldThreeFingers();
+            ClickEntry("Lock Districts");
+            Assert.All(GameManager.Profile.DistrictData.Districts, d => Assert.False(d.Value.IsUnlocked));
+            ClickEntry("Clear Cache");
+            Restart();
+            RunUntil(() => Player.Find("nextButton") != null, "the avatar screen");
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>J39 rule: the release label opens the latest release's notes; Valtevo Map leaves the profile for the map.</summary>
+        [Fact]
+        public void DebugReleaseNotesAndMapShortcut()
+        {
+            StartOnMap();
+            Player.Click("profileButton");
+            RunUntil(() => In<ProfileState>(), "the profile");
+            HoldThreeFingers();
+            Player.Click("releaseInfoButton");
+            RunUntil(() => Player.Find("ReleaseInfoCanvas(Clone)") != null, "the release notes");
+            var notes = Player.Find("ReleaseInfoCanvas(Clone)/Text").GetComponent<UnityEngine.UI.Text>().text;
+            Assert.Contains("1.0.0", notes);
+            Assert.Contains("New Features:\n\nFirst release.", notes);
+            Player.Click("ReleaseInfoCanvas(Clone)/ExitButton");
+            Assert.Null(Player.Find("ReleaseInfoCanvas(Clone)"));
+            ClickEntry("Valtevo Map");
+            RunUntil(() => In<ValtevoMapState>(), "the map");
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>
+        /// The game's own asset-database integration tests, run as Unity Test Tools runs them: each in a fresh scene with
+        /// no boot objects, until it reports through IntegrationTest or its timeout passes. Neither reaches its test:
+        /// AbstractGameManager.Start creates the game's LoadingController, whose constructor takes the game's GameManager
+        /// (it reads GameDefinitions), so the bare IntegrationTestGameManager fails there and never initialises.
+        /// </summary>
+        [Fact]
+        public void AssetDatabaseIntegrationTestsStopInTheManagersStart()
+        {
+            var results = typeof(AbstractIntegrationTest).Assembly.GetTypes()
+                .Where(t => t.IsSubclassOf(typeof(AbstractIntegrationTest)) && t.GetCustomAttribute<IntegrationTest.DynamicTestAttribute>() != null)
+                .OrderBy(t => t.Name).Select(t =>
+                {
+                    Player.Start();
+                    string result = "timed out";
+                    System.Action<bool, string> report = (passed, message) => result = passed ? "passed" : "failed: " + message;
+                    IntegrationTest.ResultReported += report;
+                    new GameObject(t.Name).AddComponent(t);
+                    Player.RunUntil(() => result != "timed out", t.GetCustomAttribute<IntegrationTest.TimeoutAttribute>().Seconds);
+                    IntegrationTest.ResultReported -= report;
+                    return t.Name + ": " + result + ", " + Player.Errors.First().Message;
+                }).ToList();
+            const string cast = "timed out, Object of type 'IntegrationTestGameManager' cannot be converted to type 'Assets.Scripts.Game.GameManager'.";
+            Assert.Equal(new[] { "AssetDatabaseTest_Download: " + cast, "AssetDatabaseTest_Loading: " + cast }, results);
         }
     }
 }

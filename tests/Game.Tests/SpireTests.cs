@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts.Engine.Commerce;
 using Assets.Scripts.Engine.Game.Entities;
 using Assets.Scripts.Game.Profile;
@@ -21,7 +20,6 @@ namespace Game.Tests
     public class SpireTests : GameTest
     {
         private const string Fishermen = "jesus_and_the_fishermen_bpm";
-        private static readonly Type Spawner = typeof(World).Assembly.GetType("Assets.Scripts.Game.States.DistrictMap.SpireAnimation.FirebugSwirlSpawner");
         private readonly ServerState server;
 
         public SpireTests(ServerFixture fixture)
@@ -41,13 +39,13 @@ namespace Game.Tests
             Assert.NotNull(Player.Find("Toolbar/QuizzesButton"));
             Assert.NotNull(Player.Find("Toolbar/VideosButton"));
             Player.Click("BPMButton");
-            RunInWorldUntil(() => Player.Find("HorizontalContentSelectorCanvas(Clone)/TitleText") != null, "the BPM selector");
+            RunUntil(() => Player.Find("HorizontalContentSelectorCanvas(Clone)/TitleText") != null, "the BPM selector");
             Assert.Equal("Bible Quests", Player.Find("HorizontalContentSelectorCanvas(Clone)/TitleText").GetComponent<Text>().text);
             Assert.Null(Player.Find("TimelineButton"));
             Player.Click("HorizontalContentSelectorCanvas(Clone)/CloseButton");
-            RunInWorldUntil(() => Player.Find("TimelineButton") != null, "the content menu again");
+            RunUntil(() => Player.Find("TimelineButton") != null, "the content menu again");
             Player.Click("TimelineButton");
-            RunInWorldUntil(() => State == "SpireState", "the timeline");
+            RunUntil(() => State == "SpireState", "the timeline");
             Assert.Empty(Player.Errors);
         }
 
@@ -57,12 +55,12 @@ namespace Game.Tests
         {
             ToSpire();
             Player.Click("BPMButton");
-            RunInWorldUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
+            RunUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
             Assert.False(Player.Find("noah_and_the_ark_bpm").GetComponent<Button>().interactable);
             Assert.Equal("Quest 1", Player.Find(Fishermen + "/title").GetComponent<Text>().text);
             Assert.NotNull(GameManager.Profile.NotificationData.Get(NotificationType.Bpm, Fishermen));
             Player.Click(Fishermen);
-            RunInWorldUntil(() => Player.Find("PlayButton") != null, "the BPM launcher");
+            RunUntil(() => Player.Find("PlayButton") != null, "the BPM launcher");
             Assert.Equal("Jesus and the Fishermen", Player.Find("BiblePlayModuleLauncher(Clone)/TitleText").GetComponent<Text>().text);
             Player.Click("PlayButton");
             RunUntil(() => State == "PlayModuleState", "the play module");
@@ -79,10 +77,10 @@ namespace Game.Tests
             CompleteBpm();
             int before = GameManager.User.Wallet.Currency;
             Player.Click("nextButton");
-            RunInWorldUntil(() => Player.Find("FirebugCollectionTutorialCanvas(Clone)") != null, "the firebugs in orbit");
+            RunUntil(() => Player.Find("FirebugCollectionTutorialCanvas(Clone)") != null, "the firebugs in orbit");
             Player.Click("FirebugCollectionTutorialCanvas(Clone)");
             CollectFirebugs();
-            RunInWorldUntil(() => Player.Find("TimelineButton") != null, "the end of the Spire sequence");
+            RunUntil(() => Player.Find("TimelineButton") != null, "the end of the Spire sequence");
             Assert.Equal(before + 1400, GameManager.User.Wallet.Currency);
             Assert.NotNull(GameManager.User.Inventory.GetItemByID("fishermen_story"));
             Assert.NotNull(GameManager.Profile.NotificationData.Get(NotificationType.BibleStory, "fishermen_story"));
@@ -128,9 +126,10 @@ namespace Game.Tests
             RunUntil(() => Player.Find("PrayerPreviewCanvas(Clone)/PostButton") != null, "the preview");
             Player.Click("PrayerPreviewCanvas(Clone)/PostButton");
             RunUntil(() => server.Posts.Any(p => p.UserId == GameManager.User.ID), "the posted prayer");
-            var post = server.Posts.Single(p => p.UserId == GameManager.User.ID);
-            Assert.Equal("Private", post.Visibility, true);
-            Assert.Equal("What would you leave behind to follow Jesus?", post.InspirationId);
+            Assert.Equal("Private", server.Posts.Single(p => p.UserId == GameManager.User.ID).Visibility, true);
+            // The inspiration stays with the player's own copy of the creation; the post request carries none.
+            var creation = GameManager.Profile.HUBCreations.Creations.Single();
+            Assert.Equal("What would you leave behind to follow Jesus?", creation.InspirationID);
             Assert.Empty(Player.Errors);
         }
 
@@ -141,8 +140,8 @@ namespace Game.Tests
             ToSpire();
             Player.Click("mapButton");
             RunUntil(() => State == "ValtevoMapState", "the map");
-            ClickText("Playable Story");
-            RunInWorldUntil(() => State == "SpireDistrictMapState" && Player.Find(Fishermen) != null, "the Spire with the BPM selector");
+            ClickNotification("Playable Story");
+            RunUntil(() => State == "SpireDistrictMapState" && Player.Find(Fishermen) != null, "the Spire with the BPM selector");
             Assert.Null(Player.Find("TimelineButton"));
             Assert.Empty(Player.Errors);
         }
@@ -161,14 +160,16 @@ namespace Game.Tests
             });
             int before = GameManager.User.Wallet.Currency;
             Player.Click("nextButton");
-            RunInWorldUntil(() => Player.Find("FirebugCollectionTutorialCanvas(Clone)") != null, "the firebugs in orbit");
+            RunUntil(() => Player.Find("FirebugCollectionTutorialCanvas(Clone)") != null, "the firebugs in orbit");
             Player.Click("FirebugCollectionTutorialCanvas(Clone)");
             CollectFirebugs();
-            RunInWorldUntil(() => Player.Find("TimelineButton") != null, "the end of the Spire sequence");
+            RunUntil(() => Player.Find("TimelineButton") != null, "the end of the Spire sequence");
             Assert.Equal(before + 1800, GameManager.User.Wallet.Currency);
             Player.Click("BPMButton");
-            RunInWorldUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
-            Assert.All(Player.Find(Fishermen).GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("stars")), star => Assert.Equal("starOn", star.sprite.name));
+            RunUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
+            var stars = Player.Find(Fishermen).GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("stars")).Select(i => i.sprite.name);
+            Assert.Equal(new[] { "starOn", "starOn", "starOn" }, stars);
+            Assert.Empty(Player.Errors);
             GameManager.Save();
             Restart();
             RunUntil(() => State != null, "the restart");
@@ -184,7 +185,7 @@ namespace Game.Tests
             Own("fishermen_story");
             OpenStory();
             Player.Click("backButton");
-            Assert.Null(Player.Find("detailsText"));
+            Assert.Null(Player.Find("backButton"));
             var locked = Player.Find("eventIconScrollArea").GetComponentsInChildren<Button>().First();
             locked.name = "locked";
             Player.Click("locked");
@@ -226,7 +227,7 @@ namespace Game.Tests
             }
             RunUntil(() => Player.Find("theSpireButton") != null && State == "ValtevoMapState", "the map");
             Player.Click("theSpireButton");
-            RunInWorldUntil(() => Player.Find("TimelineButton") != null && State == "SpireDistrictMapState", "the Spire district");
+            RunUntil(() => Player.Find("TimelineButton") != null && State == "SpireDistrictMapState", "the Spire district");
         }
 
         /// <summary>
@@ -236,88 +237,26 @@ namespace Game.Tests
         private void CompleteBpm(Action play = null)
         {
             Player.Click("BPMButton");
-            RunInWorldUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
+            RunUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
             Player.Click(Fishermen);
-            RunInWorldUntil(() => Player.Find("PlayButton") != null, "the BPM launcher");
+            RunUntil(() => Player.Find("PlayButton") != null, "the BPM launcher");
             Player.Click("PlayButton");
             RunUntil(() => State == "PlayModuleState", "the play module");
             play?.Invoke();
             try { PlayModuleAccessor.Get.MissionOver(); } catch (NullReferenceException) { }
             RunUntil(() => Player.Find("ContinueButton") != null, "the BPM complete screen");
             Player.Click("ContinueButton");
-            RunInWorldUntil(() => Player.Find("NpcInteractionCanvas(Clone)/nextButton") != null && State == "SpireDistrictMapState", "the Spire summary");
+            RunUntil(() => Player.Find("NpcInteractionCanvas(Clone)/nextButton") != null && State == "SpireDistrictMapState", "the Spire summary");
             var end = Time.time + 5;
-            RunInWorldUntil(() => Time.time > end, "the camera sweep");
+            RunUntil(() => Time.time > end, "the camera sweep");
         }
 
-        /// <summary>Taps the button showing the text (several rows of one prefab share a name, so it is renamed first).</summary>
-        private static void ClickText(string text)
+        /// <summary>Taps the notification row with the title (the rows are clones of one prefab sharing a name, so the row is renamed first).</summary>
+        private static void ClickNotification(string title)
         {
-            var button = UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.text == text && t.gameObject.activeInHierarchy).transform;
-            while (button.GetComponent<Button>() == null)
-                button = button.parent;
-            button.name = text;
-            Player.Click(text);
-        }
-
-        /// <summary>Taps each firebug orbiting the Spire where the camera shows it.</summary>
-        private void CollectFirebugs()
-        {
-            var world = UnityEngine.Object.FindObjectsOfType<World>().Single();
-            var bugs = (List<GameObject>)Spawner.GetProperty("SpawnedFirebugs").GetValue(world.GetComponent(Spawner));
-            for (var taps = 0; bugs.Count > 0 && taps < 500; taps++)
-            {
-                Player.Touch(world.MainCamera.WorldToScreenPoint(bugs[0].transform.position));
-                Player.Step();
-            }
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds. District scenes are blank placeholders (scenes are not written), so each world that
-        /// appears gets what its scene would hold and the code needs: there is no other way to give it.
-        /// </summary>
-        private void RunInWorldUntil(Func<bool> condition, string what, float seconds = 60f)
-        {
-            RunUntil(() =>
-            {
-                foreach (var world in UnityEngine.Object.FindObjectsOfType<World>())
-                    Furnish(world);
-                return condition();
-            }, what, seconds);
-        }
-
-        /// <summary>A spawn point and a street for the citizens; for the Spire sequence the camera on a rig with its target, light beams, a firebug template that can be tapped.</summary>
-        private static void Furnish(World world)
-        {
-            if (world.MainCamera == null || world.MainCamera.transform.parent != null)
-                return;
-            Node(world, NodeType.SpawnPoint).AddNeighbor(Node(world, NodeType.Regular));
-            var rig = new GameObject("CameraRig").transform;
-            rig.SetParent(world.transform);
-            new GameObject("CameraTarget").transform.SetParent(rig);
-            var camera = new GameObject("Camera").AddComponent<Camera>();
-            camera.transform.SetParent(rig);
-            camera.orthographic = true;
-            typeof(World).GetProperty("MainCamera").SetValue(world, camera);
-            world.transform.Find("CameraAnimationEnd").position = new Vector3(0, 0, -50);
-            for (var i = 0; i < 3; i++)
-                new GameObject("Beam").transform.SetParent(world.transform.Find("LightBeams"));
-            var spawner = world.GetComponent(Spawner);
-            var capsule = spawner.GetComponent<CapsuleCollider>();
-            capsule.radius = 10;
-            capsule.height = 4;
-            var template = (GameObject)Spawner.GetField("template").GetValue(spawner);
-            template.AddComponent<SphereCollider>();
-            template.layer = LayerMask.NameToLayer("Firebug");
-        }
-
-        private static NavigationNode Node(World world, NodeType type)
-        {
-            var node = new GameObject(type.ToString()).AddComponent<NavigationNode>();
-            node.transform.SetParent(world.transform);
-            typeof(NavigationNode).GetField("nodeType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(node, type);
-            typeof(NavigationNode).GetField("neighbors", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(node, new List<NavigationNode>());
-            return node;
+            var row = UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.text == title && t.gameObject.activeInHierarchy).transform.parent;
+            row.name = title;
+            Player.Click(title);
         }
     }
 }
