@@ -216,6 +216,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MemberFollowersListShowsTheServersFollower()
+        {
+            var ann = SeedMember("ann");
+            var ben = SeedMember("ben");
+            server.Posts.RemoveAll(p => p.UserId == ben.Id); // the feed's only post is ann's
+            server.Follows.Add((ben.Id, ann.Id));
+            OpenHub();
+            OpenFeedPost();
+            Player.Click("SelectProfileButton");
+            RunUntil(() => Player.Find("MyStoryProfileCanvas/Feed/Content/PostsHolder/LeftPosts/PrefabPrayer(Clone)") != null, "ann's profile");
+            Player.Click("InfoPanel/Followers");
+
+            RunUntil(() => Count("ProfileDesc(Clone)") == 2, "ben's card under ann's own");
+            Assert.DoesNotContain("No followers yet.", Player.Screen());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
         public void OwnProfileFollowersClearNewFollowerNotifications()
         {
             var ben = SeedMember("ben");

@@ -80,7 +80,7 @@ namespace Assets.Scripts.Engine.Task {
 				if (IsRunning) {
 					NotifyFault("Task execution failed: " + e.Message, e);
 				}
-				throw;
+				throw e;
 			}
 		}
 
