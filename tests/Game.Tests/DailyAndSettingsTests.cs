@@ -17,10 +17,7 @@ namespace Game.Tests
             server = fixture.Server.Services.GetRequiredService<ServerState>();
         }
 
-        /// <summary>The state is current and the loading screen has gone (it takes no taps while it shows).</summary>
         private bool In<T>() => In(typeof(T).Name);
-
-        private bool In(string state) => GameManager.CurrentGameState?.GetType().Name == state && Player.Find("LoadingCanvas(Clone)") == null;
 
         /// <summary>A player past the tutorial who answered today's question: the game opens on the map.</summary>
         private void StartOnMap()

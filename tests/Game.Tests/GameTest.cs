@@ -80,6 +80,9 @@ namespace Game.Tests
             RunUntil(() => GameManager.CurrentGameState != null && GameManager.User != null, "the first state after the restart");
         }
 
+        /// <summary>The named state is current and the loading screen has gone (it takes no taps while it shows).</summary>
+        protected bool In(string state) => GameManager.CurrentGameState?.GetType().Name == state && Player.Find("LoadingCanvas(Clone)") == null;
+
         /// <summary>
         /// Runs frames until the condition holds, failing the test after the game-time limit. District
         /// scenes are blank placeholders (scenes are not written), so each World that appears is furnished

@@ -24,7 +24,7 @@ namespace Game.Tests
             server = fixture.Server.Services.GetRequiredService<ServerState>();
         }
 
-        private bool In<T>() => GameManager.CurrentGameState is T && Player.Find("LoadingCanvas(Clone)") == null;
+        private bool In<T>() => In(typeof(T).Name);
 
         private Assets.Scripts.Engine.Clothing.ClothingItemConfig Worn(string slot) => GameManager.User.Clothes.Clothes[slot];
 

@@ -81,8 +81,6 @@ namespace Game.Tests
 
         private int taps;
 
-        /// <summary>In the state, once the loading screen has gone (until then it takes the taps).</summary>
-        private bool In(string state) => GameManager.CurrentGameState?.GetType().Name == state && Player.Find("LoadingCanvas(Clone)") == null;
 
         /// <summary>J35: from a fresh start the tutorial opens the Spire with the intro and leads the player into the first BPM.</summary>
         [Fact]
