@@ -25,7 +25,8 @@ namespace Host
 
         /// <summary>
         /// Creates the boot scene: the inactive GameManager object with its game components, the
-        /// SplashScreen that switches it on, and an EventSystem. Returns the GameManager.
+        /// SplashScreen that switches it on, an EventSystem, and what gives the scenes loaded later
+        /// their objects (<see cref="Scenes"/>). Returns the GameManager.
         /// </summary>
         public static GameManager CreateScene()
         {
@@ -67,6 +68,7 @@ namespace Host
             splashObject.SetActive(true);
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
+            new GameObject("Scenes").AddComponent<Scenes>();
             return gameManager;
         }
 
@@ -77,7 +79,7 @@ namespace Host
             return child;
         }
 
-        private static void SetField(object target, string name, object value)
+        internal static void SetField(object target, string name, object value)
         {
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }

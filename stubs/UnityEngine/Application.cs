@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         static AsyncOperation pendingLoad;
         static string pendingLevel;
+        // The build settings' scene list: here a scene's index is its place in the order of first loads.
+        static readonly System.Collections.Generic.List<string> levels = new System.Collections.Generic.List<string>();
 
         public static bool isPlaying => true;
         public static bool isEditor => false;
@@ -44,6 +46,7 @@ namespace UnityEngine
         public static void LoadLevel(string name) => LoadLevelAsync(name);
 
         // The scene is switched at the end of the frame; the scenes are not written, so it is a blank placeholder scene.
+        // Then the live MonoBehaviours (those kept from the scenes before) get OnLevelWasLoaded with its index.
         public static AsyncOperation LoadLevelAsync(string name)
         {
             pendingLevel = name;
@@ -59,6 +62,8 @@ namespace UnityEngine
                 if (!root.keepOnLoad) World.DestroyNow(root);
             LevelName = pendingLevel;
             Placeholders.SceneIsPlaceholder = true;
+            if (!levels.Contains(LevelName)) levels.Add(LevelName);
+            World.Broadcast("OnLevelWasLoaded", levels.IndexOf(LevelName));
             op.done = true;
         }
 

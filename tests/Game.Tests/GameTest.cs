@@ -83,72 +83,24 @@ namespace Game.Tests
         /// <summary>The named state is current and the loading screen has gone (it takes no taps while it shows).</summary>
         protected bool In(string state) => GameManager.CurrentGameState?.GetType().Name == state && Player.Find("LoadingCanvas(Clone)") == null;
 
-        /// <summary>
-        /// Runs frames until the condition holds, failing the test after the game-time limit. District
-        /// scenes are blank placeholders (scenes are not written), so each World that appears is furnished
-        /// with what its scene would hold and the code needs: there is no other way to give it.
-        /// </summary>
+        /// <summary>Runs frames until the condition holds, failing the test after the game-time limit.</summary>
         protected void RunUntil(Func<bool> condition, string what, float seconds = 60f)
         {
-            Assert.True(Player.RunUntil(() =>
-            {
-                foreach (var world in UnityEngine.Object.FindObjectsOfType<World>())
-                    Furnish(world);
-                return condition();
-            }, seconds), "timed out waiting for " + what + "\n" + Player.Screen());
+            Assert.True(Player.RunUntil(condition, seconds), "timed out waiting for " + what + "\n" + Player.Screen());
         }
 
         protected static readonly Type Spawner = typeof(World).Assembly.GetType("Assets.Scripts.Game.States.DistrictMap.SpireAnimation.FirebugSwirlSpawner");
-
-        /// <summary>
-        /// A spawn point and a street for the citizens to walk; in the Spire, for its light sequence, the camera on a rig
-        /// with its target, light beams, and a firebug template that can be tapped.
-        /// </summary>
-        private static void Furnish(World world)
-        {
-            if (world.GetComponentsInChildren<NavigationNode>().Length == 0)
-                Node(world, NodeType.SpawnPoint, 0).AddNeighbor(Node(world, NodeType.Regular, 10));
-            if (Application.loadedLevelName != "District_TheSpire" || world.MainCamera == null || world.MainCamera.transform.parent != null)
-                return;
-            var rig = new GameObject("CameraRig").transform;
-            rig.SetParent(world.transform);
-            new GameObject("CameraTarget").transform.SetParent(rig);
-            var camera = new GameObject("Camera").AddComponent<Camera>();
-            camera.transform.SetParent(rig);
-            camera.orthographic = true;
-            typeof(World).GetProperty("MainCamera").SetValue(world, camera);
-            world.transform.Find("CameraAnimationEnd").position = new Vector3(0, 0, -50);
-            for (var i = 0; i < 3; i++)
-                new GameObject("Beam").transform.SetParent(world.transform.Find("LightBeams"));
-            var spawner = world.GetComponent(Spawner);
-            var capsule = spawner.GetComponent<CapsuleCollider>();
-            capsule.radius = 10;
-            capsule.height = 4;
-            var template = (GameObject)Spawner.GetField("template").GetValue(spawner);
-            template.AddComponent<SphereCollider>();
-            template.layer = LayerMask.NameToLayer("Firebug");
-        }
 
         /// <summary>Taps each firebug orbiting the Spire where the camera shows it.</summary>
         protected static void CollectFirebugs()
         {
             var world = UnityEngine.Object.FindObjectsOfType<World>().Single();
-            var bugs = (List<GameObject>)Spawner.GetProperty("SpawnedFirebugs").GetValue(world.GetComponent(Spawner));
+            var bugs = (List<GameObject>)Spawner.GetProperty("SpawnedFirebugs").GetValue(world.gameObject.GetComponentInChildren(Spawner));
             for (var taps = 0; bugs.Count > 0 && taps < 500; taps++)
             {
                 Player.Touch(world.MainCamera.WorldToScreenPoint(bugs[0].transform.position));
                 Player.Step();
             }
-        }
-
-        private static NavigationNode Node(World world, NodeType type, float x)
-        {
-            var node = new GameObject(type.ToString()).AddComponent<NavigationNode>();
-            node.transform.SetParent(world.transform);
-            node.transform.position = new Vector3(x, 0, 0);
-            typeof(NavigationNode).GetField("nodeType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(node, type);
-            typeof(NavigationNode).GetField("neighbors", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(node, new List<NavigationNode>());
-            return node;
         }
 
         public void Dispose()

@@ -46,32 +46,8 @@ namespace Game.Tests
             RunUntil(() => fades > n && GameManager.CurrentGameState?.GetType().Name == state, state);
         }
 
-        /// <summary>
-        /// Taps a district on the map. The district scene is a blank placeholder, so once it is loaded the test puts
-        /// in what the scene would hold (no other way): quest points named after the district's NPCs, and two
-        /// generous citizens.
-        /// </summary>
-        private void EnterDistrict(string button, params string[] npcs)
-        {
-            int n = fades;
-            Player.Click(button);
-            RunUntil(() => Object.FindObjectsOfType<World>().Any(), "the district scene");
-            var world = Object.FindObjectsOfType<World>().Single();
-            var holder = world.gameObject.AddComponent<QuestPointsHolder>();
-            var points = holder.AllQuestPoints;
-            for (int i = 0; i < points.Length; i++)
-                points[i].NPCName = npcs[i % npcs.Length];
-            var citizens = new GameObject("GenerousCitizens");
-            for (int i = 0; i < 2; i++)
-            {
-                var citizen = new GameObject("Citizen" + i).AddComponent<GenerousCitizen>();
-                citizen.transform.SetParent(citizens.transform);
-                citizen.ButtonHolder = new GameObject("ButtonHolder");
-                citizen.ButtonHolder.transform.SetParent(citizen.transform);
-                citizen.Button = citizen.ButtonHolder.AddComponent<UnityEngine.UI.Button>();
-            }
-            RunUntil(() => fades > n && GameManager.CurrentGameState is DistrictMapState, "the district");
-        }
+        /// <summary>Taps a district on the map and waits until its state is entered and the loading screen has faded.</summary>
+        private void EnterDistrict(string button) => Go(button, "DistrictMapState");
 
         /// <summary>J07: the map and its HUD show rank and badges; a district, its map button and the profile button lead to their states.</summary>
         [Fact]
@@ -82,7 +58,7 @@ namespace Game.Tests
             Assert.Null(Player.Find("mapButton"));
             Assert.NotNull(Player.Find("theSpireButton/Notification"));
             Assert.Null(Player.Find("theGuild/Unlocked"));
-            EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper");
+            EnterDistrict("theHallOfMemory/Unlocked");
             Go("mapButton", "ValtevoMapState");
             Go("myStoryButton", "MyStoryHUBState");
             Assert.Empty(Player.Errors);
@@ -100,7 +76,7 @@ namespace Game.Tests
             Assert.Contains(Spent(), t => t.Receiver == "DistrictUnlock" && t.Amount == 100);
             Assert.True(guild.QuestCount > 0);
             Player.Run(1); // the flip animation ends
-            EnterDistrict("theGuild/Unlocked", "GuildMaster", "Kal");
+            EnterDistrict("theGuild/Unlocked");
             Assert.Empty(Player.Errors);
             Restart();
             RunUntil(() => GameManager.CurrentGameState is ValtevoMapState, "the map");
@@ -113,7 +89,7 @@ namespace Game.Tests
         public void ExploringDistrictShowsCitizensAndFollowedUsers()
         {
             StartOnMap(user => user.ContactList.AddFollowing(new Assets.Scripts.Engine.Contact.Contact(42, "Friend")));
-            EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper");
+            EnterDistrict("theHallOfMemory/Unlocked");
             RunUntil(() => Object.FindObjectsOfType<MonoBehaviour>().Any(c => c.name.EndsWith("Friend: Friend")), "the followed user's citizen", 300);
             Assert.Equal("Friend", Player.Find("NameTag(Clone)").GetComponentInChildren<UnityEngine.UI.Text>().text);
             // The Spire was never lit, so the district is dark and citizens say the dark phrase.
@@ -127,14 +103,14 @@ namespace Game.Tests
         public void GenerousCitizenPaysAndCoolsDown()
         {
             StartOnMap();
-            EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper");
+            EnterDistrict("theHallOfMemory/Unlocked");
             Assert.Equal(2, Object.FindObjectsOfType<GenerousCitizen>().Count(c => c.ButtonHolder.activeSelf));
             Player.Click("Citizen0/ButtonHolder");
             RunUntil(() => GameManager.User.Wallet.Currency == 1005, "the citizen's firebugs");
             var slots = Profile.DistrictData.Districts["TheMuseum"].GenerousCitizens;
             Assert.Single(slots, t => t > System.DateTime.Now.AddMinutes(-1));
             Go("mapButton", "ValtevoMapState");
-            EnterDistrict("theHallOfMemory/Unlocked", "Antiqua", "Keeper");
+            EnterDistrict("theHallOfMemory/Unlocked");
             Assert.Equal(1, Object.FindObjectsOfType<GenerousCitizen>().Count(c => c.ButtonHolder.activeSelf));
             Assert.Equal(1005, GameManager.User.Wallet.Currency);
             Assert.Empty(Player.Errors);
@@ -149,7 +125,7 @@ namespace Game.Tests
             Player.Click("theGuild/Locked/UnlockButton");
             RunUntil(() => guild.IsUnlocked, "the unlocked Guild");
             Player.Run(1);
-            EnterDistrict("theGuild/Unlocked", "GuildMaster", "Kal");
+            EnterDistrict("theGuild/Unlocked");
             var quest = guild.MainQuest.Single();
             Assert.Contains(quest.QuestInfo.Objective, new[] { "Meet the Guild Master", "Meet Kal" }); // the first quest at an NPC is its intro
             Player.Click("QuestMarker");
@@ -174,7 +150,7 @@ namespace Game.Tests
             Player.Click("theGuild/Locked/UnlockButton");
             RunUntil(() => Profile.DistrictData.Districts["TheGuild"].IsUnlocked, "the unlocked Guild");
             Player.Run(1);
-            EnterDistrict("theGuild/Unlocked", "GuildMaster", "Kal");
+            EnterDistrict("theGuild/Unlocked");
             Player.Click("QuestMarker");
             Assert.Throws<System.InvalidOperationException>(() => Player.Click("AcceptQuestButton"));
             Assert.Equal(50, GameManager.User.Wallet.Currency);

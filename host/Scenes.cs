@@ -1,0 +1,110 @@
+// The scenes that the game loads after the boot scene, outside Unity. They are not written, so each loads as a blank
+// placeholder scene (it answers the game's look-ups with blank objects); this gives it, as the scene would hold them,
+// the objects whose number, names or values matter, in their plainest form and with the values the data names.
+// It lives in the boot scene, which survives loads, and hears of each load as Unity's OnLevelWasLoaded.
+using System.Linq;
+using Assets.Scripts.Engine.Game.Entities;
+using Assets.Scripts.Game;
+using Assets.Scripts.Game.States.DistrictMap;
+using Assets.Scripts.Game.States.ValtevoMap;
+using Assets.Scripts.Game.WorldDefinition;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public class Scenes : MonoBehaviour
+    {
+        private static readonly System.Type FirebugSwirlSpawner = typeof(GameManager).Assembly.GetType("Assets.Scripts.Game.States.DistrictMap.SpireAnimation.FirebugSwirlSpawner");
+
+        private void OnLevelWasLoaded(int level)
+        {
+            var gameManager = FindObjectOfType<GameManager>();
+            DistrictDefinition district = gameManager.GameDefinitions.Cities.Values.SelectMany(city => city.Districts.Values)
+                .FirstOrDefault(d => d.ScenePath == Application.loadedLevelName);
+            if (district != null)
+            {
+                CreateDistrict(district);
+            }
+        }
+
+        /// <summary>
+        /// A district's World: the camera rig inside its bounds, a spawn point and a street for the citizens to walk,
+        /// a quest point for each of the district's NPCs and quest types, and its generous citizens with their buttons.
+        /// The Spire also holds its light beams, the end of its camera sweep and the firebug spawner.
+        /// </summary>
+        private static void CreateDistrict(DistrictDefinition district)
+        {
+            var world = FindObjectOfType<World>();
+
+            GameObject rig = CreateChild(world.gameObject, "DistrictCamera");
+            rig.AddComponent<BoxCollider>();
+            CreateChild(rig, "CameraTarget");
+            CreateChild(rig, "Camera").AddComponent<Camera>().orthographic = true;
+
+            CreateNode(world, NodeType.SpawnPoint, 0).AddNeighbor(CreateNode(world, NodeType.Regular, 10));
+
+            GameObject holderObject = CreateChild(world.gameObject, "QuestPoints");
+            holderObject.SetActive(false);
+            QuestPointsHolder holder = holderObject.AddComponent<QuestPointsHolder>();
+            holder.mainPoints = district.QuestInfo.Keys.Select(npc => CreateQuestPoint(holderObject, npc, "Main")).ToArray();
+            holder.sidePoints = district.QuestInfo.Keys.Select(npc => CreateQuestPoint(holderObject, npc, "Side")).ToArray();
+            holderObject.SetActive(true);
+
+            GameObject citizens = CreateChild(world.gameObject, "GenerousCitizens");
+            for (int i = 0; i < district.GenerousCitizensAmount; i++)
+            {
+                GenerousCitizen citizen = CreateChild(citizens, "Citizen" + i).AddComponent<GenerousCitizen>();
+                citizen.ButtonHolder = CreateChild(citizen.gameObject, "ButtonHolder");
+                citizen.ButtonHolder.AddComponent<Canvas>();
+                citizen.Button = citizen.ButtonHolder.AddComponent<Button>();
+            }
+
+            if (district.ID == "TheSpire")
+            {
+                GameObject beams = CreateChild(world.gameObject, "LightBeams");
+                for (int i = 0; i < 3; i++)
+                {
+                    CreateChild(beams, "Beam");
+                }
+                // The sweep ends in front of the Spire, so the camera shows the firebugs that orbit it.
+                CreateChild(world.gameObject, "CameraAnimationEnd").transform.position = new Vector3(0, 0, -50);
+                GameObject spawner = CreateChild(world.gameObject, "FirebugSwirlSpawner");
+                var capsule = spawner.AddComponent<CapsuleCollider>();
+                capsule.radius = 10;
+                capsule.height = 4;
+                GameObject template = CreateChild(spawner, "Firebug");
+                template.AddComponent<SphereCollider>();
+                template.layer = LayerMask.NameToLayer("Firebug");
+                Boot.SetField(spawner.AddComponent(FirebugSwirlSpawner), "template", template);
+            }
+        }
+
+        private static NavigationNode CreateNode(World world, NodeType type, float x)
+        {
+            GameObject nodeObject = CreateChild(world.gameObject, type.ToString());
+            nodeObject.transform.position = new Vector3(x, 0, 0);
+            NavigationNode node = nodeObject.AddComponent<NavigationNode>();
+            Boot.SetField(node, "nodeType", type);
+            return node;
+        }
+
+        /// <summary>A quest point of the NPC, with its quest marker: a button over the NPC.</summary>
+        private static QuestPoint CreateQuestPoint(GameObject holder, string npc, string questType)
+        {
+            QuestPoint point = CreateChild(holder, npc + questType).AddComponent<QuestPoint>();
+            point.NPCName = npc;
+            GameObject marker = CreateChild(point.gameObject, "QuestMarker");
+            marker.AddComponent<Canvas>();
+            point.QuestMarker = marker.AddComponent<Button>();
+            return point;
+        }
+
+        private static GameObject CreateChild(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}
