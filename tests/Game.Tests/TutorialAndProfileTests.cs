@@ -162,7 +162,7 @@ namespace Game.Tests
             Player.Run(5);
             Player.Click("nextButton");
             var world = Object.FindObjectsOfType<World>().Single();
-            RunUntil(() => Spawner.GetProperty("SpawnedFirebugs").GetValue(world.GetComponent(Spawner)) is List<GameObject> bugs && bugs.Count > 0, "the firebugs");
+            RunUntil(() => Spawner.GetProperty("SpawnedFirebugs").GetValue(world.gameObject.GetComponentInChildren(Spawner)) is List<GameObject> bugs && bugs.Count > 0, "the firebugs");
             CollectFirebugs();
             RunUntil(() => Player.Find("TimelineButton") != null, "the end of the Spire sequence");
             Assert.True(GameManager.User.Wallet.Currency > before);
