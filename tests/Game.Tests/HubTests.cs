@@ -83,7 +83,10 @@ namespace Game.Tests
             OpenFeedPost();
 
             Assert.Equal(2, Count("StoryResponseBox(Clone)"));
-            Assert.Contains("\"New stories this week!\"", Player.Screen());
+            var screen = Player.Screen();
+            Assert.Contains("DescriptionText \"What does courage mean to you?\"", screen);
+            Assert.Contains("DescriptionText \"Who helped you this week?\"", screen);
+            Assert.Contains("\"New stories this week!\"", screen);
             Assert.True(Player.Find("DonateFirebugsButton").GetComponent<Button>().interactable);
             Assert.Empty(Player.Errors);
         }
