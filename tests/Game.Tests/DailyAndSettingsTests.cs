@@ -94,6 +94,7 @@ namespace Game.Tests
             Player.Click("settingsButton");
             RunUntil(() => Player.Find("registerButton") != null, "the settings");
             Assert.Null(Player.Find("LogoutButton"));
+            Assert.Contains("registerRewardAmountText \"50 firebugs\"", Player.Screen());
             Player.Click("registerButton");
             RunUntil(() => In<Assets.Scripts.Game.States.Register.RegisterState>(), "the register screen");
             Assert.Empty(Player.Errors);

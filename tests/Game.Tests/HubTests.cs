@@ -86,6 +86,8 @@ namespace Game.Tests
             var screen = Player.Screen();
             Assert.Contains("DescriptionText \"What does courage mean to you?\"", screen);
             Assert.Contains("DescriptionText \"Who helped you this week?\"", screen);
+            Assert.Contains("FirebugsCount \"0\"", screen);  // the feed's post
+            Assert.Contains("FirebugsCountText \"0\"", screen);  // the post view
             Assert.Contains("\"New stories this week!\"", screen);
             Assert.True(Player.Find("DonateFirebugsButton").GetComponent<Button>().interactable);
             Assert.Empty(Player.Errors);
@@ -188,6 +190,7 @@ namespace Game.Tests
             var donation = server.Transactions.Single(t => t.PostId != null);
             Assert.Equal(ann.Id.ToString(), donation.Receiver);
             Assert.Equal(GameManager.User.ID.ToString(), donation.Sender);
+            RunUntil(() => Player.Find("FirebugsCountText").GetComponent<Text>().text == "1", "the post's firebugs");
             Assert.Empty(Player.Errors);
         }
 

@@ -117,6 +117,8 @@ namespace Game.Tests
             Assert.Equal(1, State.CompletedCount);
             foreach (var score in new[] { "MissionComplete", "Scrolls", "StoryObjectives" })
                 Assert.False(Score(score + "/InactiveStar").activeSelf, score);
+            Assert.Equal("3/3", Score("Scrolls/Value").GetComponent<Text>().text);
+            Assert.Equal("2/2", Score("StoryObjectives/Value").GetComponent<Text>().text);
             Assert.Empty(Player.Errors);
 
             Player.Click("ContinueButton");

@@ -61,6 +61,7 @@ namespace Game.Tests
             var screen = Player.Screen();
             Assert.Contains("Level \"1\"", screen);
             Assert.Contains("Experience \"0/100\"", screen);
+            Assert.Contains("nextRankUp \"100 XP to the next rank\"", screen);
             Assert.Contains("userName \"" + GameManager.User.DisplayName + "\"", screen);
             Player.Click("CharacterCustomizeButton");
             RunUntil(() => Player.Find("Save") != null, "the customisation");

@@ -218,6 +218,7 @@ namespace Game.Tests
             Assert.NotNull(Player.Find("Username/FailedIcon"));
             Assert.NotNull(Player.Find("Password/FailedIcon"));
             Assert.NotNull(Player.Find("Email/FailedIcon"));
+            Assert.Equal("password is too short", Player.Find("Password/ErrorText").GetComponent<UnityEngine.UI.Text>().text);
             Player.Run(1);
             Assert.True(GameManager.User.IsGuestUser);
             Assert.True(server.User(GameManager.User.ID).Guest);
