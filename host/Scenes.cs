@@ -6,6 +6,10 @@ using System.Linq;
 using Assets.Scripts.Engine.Game.Entities;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.States.DistrictMap;
+using Assets.Scripts.Game.States.PlayModule.Character.Player;
+using Assets.Scripts.Game.States.PlayModule.InteractiveObject;
+using Assets.Scripts.Game.States.PlayModule.System;
+using Assets.Scripts.Game.States.PlayModule.Tilemap;
 using Assets.Scripts.Game.States.ValtevoMap;
 using Assets.Scripts.Game.WorldDefinition;
 using UnityEngine;
@@ -25,6 +29,10 @@ namespace Host
             if (district != null)
             {
                 CreateDistrict(district);
+            }
+            else
+            {
+                CreateBpmLevel();
             }
         }
 
@@ -78,6 +86,59 @@ namespace Host
                 template.layer = LayerMask.NameToLayer("Firebug");
                 Boot.SetField(spawner.AddComponent(FirebugSwirlSpawner), "template", template);
             }
+        }
+
+        /// <summary>
+        /// A BPM level's systems: its start and main cameras, the player (tagged Player) with the sensor, particles,
+        /// camera focus and hand its controller looks up, standing on one floor tile (the tile map needs one), and the BPMManager,
+        /// which finds them in its Awake. The avatar the player creates, the debug buttons, on-screen input and captions
+        /// are prefabs: blank placeholders that answer the code's look-ups (the debug buttons' data file makes them a canvas).
+        /// The level's content (tiles, scrolls, triggers, NPCs, cutscenes) is not written.
+        /// </summary>
+        private static void CreateBpmLevel()
+        {
+            BPMCamera startCamera = new GameObject("StartCamera").AddComponent<BPMCamera>();
+            BPMMainCamera mainCamera = new GameObject("MainCamera").AddComponent<BPMMainCamera>();
+
+            // The floor tile at the player's grid cell, with the waypoints at its two edges.
+            var tileObject = new GameObject("Tile") { tag = "Tile" };
+            tileObject.SetActive(false);
+            Tile tile = tileObject.AddComponent<Tile>();
+            tile.TileData = ScriptableObject.CreateInstance<TileData>();
+            tile.TileData.TileType = tile.TileType = TileData.TileTypes.Floor;
+            GameObject wayPoints = CreateChild(tileObject, "WayPoints");
+            wayPoints.tag = "WayPoint";
+            CreateWayPoint(wayPoints, WayPoint.WayPointTypes.EdgeLeft, -1);
+            CreateWayPoint(wayPoints, WayPoint.WayPointTypes.EdgeRight, 1);
+            tileObject.transform.position = Grid.GetPosition(Grid.Zero);
+            tileObject.SetActive(true);
+
+            var player = new GameObject("Player") { tag = "Player" };
+            player.transform.position = Grid.GetPosition(Grid.Zero);
+            player.AddComponent<CharacterController>();
+            CreateChild(player, "BottomSensor").AddComponent<DynamicSensor>();
+            foreach (string particle in new[] { "FootstepParticle", "ImpactLandingParticle", "DeathParticle" })
+            {
+                CreateChild(player, particle).AddComponent<ParticleSystem>();
+            }
+            CreateChild(player, "CameraFocusPoint");
+            CreateChild(player, "ZiplineSwingHand");
+            player.AddComponent<PlayerController>();
+
+            var managerObject = new GameObject("BPMManager");
+            managerObject.SetActive(false);
+            BPMManager manager = managerObject.AddComponent<BPMManager>();
+            Boot.SetField(manager, "startCamera", startCamera);
+            Boot.SetField(manager, "mainCamera", mainCamera);
+            managerObject.SetActive(true);
+        }
+
+        private static void CreateWayPoint(GameObject wayPoints, WayPoint.WayPointTypes type, float x)
+        {
+            GameObject wayPointObject = CreateChild(wayPoints, type.ToString());
+            wayPointObject.transform.localPosition = new Vector3(x, 0, 0);
+            wayPointObject.AddComponent<MeshRenderer>();
+            wayPointObject.AddComponent<WayPoint>().WayPointType = type;
         }
 
         private static NavigationNode CreateNode(World world, NodeType type, float x)

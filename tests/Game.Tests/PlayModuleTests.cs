@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J14–J16: a Bible Play Module level. The level scene is a blank placeholder, so the level's own
-    /// objects (scrolls, objective triggers, end areas) are stood in for by the accessor calls they make.</summary>
+    /// <summary>J14–J16: a Bible Play Module level. The level's content (scrolls, objective triggers, end areas) is not
+    /// written, so it is stood in for by the accessor calls it makes; the level is finished with its debug button.</summary>
     public class PlayModuleTests : GameTest
     {
         private const string Bpm = "jesus_and_the_fishermen_bpm";
@@ -31,11 +31,13 @@ namespace Game.Tests
             RunUntil(() => GameManager.CurrentGameState is PlayModuleState && Player.Find("BPMGameHUD(Clone)/Pause") != null, "the BPM HUD");
         }
 
-        /// <summary>The level's EndGameArea with no next scene. MissionOver ends by turning off the on-screen input of the
-        /// scene's BPMManager, which the placeholder scene does not hold; everything before that has run.</summary>
+        /// <summary>The level's debug button that ends the mission (as its last EndGameArea would): MissionOver runs to its
+        /// end, turning off the on-screen input.</summary>
         private static void FinishLevel()
         {
-            Assert.Throws<NullReferenceException>(() => Level.MissionOver());
+            Player.Click("CheatFinish");
+            Assert.Empty(Player.Errors);
+            Assert.Null(Player.Find("UserInputUI(Clone)"));
         }
 
         /// <summary>An object of the completion screen by its parent's name and its own.</summary>

@@ -231,8 +231,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J13 then J14/J16: plays the fishermen BPM to its end and continues to the Spire sequence's summary. The level scene is a
-        /// blank placeholder, so the test ends the mission as the level's end area would (its BPMManager is missing, hence the catch).
+        /// J13 then J14/J16: plays the fishermen BPM to its end (its debug button finishes the level, as its end area would) and
+        /// continues to the Spire sequence's summary.
         /// </summary>
         private void CompleteBpm(Action play = null)
         {
@@ -241,9 +241,10 @@ namespace Game.Tests
             Player.Click(Fishermen);
             RunUntil(() => Player.Find("PlayButton") != null, "the BPM launcher");
             Player.Click("PlayButton");
-            RunUntil(() => State == "PlayModuleState", "the play module");
+            RunUntil(() => State == "PlayModuleState" && Player.Find("CheatFinish") != null, "the play module");
             play?.Invoke();
-            try { PlayModuleAccessor.Get.MissionOver(); } catch (NullReferenceException) { }
+            Player.Click("CheatFinish");
+            Assert.Empty(Player.Errors);
             RunUntil(() => Player.Find("ContinueButton") != null, "the BPM complete screen");
             Player.Click("ContinueButton");
             RunUntil(() => Player.Find("NpcInteractionCanvas(Clone)/nextButton") != null && State == "SpireDistrictMapState", "the Spire summary");

@@ -41,13 +41,12 @@ namespace Game.Tests
             RunUntil(() => GameManager.CurrentGameState is PlayModuleState && Player.Find("BPMGameHUD(Clone)/Pause") != null, "the first BPM");
         }
 
-        /// <summary>J36: the first BPM ended as the level's end area would, then Continue on its completion screen.</summary>
+        /// <summary>J36: the first BPM ended with its debug button (as the level's end area would), then Continue on its completion screen.</summary>
         private void PlayPhase2()
         {
             PlayPhase1();
             Player.Run(5);
-            // MissionOver ends by turning off the on-screen input of the scene's BPMManager, which the placeholder level lacks (J14).
-            Assert.Throws<System.NullReferenceException>(() => PlayModuleAccessor.Get.MissionOver());
+            Player.Click("CheatFinish");
             RunUntil(() => Player.Find("ContinueButton") != null, "the completion screen");
             Player.Run(4);
             Assert.Empty(Player.Errors);
@@ -154,15 +153,15 @@ namespace Game.Tests
             Player.Click(TutorialManager.FIRST_PLAY_MODULE_ID);
             RunUntil(() => Player.Find("PlayButton") != null, "the BPM launcher");
             Player.Click("PlayButton");
-            RunUntil(() => In("PlayModuleState"), "the BPM");
-            try { PlayModuleAccessor.Get.MissionOver(); } catch (System.NullReferenceException) { }
+            RunUntil(() => In("PlayModuleState") && Player.Find("CheatFinish") != null, "the BPM");
+            Player.Click("CheatFinish");
             RunUntil(() => Player.Find("ContinueButton") != null, "the completion screen");
             Player.Click("ContinueButton");
             RunUntil(() => Player.Find("NpcInteractionCanvas(Clone)/nextButton") != null && In("SpireDistrictMapState"), "the Spire summary");
             Player.Run(5);
             Player.Click("nextButton");
             var world = Object.FindObjectsOfType<World>().Single();
-            RunUntil(() => Spawner.GetProperty("SpawnedFirebugs").GetValue(world.GetComponent(Spawner)) is List<GameObject> bugs && bugs.Count > 0, "the firebugs");
+            RunUntil(() => Spawner.GetProperty("SpawnedFirebugs").GetValue(world.gameObject.GetComponentInChildren(Spawner)) is List<GameObject> bugs && bugs.Count > 0, "the firebugs");
             CollectFirebugs();
             RunUntil(() => Player.Find("TimelineButton") != null, "the end of the Spire sequence");
             Assert.True(GameManager.User.Wallet.Currency > before);
