@@ -1,6 +1,6 @@
 // The host: does what the Unity player does with the boot scene — creates its objects and runs
-// frames — and lets a person play through stdin: click NAME|PATH, type NAME|PATH TEXT, screen,
-// wait SECONDS, quit.
+// frames, one per 1/60 s of real time — and lets a person play through stdin: click NAME|PATH,
+// type NAME|PATH TEXT, touch NAME|PATH, hold FINGERS SECONDS, screen, wait SECONDS, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -26,6 +26,7 @@ namespace Host
             reader.Start();
 
             Player.Start();
+            Player.RealTime = true;
             Boot.CreateScene();
             while (!Player.QuitRequested)
             {
@@ -40,7 +41,6 @@ namespace Host
                 else
                 {
                     Player.Step();
-                    Thread.Sleep(1);
                 }
                 if (Player.ScreenChanged())
                 {
@@ -67,6 +67,13 @@ namespace Host
                     case "type":
                         Player.Type(words[1], words.Length > 2 ? words[2] : "");
                         break;
+                    case "touch":
+                        Player.Touch(words[1]);
+                        break;
+                    case "hold":
+                        Player.Hold(int.Parse(words[1], CultureInfo.InvariantCulture), new Vector2(Screen.width / 2f, Screen.height / 2f),
+                            float.Parse(words[2], CultureInfo.InvariantCulture));
+                        break;
                     case "screen":
                         Console.WriteLine(Player.Screen());
                         Console.WriteLine("----");
@@ -77,7 +84,7 @@ namespace Host
                     case "quit":
                         return false;
                     default:
-                        Console.WriteLine("commands: click NAME|PATH, type NAME|PATH TEXT, screen, wait SECONDS, quit");
+                        Console.WriteLine("commands: click NAME|PATH, type NAME|PATH TEXT, touch NAME|PATH, hold FINGERS SECONDS, screen, wait SECONDS, quit (PATH#N: the N-th of that path)");
                         break;
                 }
             }

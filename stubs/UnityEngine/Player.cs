@@ -1,6 +1,7 @@
 // Stand-in of the Unity player's frame pump, input devices and screen: the one non-Unity API, used by the host and the tests (never by game code).
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -14,21 +15,27 @@ namespace UnityEngine
     {
         private const int FramesPerSecond = 60;
         private static string lastScreen;
+        private static readonly Stopwatch Clock = Stopwatch.StartNew();
+        private static double nextFrame;
 
-        /// <summary>A fresh world: every object destroyed, time, input and devices back to the start.</summary>
+        /// <summary>A fresh world: every object destroyed, time, input and devices back to the start, frames as fast as they are stepped.</summary>
         public static void Start()
         {
             FrameLoop.Reset();
             lastScreen = null;
+            RealTime = false;
         }
+
+        /// <summary>Every frame waits for its time on the wall clock, 1/60 s after the last (the host); otherwise frames run as fast as they are stepped.</summary>
+        public static bool RealTime { get; set; }
 
         public static void Step(int frames = 1)
         {
             for (var i = 0; i < frames; i++)
-                FrameLoop.Step();
+                Frame();
         }
 
-        /// <summary>Runs <paramref name="seconds"/> of game time, 60 frames a second.</summary>
+        /// <summary>Runs <paramref name="seconds"/> of game time, 60 frames a second (in real time when <see cref="RealTime"/>).</summary>
         public static void Run(float seconds) => Step(Frames(seconds));
 
         /// <summary>
@@ -41,7 +48,7 @@ namespace UnityEngine
             {
                 if (left <= 0)
                     return false;
-                FrameLoop.Step();
+                Frame();
                 Thread.Sleep(1);
             }
             return true;
@@ -53,7 +60,7 @@ namespace UnityEngine
         public static void Pause(bool paused)
         {
             FrameLoop.Pause(paused);
-            FrameLoop.Step();
+            Frame();
         }
 
         /// <summary>The path of the last full-screen movie the game played (Handheld), null when none.</summary>
@@ -64,17 +71,18 @@ namespace UnityEngine
 
         /// <summary>
         /// The active object named so, or whose path from its root ("Root/Child/Name") ends with the argument.
-        /// UI objects (under an enabled Canvas, or with a RectTransform) come first, then the most recently created. Null when there is none.
+        /// UI objects (under an enabled Canvas, or with a RectTransform) come first, then the most recently created;
+        /// "PATH#N" is the N-th (from 1) of those objects in the order the screen lists them (those it leaves out after). Null when there is none.
         /// </summary>
         public static GameObject Find(string nameOrPath)
         {
+            var hash = nameOrPath.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out var n))
+                return InScreenOrder().Where(t => IsAt(t, nameOrPath.Substring(0, hash))).Select(t => t.gameObject).ElementAtOrDefault(n - 1);
             GameObject best = null;
             var bestOnCanvas = false;
-            foreach (var t in Object.FindObjectsOfType<Transform>())
+            foreach (var t in Object.FindObjectsOfType<Transform>().Where(t => IsAt(t, nameOrPath)))
             {
-                var path = PathOf(t);
-                if (path != nameOrPath && !path.EndsWith("/" + nameOrPath, StringComparison.Ordinal))
-                    continue;
                 var onCanvas = t is RectTransform || InParents<Canvas>(t).Any(c => c.enabled);
                 if (best == null || onCanvas && !bestOnCanvas || onCanvas == bestOnCanvas && t.gameObject.GetInstanceID() > best.GetInstanceID())
                 {
@@ -105,7 +113,7 @@ namespace UnityEngine
                 if (selectable != null && !selectable.IsInteractable())
                     throw new InvalidOperationException("Click: \"" + PathOf(t) + "\" is not interactable.");
                 Tap(go, selectable);
-                FrameLoop.Step();
+                Frame();
                 return;
             }
             throw new InvalidOperationException("Click: \"" + PathOf(target.transform) + "\" has no Button, Toggle, InputField or EventTrigger on it or above it.");
@@ -122,7 +130,16 @@ namespace UnityEngine
                 throw new InvalidOperationException("Type: \"" + PathOf(field.transform) + "\" is not interactable.");
             Tap(field.gameObject, field);
             field.text = text;
-            FrameLoop.Step();
+            Frame();
+        }
+
+        /// <summary>A tap (<see cref="Touch(Vector2)"/>) where the main camera shows the object (its collider's middle, if it has one).</summary>
+        public static void Touch(string nameOrPath)
+        {
+            var target = FindOrThrow(nameOrPath);
+            if (!Shows(target, out var point))
+                throw new InvalidOperationException("Touch: no main camera shows \"" + PathOf(target.transform) + "\".");
+            Touch(point);
         }
 
         /// <summary>A finger down and up at the point (two frames), also seen as mouse button 0.</summary>
@@ -142,7 +159,7 @@ namespace UnityEngine
         /// <summary>Fingers down together at the point, held still for the time (one frame per step), then up.</summary>
         public static void Hold(int fingers, Vector2 position, float seconds)
         {
-            void Fingers(TouchPhase phase) { Input.SetTouches(Enumerable.Range(0, fingers).Select(i => new UnityEngine.Touch(i, position, phase)).ToArray()); FrameLoop.Step(); }
+            void Fingers(TouchPhase phase) { Input.SetTouches(Enumerable.Range(0, fingers).Select(i => new UnityEngine.Touch(i, position, phase)).ToArray()); Frame(); }
             Fingers(TouchPhase.Began);
             for (var i = 1; i < Frames(seconds); i++)
                 Fingers(TouchPhase.Stationary);
@@ -162,15 +179,24 @@ namespace UnityEngine
         /// The enabled canvases (and, as the UI of placeholder prefabs may lack a Canvas, the other roots of rect trees) by sorting order, each with its active objects in hierarchy order, indented by depth:
         /// the name, then <c>"text"</c>, <c>[button]</c>, <c>[toggle on|off]</c>, <c>[input "text"]</c> or <c>[slider 0.5]</c>.
         /// Objects that show none of these, nor hold any that do, are left out, and so is what a CanvasGroup or
-        /// CanvasRenderer fades to alpha 0, and empty text.
+        /// CanvasRenderer fades to alpha 0, and empty text. Then the objects with an enabled collider that the main camera shows,
+        /// which a tap can reach through the game's ray casts: the name and <c>[touch]</c>.
         /// </summary>
-        public static string Screen()
+        public static string Screen() => Screen(new List<Transform>());
+
+        /// <summary>The screen, adding the objects it lists to <paramref name="listed"/> in its order.</summary>
+        private static string Screen(List<Transform> listed)
         {
             var screen = new StringBuilder();
             var roots = Object.FindObjectsOfType<Transform>().Where(IsUIRoot).ToList();
             roots.RemoveAll(t => InParents<Transform>(t.parent).Any(roots.Contains));
             foreach (var root in roots.OrderBy(t => t.GetComponents<Canvas>().Select(c => c.sortingOrder).FirstOrDefault()))
-                Describe(root, 0, screen);
+                Describe(root, 0, screen, listed);
+            foreach (var t in Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Select(c => c.transform).Distinct().Where(t => Shows(t.gameObject, out _)))
+            {
+                screen.Append(t.name).Append(" [touch]\n");
+                listed.Add(t);
+            }
             return screen.ToString();
         }
 
@@ -183,11 +209,50 @@ namespace UnityEngine
             return changed;
         }
 
+        /// <summary>The active objects in screen order: those the screen lists, in its order, then the rest.</summary>
+        private static IEnumerable<Transform> InScreenOrder()
+        {
+            var listed = new List<Transform>();
+            Screen(listed);
+            return listed.Distinct().Concat(Object.FindObjectsOfType<Transform>().Except(listed));
+        }
+
+        private static bool IsAt(Transform t, string nameOrPath)
+        {
+            var path = PathOf(t);
+            return path == nameOrPath || path.EndsWith("/" + nameOrPath, StringComparison.Ordinal);
+        }
+
+        /// <summary>True when the main camera shows the object's collider's middle (or its position); the screen point.</summary>
+        private static bool Shows(GameObject go, out Vector2 point)
+        {
+            point = Vector2.zero;
+            var camera = Camera.main;
+            if (camera == null)
+                return false;
+            var middle = go.GetComponents<Collider>().Where(c => c.enabled).Select(c => c.bounds.center).DefaultIfEmpty(go.transform.position).First();
+            var view = camera.WorldToViewportPoint(middle);
+            point = camera.ViewportToScreenPoint(view);
+            return view.x >= 0f && view.x <= 1f && view.y >= 0f && view.y <= 1f && view.z >= camera.nearClipPlane && view.z <= camera.farClipPlane;
+        }
+
         /// <summary>An enabled Canvas, or (without a Canvas) a RectTransform whose parent is not one.</summary>
         private static bool IsUIRoot(Transform t)
         {
             var canvases = t.GetComponents<Canvas>();
             return canvases.Length > 0 ? canvases.Any(c => c.enabled) : t is RectTransform && !(t.parent is RectTransform);
+        }
+
+        private static void Frame()
+        {
+            if (RealTime)
+            {
+                var wait = nextFrame - Clock.Elapsed.TotalSeconds;
+                if (wait > 0)
+                    Thread.Sleep(TimeSpan.FromSeconds(wait));
+                nextFrame = Math.Max(nextFrame, Clock.Elapsed.TotalSeconds) + 1.0 / FramesPerSecond;
+            }
+            FrameLoop.Step();
         }
 
         private static int Frames(float seconds) => Math.Max(0, (int)Math.Round(seconds * FramesPerSecond));
@@ -244,24 +309,29 @@ namespace UnityEngine
             Input.SetTouches(new UnityEngine.Touch(0, position, phase));
             Input.SetMousePosition(position);
             Input.SetMouseButton(0, down);
-            FrameLoop.Step();
+            Frame();
         }
 
         /// <summary>Writes the object's line and its children's; false (and nothing written) when none of them shows anything.</summary>
-        private static bool Describe(Transform t, int depth, StringBuilder screen)
+        private static bool Describe(Transform t, int depth, StringBuilder screen, List<Transform> listed)
         {
             var go = t.gameObject;
             if (!go.activeInHierarchy || go.GetComponents<CanvasGroup>().Any(g => g.alpha <= 0f)
                 || depth > 0 && go.GetComponents<Canvas>().Any(c => !c.enabled))
                 return false;
             var start = screen.Length;
+            var first = listed.Count;
+            listed.Add(t);
             screen.Append(' ', 2 * depth).Append(go.name);
             var shows = Annotate(go, screen);
             screen.Append('\n');
             for (var i = 0; i < t.childCount; i++)
-                shows |= Describe(t.GetChild(i), depth + 1, screen);
+                shows |= Describe(t.GetChild(i), depth + 1, screen, listed);
             if (!shows && depth > 0)
+            {
                 screen.Length = start;
+                listed.RemoveRange(first, listed.Count - first);
+            }
             return shows || depth == 0;
         }
 
