@@ -51,7 +51,7 @@ namespace Game.Tests
         /// <summary>The last option of a slot's row (the rows hold the items and colours of the prefab's character).</summary>
         private static void PickLast(string row) => Player.Click(row + "/LoadedBodyPartElement(Clone)");
 
-        /// <summary>J30: the summary shows name, rank and XP; new hair and outfit colour saved with the user and online; Close to the map.</summary>
+        /// <summary>J30: the summary shows name, rank and XP; new hair and outfit colour saved with the user and online, then the first hair again; Close to the map.</summary>
         [Fact]
         public void ProfileSavesNewClothesWithTheUserAndOnline()
         {
@@ -73,6 +73,11 @@ namespace Game.Tests
             Assert.Equal("Clothes01", Worn("clothes").ClothingItemID);
             Assert.NotNull(Player.Find("CharacterCustomizeButton"));
             RunUntil(() => server.User(GameManager.User.ID).Clothes?.ToJsonString().Contains("Hair02") == true, "the clothes online");
+            Player.Click("CharacterCustomizeButton");
+            RunUntil(() => Player.Find("Save") != null, "the customisation");
+            Player.Click("HairBodyPartScrollContent/LoadedBodyPartElement(Clone)#1");
+            Player.Click("Save");
+            Assert.Equal("Hair01", Worn("hair").ClothingItemID);
             Player.Click("CloseButton");
             RunUntil(() => In<ValtevoMapState>(), "the map");
             Assert.Empty(Player.Errors);
