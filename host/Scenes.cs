@@ -45,10 +45,15 @@ namespace Host
         {
             var world = FindObjectOfType<World>();
 
+            // The bounds and the spawner's capsule only give sizes: no tap is to hit them.
+            int ignoreRaycast = LayerMask.NameToLayer("Ignore Raycast");
             GameObject rig = CreateChild(world.gameObject, "DistrictCamera");
+            rig.layer = ignoreRaycast;
             rig.AddComponent<BoxCollider>();
             CreateChild(rig, "CameraTarget");
-            CreateChild(rig, "Camera").AddComponent<Camera>().orthographic = true;
+            GameObject camera = CreateChild(rig, "Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>().orthographic = true;
 
             CreateNode(world, NodeType.SpawnPoint, 0).AddNeighbor(CreateNode(world, NodeType.Regular, 10));
 
@@ -78,8 +83,10 @@ namespace Host
                 // The sweep ends in front of the Spire, so the camera shows the firebugs that orbit it.
                 CreateChild(world.gameObject, "CameraAnimationEnd").transform.position = new Vector3(0, 0, -50);
                 GameObject spawner = CreateChild(world.gameObject, "FirebugSwirlSpawner");
+                spawner.layer = ignoreRaycast;
                 var capsule = spawner.AddComponent<CapsuleCollider>();
-                capsule.radius = 10;
+                // The orbit (this radius, give or take the spawner's 5) stays in the camera's view on a portrait screen.
+                capsule.radius = 6;
                 capsule.height = 4;
                 GameObject template = CreateChild(spawner, "Firebug");
                 template.AddComponent<SphereCollider>();
@@ -98,7 +105,7 @@ namespace Host
         private static void CreateBpmLevel()
         {
             BPMCamera startCamera = new GameObject("StartCamera").AddComponent<BPMCamera>();
-            BPMMainCamera mainCamera = new GameObject("MainCamera").AddComponent<BPMMainCamera>();
+            BPMMainCamera mainCamera = new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<BPMMainCamera>();
 
             // The floor tile at the player's grid cell, with the waypoints at its two edges.
             var tileObject = new GameObject("Tile") { tag = "Tile" };

@@ -180,7 +180,7 @@ namespace UnityEngine
         /// the name, then <c>"text"</c>, <c>[button]</c>, <c>[toggle on|off]</c>, <c>[input "text"]</c> or <c>[slider 0.5]</c>.
         /// Objects that show none of these, nor hold any that do, are left out, and so is what a CanvasGroup or
         /// CanvasRenderer fades to alpha 0, and empty text. Then the objects with an enabled collider that the main camera shows,
-        /// which a tap can reach through the game's ray casts: the name and <c>[touch]</c>.
+        /// outside the Ignore Raycast layer, which a tap can reach through the game's ray casts: the name and <c>[touch]</c>.
         /// </summary>
         public static string Screen() => Screen(new List<Transform>());
 
@@ -192,7 +192,7 @@ namespace UnityEngine
             roots.RemoveAll(t => InParents<Transform>(t.parent).Any(roots.Contains));
             foreach (var root in roots.OrderBy(t => t.GetComponents<Canvas>().Select(c => c.sortingOrder).FirstOrDefault()))
                 Describe(root, 0, screen, listed);
-            foreach (var t in Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Select(c => c.transform).Distinct().Where(t => Shows(t.gameObject, out _)))
+            foreach (var t in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.layer != LayerMask.NameToLayer("Ignore Raycast")).Select(c => c.transform).Distinct().Where(t => Shows(t.gameObject, out _)))
             {
                 screen.Append(t.name).Append(" [touch]\n");
                 listed.Add(t);

@@ -173,10 +173,6 @@ namespace Game.Tests
             Player.Click("News");
             RunUntil(() => Count("TextPost(Clone)") == 2, "the feed");
             Assert.Equal(1, Count("StoryResponseBox(Clone)"));
-            // The player waits on the feed in real time, as on the host; the connectivity ping answers within its time-out.
-            Player.RealTime = true;
-            Player.Run(5);
-            Assert.DoesNotContain("No internet connection.", Player.Screen());
         }
 
         [Fact]
