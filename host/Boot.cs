@@ -72,7 +72,7 @@ namespace Host
             return gameManager;
         }
 
-        private static GameObject CreateChild(GameObject parent, string name)
+        internal static GameObject CreateChild(GameObject parent, string name)
         {
             var child = new GameObject(name);
             child.transform.SetParent(parent.transform, false);

@@ -47,48 +47,48 @@ namespace Host
 
             // The bounds and the spawner's capsule only give sizes: no tap is to hit them.
             int ignoreRaycast = LayerMask.NameToLayer("Ignore Raycast");
-            GameObject rig = CreateChild(world.gameObject, "DistrictCamera");
+            GameObject rig = Boot.CreateChild(world.gameObject, "DistrictCamera");
             rig.layer = ignoreRaycast;
             rig.AddComponent<BoxCollider>();
-            CreateChild(rig, "CameraTarget");
-            GameObject camera = CreateChild(rig, "Camera");
+            Boot.CreateChild(rig, "CameraTarget");
+            GameObject camera = Boot.CreateChild(rig, "Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>().orthographic = true;
 
             CreateNode(world, NodeType.SpawnPoint, 0).AddNeighbor(CreateNode(world, NodeType.Regular, 10));
 
-            GameObject holderObject = CreateChild(world.gameObject, "QuestPoints");
+            GameObject holderObject = Boot.CreateChild(world.gameObject, "QuestPoints");
             holderObject.SetActive(false);
             QuestPointsHolder holder = holderObject.AddComponent<QuestPointsHolder>();
             holder.mainPoints = district.QuestInfo.Keys.Select(npc => CreateQuestPoint(holderObject, npc, "Main")).ToArray();
             holder.sidePoints = district.QuestInfo.Keys.Select(npc => CreateQuestPoint(holderObject, npc, "Side")).ToArray();
             holderObject.SetActive(true);
 
-            GameObject citizens = CreateChild(world.gameObject, "GenerousCitizens");
+            GameObject citizens = Boot.CreateChild(world.gameObject, "GenerousCitizens");
             for (int i = 0; i < district.GenerousCitizensAmount; i++)
             {
-                GenerousCitizen citizen = CreateChild(citizens, "Citizen" + i).AddComponent<GenerousCitizen>();
-                citizen.ButtonHolder = CreateChild(citizen.gameObject, "ButtonHolder");
+                GenerousCitizen citizen = Boot.CreateChild(citizens, "Citizen" + i).AddComponent<GenerousCitizen>();
+                citizen.ButtonHolder = Boot.CreateChild(citizen.gameObject, "ButtonHolder");
                 citizen.ButtonHolder.AddComponent<Canvas>();
                 citizen.Button = citizen.ButtonHolder.AddComponent<Button>();
             }
 
             if (district.ID == "TheSpire")
             {
-                GameObject beams = CreateChild(world.gameObject, "LightBeams");
+                GameObject beams = Boot.CreateChild(world.gameObject, "LightBeams");
                 for (int i = 0; i < 3; i++)
                 {
-                    CreateChild(beams, "Beam");
+                    Boot.CreateChild(beams, "Beam");
                 }
                 // The sweep ends in front of the Spire, so the camera shows the firebugs that orbit it.
-                CreateChild(world.gameObject, "CameraAnimationEnd").transform.position = new Vector3(0, 0, -50);
-                GameObject spawner = CreateChild(world.gameObject, "FirebugSwirlSpawner");
+                Boot.CreateChild(world.gameObject, "CameraAnimationEnd").transform.position = new Vector3(0, 0, -50);
+                GameObject spawner = Boot.CreateChild(world.gameObject, "FirebugSwirlSpawner");
                 spawner.layer = ignoreRaycast;
                 var capsule = spawner.AddComponent<CapsuleCollider>();
                 // The orbit (this radius, give or take the spawner's 5) stays in the camera's view on a portrait screen.
                 capsule.radius = 6;
                 capsule.height = 4;
-                GameObject template = CreateChild(spawner, "Firebug");
+                GameObject template = Boot.CreateChild(spawner, "Firebug");
                 template.AddComponent<SphereCollider>();
                 template.layer = LayerMask.NameToLayer("Firebug");
                 Boot.SetField(spawner.AddComponent(FirebugSwirlSpawner), "template", template);
@@ -113,7 +113,7 @@ namespace Host
             Tile tile = tileObject.AddComponent<Tile>();
             tile.TileData = ScriptableObject.CreateInstance<TileData>();
             tile.TileData.TileType = tile.TileType = TileData.TileTypes.Floor;
-            GameObject wayPoints = CreateChild(tileObject, "WayPoints");
+            GameObject wayPoints = Boot.CreateChild(tileObject, "WayPoints");
             wayPoints.tag = "WayPoint";
             CreateWayPoint(wayPoints, WayPoint.WayPointTypes.EdgeLeft, -1);
             CreateWayPoint(wayPoints, WayPoint.WayPointTypes.EdgeRight, 1);
@@ -123,13 +123,13 @@ namespace Host
             var player = new GameObject("Player") { tag = "Player" };
             player.transform.position = Grid.GetPosition(Grid.Zero);
             player.AddComponent<CharacterController>();
-            CreateChild(player, "BottomSensor").AddComponent<DynamicSensor>();
+            Boot.CreateChild(player, "BottomSensor").AddComponent<DynamicSensor>();
             foreach (string particle in new[] { "FootstepParticle", "ImpactLandingParticle", "DeathParticle" })
             {
-                CreateChild(player, particle).AddComponent<ParticleSystem>();
+                Boot.CreateChild(player, particle).AddComponent<ParticleSystem>();
             }
-            CreateChild(player, "CameraFocusPoint");
-            CreateChild(player, "ZiplineSwingHand");
+            Boot.CreateChild(player, "CameraFocusPoint");
+            Boot.CreateChild(player, "ZiplineSwingHand");
             player.AddComponent<PlayerController>();
 
             var managerObject = new GameObject("BPMManager");
@@ -142,7 +142,7 @@ namespace Host
 
         private static void CreateWayPoint(GameObject wayPoints, WayPoint.WayPointTypes type, float x)
         {
-            GameObject wayPointObject = CreateChild(wayPoints, type.ToString());
+            GameObject wayPointObject = Boot.CreateChild(wayPoints, type.ToString());
             wayPointObject.transform.localPosition = new Vector3(x, 0, 0);
             wayPointObject.AddComponent<MeshRenderer>();
             wayPointObject.AddComponent<WayPoint>().WayPointType = type;
@@ -150,7 +150,7 @@ namespace Host
 
         private static NavigationNode CreateNode(World world, NodeType type, float x)
         {
-            GameObject nodeObject = CreateChild(world.gameObject, type.ToString());
+            GameObject nodeObject = Boot.CreateChild(world.gameObject, type.ToString());
             nodeObject.transform.position = new Vector3(x, 0, 0);
             NavigationNode node = nodeObject.AddComponent<NavigationNode>();
             Boot.SetField(node, "nodeType", type);
@@ -160,19 +160,12 @@ namespace Host
         /// <summary>A quest point of the NPC, with its quest marker: a button over the NPC.</summary>
         private static QuestPoint CreateQuestPoint(GameObject holder, string npc, string questType)
         {
-            QuestPoint point = CreateChild(holder, npc + questType).AddComponent<QuestPoint>();
+            QuestPoint point = Boot.CreateChild(holder, npc + questType).AddComponent<QuestPoint>();
             point.NPCName = npc;
-            GameObject marker = CreateChild(point.gameObject, "QuestMarker");
+            GameObject marker = Boot.CreateChild(point.gameObject, "QuestMarker");
             marker.AddComponent<Canvas>();
             point.QuestMarker = marker.AddComponent<Button>();
             return point;
-        }
-
-        private static GameObject CreateChild(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

@@ -1,7 +1,5 @@
 using System.Linq;
-using Assets.Scripts.Engine.Game.Entities;
 using Assets.Scripts.Game.Profile;
-using Assets.Scripts.Game.States.DistrictMap;
 using Assets.Scripts.Game.States.ValtevoMap;
 using GameServer;
 using Microsoft.Extensions.DependencyInjection;
