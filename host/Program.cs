@@ -1,6 +1,7 @@
 // The host: does what the Unity player does with the boot scene — creates its objects and runs
 // frames, one per 1/60 s of real time — and lets a person play through stdin: click NAME|PATH,
-// type NAME|PATH TEXT, touch NAME|PATH, hold FINGERS SECONDS, screen, wait SECONDS, quit.
+// type NAME|PATH TEXT, touch NAME|PATH, hold FINGERS SECONDS, drag X1 Y1 X2 Y2 SECONDS,
+// keyboard TEXT, screen, wait SECONDS, quit. Like a phone, it has one camera and one microphone.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -27,6 +28,8 @@ namespace Host
 
             Player.Start();
             Player.RealTime = true;
+            Player.SetWebCams("Back Camera");
+            Player.SetMicrophones("Microphone");
             Boot.CreateScene();
             while (!Player.QuitRequested)
             {
@@ -74,6 +77,14 @@ namespace Host
                         Player.Hold(int.Parse(words[1], CultureInfo.InvariantCulture), new Vector2(Screen.width / 2f, Screen.height / 2f),
                             float.Parse(words[2], CultureInfo.InvariantCulture));
                         break;
+                    case "drag":
+                        float[] d = Array.ConvertAll(line.Substring(words[0].Length).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries),
+                            w => float.Parse(w, CultureInfo.InvariantCulture));
+                        Player.Swipe(new Vector2(d[0], d[1]), new Vector2(d[2], d[3]), d[4]);
+                        break;
+                    case "keyboard":
+                        Player.Keyboard(line.Substring(words[0].Length).TrimStart());
+                        break;
                     case "screen":
                         Console.WriteLine(Player.Screen());
                         Console.WriteLine("----");
@@ -84,7 +95,7 @@ namespace Host
                     case "quit":
                         return false;
                     default:
-                        Console.WriteLine("commands: click NAME|PATH, type NAME|PATH TEXT, touch NAME|PATH, hold FINGERS SECONDS, screen, wait SECONDS, quit (PATH#N: the N-th of that path)");
+                        Console.WriteLine("commands: click NAME|PATH, type NAME|PATH TEXT, touch NAME|PATH, hold FINGERS SECONDS, drag X1 Y1 X2 Y2 SECONDS, keyboard TEXT, screen, wait SECONDS, quit (PATH#N: the N-th of that path)");
                         break;
                 }
             }

@@ -167,6 +167,16 @@ namespace UnityEngine
             Input.SetTouches();
         }
 
+        /// <summary>Types the text into the on-screen keyboard that the game opened and closes it (done); then one frame runs.</summary>
+        public static void Keyboard(string text)
+        {
+            var keyboard = TouchScreenKeyboard.Current;
+            if (keyboard == null || !keyboard.active)
+                throw new InvalidOperationException("Keyboard: no on-screen keyboard is open.");
+            keyboard.Submit(text);
+            Frame();
+        }
+
         public static void SetMicrophones(params string[] names) => Microphone.SetDevices(names);
 
         /// <summary>The cameras by name; one whose name says "front" faces the user.</summary>

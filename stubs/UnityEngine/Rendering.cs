@@ -203,9 +203,10 @@ namespace UnityEngine
         public Font() : this("") { }
         public Font(string name) { this.name = name; }
 
-        public Material material { get; set; }
+        public Material material { get; set; } = new Material(Shader.Find("GUI/Text Shader")) { name = "Font Material" };
     }
 
+    [RequireComponent(typeof(MeshRenderer))]
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = "";

@@ -114,14 +114,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PrivatePrayerWithDescriptionAndVoiceIsStoredAndPostedPrivately()
+        public void PrivatePrayerWithPaintTextDescriptionAndVoiceIsStoredAndPostedPrivately()
         {
             OpenHub();
             Player.SetMicrophones("mic");
             Player.Click("PrivateButton");
             RunUntil(() => Player.Find("PaintCanvasRenderer(Clone)") != null, "the paint tool");
-            Player.Click("StickersButton");
-            StickerToPreview();
+            var postable = Player.Find("PrayerCreationToolCanvas/Post").GetComponent<CanvasGroup>();
+            Assert.False(postable.interactable);
+            // A stroke across the top right of the screen, clear of the UI (no layout: the canvases are centred on the origin).
+            Player.Swipe(new Vector2(800, 1400), new Vector2(1000, 1800), 0.5f);
+            Assert.True(postable.interactable);
+            Player.Click("TextButton");
+            Player.Keyboard("thank you");
+            Assert.Equal("thank you", UnityEngine.Object.FindObjectsOfType<TextMesh>().Single().text);
+            Player.Click("PrayerCreationToolCanvas/PostButton");
+            RunUntil(() => Player.Find("PrayerPreviewCanvas(Clone)/PostButton") != null, "the preview");
             Player.Type("DescriptionBox", "my prayer");
             Player.Click("AddAudioButton");
             RunUntil(() => Player.Find("RecordButton") != null, "the recorder");
@@ -133,6 +141,7 @@ namespace Game.Tests
             int id = GameManager.User.ID;
             RunUntil(() => server.Posts.Any(p => p.UserId == id), "the post on the server");
             var post = server.Posts.Single(p => p.UserId == id);
+            // A private prayer goes up as its picture: the game sends layer data (a text layer's text) only for public ones.
             Assert.Equal(("Private", "my prayer", "[]"), (post.Visibility, post.Text, post.StickerJsonData.ToJsonString()));
             Assert.NotNull(post.AudioUrl);
             var creation = GameManager.Profile.HUBCreations.Creations.Single();
