@@ -52,13 +52,26 @@ namespace Game.Tests
             RunUntil(() => Player.Find("AnswerBackground") != null, "the first question");
         }
 
-        /// <summary>Taps the answer showing the text, once it has slid in (the factual timer starts then).</summary>
+        /// <summary>Taps the answer that the screen lists with the text, once it has slid in (the factual timer starts then).</summary>
         private void Answer(string text)
         {
-            Text answer = null;
-            RunUntil(() => (answer = Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.text == text && t.gameObject.activeInHierarchy)) != null, "the answer " + text);
+            RunUntil(() => Listed(text) > 0, "the answer " + text);
             Player.Run(1f);
-            Player.Click(answer.transform.parent.Find("AnswerBackground").gameObject);
+            Player.Click("AnswerBackground#" + Listed(text));
+        }
+
+        /// <summary>The number (from 1, in screen order) of the listed answer showing the text; 0 when the screen lists none.</summary>
+        private static int Listed(string text)
+        {
+            var answers = 0;
+            foreach (var line in Player.Screen().Split('\n').Select(l => l.Trim()))
+            {
+                if (line == "Answer(Clone)")
+                    answers++;
+                else if (line == "AnswerText \"" + text + "\"")
+                    return answers;
+            }
+            return 0;
         }
 
         /// <summary>Waits for the summary's lines to fade in, taps Continue and waits for the type selector.</summary>
@@ -78,6 +91,7 @@ namespace Game.Tests
             int wallet = Wallet, xp = GameManager.Profile.RankData.Experience;
             PlayQuiz("FactualQuiz", "fishermen_quiz");
             Assert.Null(GameManager.Profile.NotificationData.Get(NotificationType.Quiz, "fishermen_quiz"));
+            Assert.Contains("Title \"Fishermen Quiz\"", Player.Screen());
             Answer("By the Sea of Galilee");
             Answer("Their sheep");
             Continue();
@@ -100,6 +114,7 @@ namespace Game.Tests
             StartInSpire();
             int wallet = Wallet;
             PlayQuiz("ProfileQuiz", "disciple_quiz");
+            Assert.Contains("Title \"Which Disciple Are You?\"", Player.Screen());
             Answer("Sit with them");
             Answer("Helping others");
             Assert.Null(Info("disciple_quiz").Trait);
