@@ -74,11 +74,13 @@ namespace Game.Tests
             return 0;
         }
 
-        /// <summary>Waits for the summary's lines to fade in, taps Continue and waits for the type selector.</summary>
-        private void Continue()
+        /// <summary>Waits for the summary's lines to fade in, checks the screen shows the line (if one is given), taps Continue and waits for the type selector.</summary>
+        private void Continue(string line = null)
         {
             RunUntil(() => Player.Find("ContinueButton") != null, "the summary");
             Player.Run(5f);
+            if (line != null)
+                Assert.Contains(line, Player.Screen());
             Player.Click("ContinueButton");
             RunUntil(() => Player.Find("FactualQuiz") != null, "the quiz type selector again");
         }
@@ -94,7 +96,7 @@ namespace Game.Tests
             Assert.Contains("Title \"Fishermen Quiz\"", Player.Screen());
             Answer("By the Sea of Galilee");
             Answer("Their sheep");
-            Continue();
+            Continue("TotalScore \"20\"");
 
             var info = Info("fishermen_quiz");
             Assert.True(info.Completed);
@@ -119,7 +121,7 @@ namespace Game.Tests
             Answer("Helping others");
             Assert.Null(Info("disciple_quiz").Trait);
             Answer("Teacher");
-            Continue();
+            Continue("ScoreDescriptionText \"Like John, you are a loyal friend.\"");
 
             var info = Info("disciple_quiz");
             Assert.True(info.Completed);
