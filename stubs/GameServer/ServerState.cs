@@ -82,11 +82,12 @@ public sealed class ServerState
         ["Gender"] = u.Gender ?? "", ["password"] = u.Password,
     };
 
+    /// <summary>As the game reads it: "followedByYou" = u follows the caller ("… follows you"), "followingYou" = the caller follows u ("Following").</summary>
     public JsonObject Contact(UserRecord u, UserRecord caller) => new()
     {
         ["id"] = u.Id, ["displayName"] = u.DisplayName, ["stickerId"] = u.StickerId,
-        ["followedByYou"] = caller != null && Follows.Contains((caller.Id, u.Id)),
-        ["followingYou"] = caller != null && Follows.Contains((u.Id, caller.Id)),
+        ["followedByYou"] = caller != null && Follows.Contains((u.Id, caller.Id)),
+        ["followingYou"] = caller != null && Follows.Contains((caller.Id, u.Id)),
     };
 
     public JsonArray Contacts(IEnumerable<UserRecord> users, UserRecord caller) => new(users.Select(u => (JsonNode)Contact(u, caller)).ToArray());

@@ -267,6 +267,13 @@ namespace Game.Tests
             Player.Click("FollowOrEditButton");
             RunUntil(() => server.Follows.Contains((me, ann.Id)), "the follow on the server");
             RunUntil(() => GameManager.User.ContactList.Following.ContainsKey(ann.Id), "the contact list");
+            Player.Click("Profile");
+            RunUntil(() => Player.Find("InfoPanel/Following") != null, "the own profile");
+            Player.Click("InfoPanel/Following");
+            RunUntil(() => Player.Find("ContactsGrid/ProfileDesc(Clone)/SelectProfileButton") != null, "ann in the own following");
+            Player.Click("ContactsGrid/ProfileDesc(Clone)/SelectProfileButton");
+            RunUntil(() => Player.Find("MyStoryProfileCanvas/Feed/Content/PostsHolder/LeftPosts/PrefabPrayer(Clone)") != null, "ann's profile again");
+            Assert.Equal("Following", Player.Find("FollowOrEditButton/Text").GetComponent<Text>().text);
             Player.Click("FollowOrEditButton");
             Player.Run(1);
             Assert.Contains((me, ann.Id), server.Follows);
@@ -279,15 +286,25 @@ namespace Game.Tests
         [Fact]
         public void FindUsersShowsThreeTitledGrids()
         {
-            SeedMember("ann");
-            OpenHub();
+            var ann = SeedMember("ann");
+            var ben = SeedMember("ben");
+            server.Follows.Add((ann.Id, ben.Id)); // ben among the most followed
+            OpenHub(id =>
+            {
+                server.Follows.Add((id, ann.Id));
+                server.Follows.Add((ben.Id, id));
+            });
             Player.Click("FindUsers");
 
             RunUntil(() => Count("TitleBar(Clone)") == 3, "the three sections");
             var screen = Player.Screen();
             Assert.Contains("\"Popular\"", screen);
             Assert.Contains("\"Active\"", screen);
-            Assert.True(Count("ProfileDesc(Clone)") >= 3);
+            var cards = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "ProfileDesc(Clone)" && t.gameObject.activeInHierarchy).ToList();
+            Assert.True(cards.Count >= 3);
+            Assert.All(cards, card => Assert.Equal("SuggestedUsersGrid", card.parent?.name));
+            Assert.Contains("\"ben follows you\"", screen);
+            Assert.DoesNotContain("\"ann follows you\"", screen);
             Assert.Empty(Player.Errors);
         }
 

@@ -18,6 +18,7 @@ namespace UnityEngine.UI
         public float aspectRatio { get; set; } = 1f;
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
         public RectOffset padding { get; set; } = new RectOffset();
