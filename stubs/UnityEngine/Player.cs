@@ -176,10 +176,14 @@ namespace UnityEngine
         public static void SetReachability(NetworkReachability reachability) => Application.SetInternetReachability(reachability);
 
         /// <summary>
-        /// The enabled canvases (and, as the UI of placeholder prefabs may lack a Canvas, the other roots of rect trees) by sorting order, each with its active objects in hierarchy order, indented by depth:
+        /// The enabled canvases (and, as the UI of placeholder prefabs may lack a Canvas, the other roots of rect trees: at the top of the
+        /// scene or an instantiated prefab's root) by sorting order, each with its active objects in hierarchy order, indented by depth:
         /// the name, then <c>"text"</c>, <c>[button]</c>, <c>[toggle on|off]</c>, <c>[input "text"]</c> or <c>[slider 0.5]</c>.
-        /// Objects that show none of these, nor hold any that do, are left out, and so is what a CanvasGroup or
-        /// CanvasRenderer fades to alpha 0, and empty text. Then the objects with an enabled collider that the main camera shows,
+        /// Left out: a root holding an enabled camera that renders to a texture (a render rig, which only that camera draws); a rect tree
+        /// the game took out of a prefab and keeps under an object that is no UI (under no Canvas, nothing draws it); objects that show
+        /// none of these, nor hold any that do; what a CanvasGroup or CanvasRenderer fades to alpha 0; text whose colour is transparent;
+        /// and empty text.
+        /// Then the objects with an enabled collider that the main camera shows,
         /// outside the Ignore Raycast layer, which a tap can reach through the game's ray casts: the name and <c>[touch]</c>.
         /// </summary>
         public static string Screen() => Screen(new List<Transform>());
@@ -190,7 +194,8 @@ namespace UnityEngine
             var screen = new StringBuilder();
             var roots = Object.FindObjectsOfType<Transform>().Where(IsUIRoot).ToList();
             roots.RemoveAll(t => InParents<Transform>(t.parent).Any(roots.Contains));
-            foreach (var root in roots.OrderBy(t => t.GetComponents<Canvas>().Select(c => c.sortingOrder).FirstOrDefault()))
+            foreach (var root in roots.Where(t => !t.GetComponentsInChildren<Camera>().Any(c => c.enabled && c.targetTexture))
+                .OrderBy(t => t.GetComponents<Canvas>().Select(c => c.sortingOrder).FirstOrDefault()))
                 Describe(root, 0, screen, listed);
             foreach (var t in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.layer != LayerMask.NameToLayer("Ignore Raycast")).Select(c => c.transform).Distinct().Where(t => Shows(t.gameObject, out _)))
             {
@@ -236,11 +241,12 @@ namespace UnityEngine
             return view.x >= 0f && view.x <= 1f && view.y >= 0f && view.y <= 1f && view.z >= camera.nearClipPlane && view.z <= camera.farClipPlane;
         }
 
-        /// <summary>An enabled Canvas, or (without a Canvas) a RectTransform whose parent is not one.</summary>
+        /// <summary>An enabled Canvas, or (without a Canvas) a RectTransform whose parent is not one: at the top of the scene, or an instantiated prefab's root ("(Clone)").</summary>
         private static bool IsUIRoot(Transform t)
         {
             var canvases = t.GetComponents<Canvas>();
-            return canvases.Length > 0 ? canvases.Any(c => c.enabled) : t is RectTransform && !(t.parent is RectTransform);
+            return canvases.Length > 0 ? canvases.Any(c => c.enabled)
+                : t is RectTransform && (t.parent == null || !(t.parent is RectTransform) && t.name.EndsWith("(Clone)", StringComparison.Ordinal));
         }
 
         private static void Frame()
@@ -339,7 +345,7 @@ namespace UnityEngine
         {
             var start = line.Length;
             var faded = go.GetComponents<CanvasRenderer>().Any(r => r.GetAlpha() <= 0f);
-            foreach (var text in go.GetComponents<Text>().Where(x => x.enabled && !faded && x.text.Trim().Length > 0))
+            foreach (var text in go.GetComponents<Text>().Where(x => x.enabled && !faded && x.color.a > 0f && x.text.Trim().Length > 0))
                 line.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
             foreach (var control in go.GetComponents<Selectable>().Where(x => x.enabled))
             {

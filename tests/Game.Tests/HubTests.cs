@@ -218,6 +218,12 @@ namespace Game.Tests
 
             RunUntil(() => Player.Find("MyStoryProfileCanvas/Feed/Content/PostsHolder/LeftPosts/PrefabPrayer(Clone)") != null, "ann's creations");
             Assert.Equal("Follow", Player.Find("FollowOrEditButton/Text").GetComponent<Text>().text);
+            var screen = Player.Screen();
+            foreach (var label in new[] { "Creations", "Following", "Followers" })
+                Assert.Contains("Title \"" + label + "\"", screen);
+            Assert.DoesNotContain("Invalid Localisation ID", screen);
+            Assert.DoesNotContain("PullDownText", screen);
+            Assert.DoesNotContain("FirebugsCount \"{0}\"", screen); // the cached post template
             Assert.Empty(Player.Errors);
         }
 

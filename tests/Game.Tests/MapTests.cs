@@ -127,6 +127,10 @@ namespace Game.Tests
             var quest = guild.MainQuest.Single();
             Assert.Contains(quest.QuestInfo.Objective, new[] { "Meet the Guild Master", "Meet Kal" }); // the first quest at an NPC is its intro
             Player.Click("QuestMarker");
+            var screen = Player.Screen();
+            Assert.Contains("CostTitle \"Cost\"", screen);
+            Assert.DoesNotContain("ClosePopupButton", screen);
+            Assert.DoesNotContain("PurchaseFailedButton", screen);
             Player.Click("AcceptQuestButton");
             RunUntil(() => quest.Complete, "the completed quest");
             Assert.Equal(400, GameManager.User.Wallet.Currency);

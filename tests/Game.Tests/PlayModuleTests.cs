@@ -121,6 +121,7 @@ namespace Game.Tests
                 Assert.False(Score(score + "/InactiveStar").activeSelf, score);
             Assert.Equal("3/3", Score("Scrolls/Value").GetComponent<Text>().text);
             Assert.Equal("2/2", Score("StoryObjectives/Value").GetComponent<Text>().text);
+            Assert.Contains("Value \"Mission complete\"", Player.Screen());
             Assert.Empty(Player.Errors);
 
             Player.Click("ContinueButton");

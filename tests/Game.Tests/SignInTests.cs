@@ -166,6 +166,7 @@ namespace Game.Tests
             foreach (var (field, text) in new[] { ("Username", username), ("Password", password), ("Email", email) })
             {
                 Player.Click(field + "/EditButton");
+                Assert.Contains("editFieldNameText \"" + field + "\"", Player.Screen());
                 Player.Type("inputField", text);
                 Player.Click("editFieldOkButton");
             }
@@ -214,6 +215,10 @@ namespace Game.Tests
             Player.Click(Object.FindObjectsOfType<UnityEngine.UI.Text>().Single(t => t.text == "Register").gameObject);
             RunUntil(() => GameManager.CurrentGameState?.GetType().Name == "RegisterState", "the registration screen");
             Fill("ab", "1234", "a@.com");
+            var screen = Player.Screen();
+            foreach (var label in new[] { "Username", "Password", "Email" })
+                Assert.Contains("Title \"" + label + "\"", screen);
+            Assert.DoesNotContain("Invalid Localisation ID", screen);
             Player.Click("registerButton");
             Assert.NotNull(Player.Find("Username/FailedIcon"));
             Assert.NotNull(Player.Find("Password/FailedIcon"));

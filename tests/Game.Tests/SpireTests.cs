@@ -57,6 +57,10 @@ namespace Game.Tests
             Player.Click("BPMButton");
             RunUntil(() => Player.Find(Fishermen) != null, "the BPM selector");
             Assert.False(Player.Find("noah_and_the_ark_bpm").GetComponent<Button>().interactable);
+            var screen = Player.Screen();
+            Assert.DoesNotContain("ContentPageOptionPrefab", screen);
+            Assert.Contains("requiredRank \"Reach rank 2 to unlock\"", screen);
+            Assert.DoesNotContain("Reach rank {0}", screen); // no rank line on the available quest
             Assert.Equal("Quest 1", Player.Find(Fishermen + "/title").GetComponent<Text>().text);
             Assert.NotNull(GameManager.Profile.NotificationData.Get(NotificationType.Bpm, Fishermen));
             Player.Click(Fishermen);
