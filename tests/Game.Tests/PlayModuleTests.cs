@@ -71,6 +71,7 @@ namespace Game.Tests
             Level.CollectScroll(1);
             Level.ActionCompleted("FindTheNets");
             RunUntil(() => Player.Find("BpmProgressPopup(Clone)") != null, "the progress popup");
+            Assert.Contains("Text \"Mission complete\"", Player.Screen());
             Level.LoadScene("Bpm_Fishermen_Area2");
             Player.Run(1);
 
