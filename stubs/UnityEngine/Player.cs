@@ -204,8 +204,9 @@ namespace UnityEngine
             var screen = new StringBuilder();
             var roots = Object.FindObjectsOfType<Transform>().Where(IsUIRoot).ToList();
             roots.RemoveAll(t => InParents<Transform>(t.parent).Any(roots.Contains));
-            foreach (var root in roots.Where(t => !t.GetComponentsInChildren<Camera>().Any(c => c.enabled && c.targetTexture))
-                .OrderBy(t => t.GetComponents<Canvas>().Select(c => c.sortingOrder).FirstOrDefault()))
+            foreach (var camera in Object.FindObjectsOfType<Camera>().Where(c => c.enabled && c.targetTexture))
+                roots.RemoveAll(InParents<Transform>(camera.transform).Contains);
+            foreach (var root in roots.OrderBy(t => t.GetComponents<Canvas>().Select(c => c.sortingOrder).FirstOrDefault()))
                 Describe(root, 0, screen, listed);
             foreach (var t in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.layer != LayerMask.NameToLayer("Ignore Raycast")).Select(c => c.transform).Distinct().Where(t => Shows(t.gameObject, out _)))
             {

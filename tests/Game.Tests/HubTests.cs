@@ -23,7 +23,9 @@ namespace Game.Tests
         }
 
         private string State => GameManager.CurrentGameState?.GetType().Name;
-        private int Count(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == name && t.gameObject.activeInHierarchy);
+        private Transform[] Active(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name && t.gameObject.activeInHierarchy).ToArray();
+
+        private int Count(string name) => Active(name).Length;
 
         /// <summary>Another member with one public post, as the server would hold them.</summary>
         private UserRecord SeedMember(string name)
@@ -315,8 +317,8 @@ namespace Game.Tests
             var screen = Player.Screen();
             Assert.Contains("\"Popular\"", screen);
             Assert.Contains("\"Active\"", screen);
-            var cards = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "ProfileDesc(Clone)" && t.gameObject.activeInHierarchy).ToList();
-            Assert.True(cards.Count >= 3);
+            var cards = Active("ProfileDesc(Clone)");
+            Assert.True(cards.Length >= 3);
             Assert.All(cards, card => Assert.Equal("SuggestedUsersGrid", card.parent?.name));
             Assert.Contains("\"ben follows you\"", screen);
             Assert.DoesNotContain("\"ann follows you\"", screen);
