@@ -53,7 +53,8 @@ namespace Host
             }
         }
 
-        private static bool Run(string line)
+        /// <summary>Carries out one typed command; false when it ends the host (quit).</summary>
+        public static bool Run(string line)
         {
             string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
@@ -93,6 +94,8 @@ namespace Host
                         Player.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                         break;
                     case "quit":
+                        // As a player leaves a phone app: it goes to the background first, so the game saves.
+                        Player.Pause(true);
                         return false;
                     default:
                         Console.WriteLine("commands: click NAME|PATH, type NAME|PATH TEXT, touch NAME|PATH, hold FINGERS SECONDS, drag X1 Y1 X2 Y2 SECONDS, keyboard TEXT, screen, wait SECONDS, quit (PATH#N: the N-th of that path)");

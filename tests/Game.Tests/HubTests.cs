@@ -278,14 +278,15 @@ namespace Game.Tests
             OpenHub();
             OpenFeedPost();
             Player.Click("SelectProfileButton");
-            RunUntil(() => Player.Find("FollowOrEditButton") != null, "ann's profile");
+            // The hub ignores a tab's tap while a profile is still loading: ann's creations show once hers has loaded.
+            RunUntil(() => Player.Find("MyStoryProfileCanvas/Feed/Content/PostsHolder/LeftPosts/PrefabPrayer(Clone)") != null, "ann's profile");
             int me = GameManager.User.ID;
 
             Player.Click("FollowOrEditButton");
             RunUntil(() => server.Follows.Contains((me, ann.Id)), "the follow on the server");
             RunUntil(() => GameManager.User.ContactList.Following.ContainsKey(ann.Id), "the contact list");
             Player.Click("Profile");
-            RunUntil(() => Player.Find("InfoPanel/Following") != null, "the own profile");
+            RunUntil(() => Player.Screen().Contains("ProfileName \"" + GameManager.User.DisplayName + "\"") && Player.Screen().Contains("\"No posts yet.\""), "the own profile");
             Player.Click("InfoPanel/Following");
             RunUntil(() => Player.Find("ContactsGrid/ProfileDesc(Clone)/SelectProfileButton") != null, "ann in the own following");
             Player.Click("ContactsGrid/ProfileDesc(Clone)/SelectProfileButton");

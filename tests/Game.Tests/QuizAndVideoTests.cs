@@ -108,6 +108,12 @@ namespace Game.Tests
             Assert.Equal(xp + 50, GameManager.Profile.RankData.Experience);
             RunUntil(() => server.Transactions.Any(t => t.Amount == 20), "the firebugs transaction");
             Assert.Empty(Player.Errors);
+
+            Assert.False(Host.Program.Run("quit"));  // the host's quit: the app goes to the background and saves
+            Restart();
+            RunUntil(() => GameManager.IsInitialised && GameManager.User != null, "the player again");
+            Assert.Equal(wallet + 20, Wallet);
+            Assert.Equal(10 + info.FactualInfo["TimeBonus"], Info("fishermen_quiz").FactualInfo["Score"]);
         }
 
         [Fact]

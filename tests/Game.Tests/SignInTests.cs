@@ -213,7 +213,11 @@ namespace Game.Tests
             StartPastTutorial();
             OpenMap();
             Player.Click(Object.FindObjectsOfType<UnityEngine.UI.Text>().Single(t => t.text == "Register").gameObject);
-            RunUntil(() => GameManager.CurrentGameState?.GetType().Name == "RegisterState", "the registration screen");
+            RunUntil(() => GameManager.CurrentGameState?.GetType().Name == "RegisterState" && Player.Find("LoadingCanvas(Clone)") == null, "the registration screen");
+            Player.Click("registerButton");  // no field edited yet: each shows its error
+            foreach (var (field, error) in new[] { ("Username", "username too short"), ("Password", "password is too short"), ("Email", "@ sign must be present") })
+                Assert.Equal(error, Player.Find(field + "/ErrorText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Empty(Player.Errors);
             Fill("ab", "1234", "a@.com");
             var screen = Player.Screen();
             foreach (var label in new[] { "Username", "Password", "Email" })

@@ -25,6 +25,7 @@ namespace Assets.Scripts.Game.UI.Controller.Auth
 			ErrorText = Parent.GetComponentNamed<LocalisedText>("ErrorText");
 			Title = Parent.GetComponentNamed<LocalisedText>("Title");
 			ValidateFunc = validateFunc;
+			Value = string.Empty;
 			// All status widgets start hidden.
 			Reset();
 		}
@@ -52,7 +53,7 @@ namespace Assets.Scripts.Game.UI.Controller.Auth
 		{
 			// Hiding everything first means only the latest result is shown.
 			Reset();
-			// Value is never written by this class, so it stays null until a caller sets it.
+			// Value is empty until a caller sets it.
 			ValidationResult validationResult = ValidateFunc.Invoke(Value);
 
 			if (!validationResult.Valid)
