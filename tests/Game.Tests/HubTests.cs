@@ -286,7 +286,11 @@ namespace Game.Tests
             RunUntil(() => server.Follows.Contains((me, ann.Id)), "the follow on the server");
             RunUntil(() => GameManager.User.ContactList.Following.ContainsKey(ann.Id), "the contact list");
             Player.Click("Profile");
-            RunUntil(() => Player.Screen().Contains("ProfileName \"" + GameManager.User.DisplayName + "\"") && Player.Screen().Contains("\"No posts yet.\""), "the own profile");
+            RunUntil(() =>
+            {
+                var screen = Player.Screen();
+                return screen.Contains("ProfileName \"" + GameManager.User.DisplayName + "\"") && screen.Contains("\"No posts yet.\"");
+            }, "the own profile");
             Player.Click("InfoPanel/Following");
             RunUntil(() => Player.Find("ContactsGrid/ProfileDesc(Clone)/SelectProfileButton") != null, "ann in the own following");
             Player.Click("ContactsGrid/ProfileDesc(Clone)/SelectProfileButton");

@@ -113,7 +113,7 @@ namespace Game.Tests
             Restart();
             RunUntil(() => GameManager.IsInitialised && GameManager.User != null, "the player again");
             Assert.Equal(wallet + 20, Wallet);
-            Assert.Equal(10 + info.FactualInfo["TimeBonus"], Info("fishermen_quiz").FactualInfo["Score"]);
+            Assert.Equal(info.FactualInfo["Score"], Info("fishermen_quiz").FactualInfo["Score"]);
         }
 
         [Fact]

@@ -213,7 +213,7 @@ namespace Game.Tests
             StartPastTutorial();
             OpenMap();
             Player.Click(Object.FindObjectsOfType<UnityEngine.UI.Text>().Single(t => t.text == "Register").gameObject);
-            RunUntil(() => GameManager.CurrentGameState?.GetType().Name == "RegisterState" && Player.Find("LoadingCanvas(Clone)") == null, "the registration screen");
+            RunUntil(() => In("RegisterState"), "the registration screen");
             Player.Click("registerButton");  // no field edited yet: each shows its error
             foreach (var (field, error) in new[] { ("Username", "username too short"), ("Password", "password is too short"), ("Email", "@ sign must be present") })
                 Assert.Equal(error, Player.Find(field + "/ErrorText").GetComponent<UnityEngine.UI.Text>().text);
