@@ -5,7 +5,7 @@ using Assets.Scripts.Engine.Assets;
 [IntegrationTest.Timeout(5)]
 public class AssetDatabaseTest_Loading : AbstractIntegrationTest
 {
-    List<AssetID> assetsToLoad = new List<AssetID> { new AssetID("IntegrationTestsss/AssetDatabase/Loading/TestSprite_01"), new AssetID("IntegrationTests/AssetDatabase/Loading/TestSprite_02") };
+    List<AssetID> assetsToLoad = new List<AssetID> { new AssetID("IntegrationTests/AssetDatabase/Loading/TestSprite_01"), new AssetID("IntegrationTests/AssetDatabase/Loading/TestSprite_02") };
 
     public override void BeginTest()
     {
