@@ -174,7 +174,7 @@ namespace Assets.Scripts.Engine.Assets {
 
             // A download may already have started from inside CreateDownloadAsset, and
             // DownloadNextAsset does not check for a running task.
-            if(assetsToDownload.Count > 0) {
+            if(assetsToDownload.Count > 0 && !DownloadingAssets) {
                 DownloadNextAsset();
             }
         }
@@ -292,9 +292,9 @@ namespace Assets.Scripts.Engine.Assets {
                     throw new ArgumentException("Asset path is outside the cache folder: " + asset.StringID);
                 }
 
-                // The asset is read back through a URL-style prefixed path but written to a plain
-                // file path including the extension.
-                asset.FileReadPath = Asset.AbsoluteFilepathPrefix + cachedPath;
+                // The asset is read back through a URL-style prefixed path and written to a plain
+                // file path, both including the extension.
+                asset.FileReadPath = Asset.AbsoluteFilepathPrefix + writePath;
                 asset.FileWritePath = writePath;
 
                 assets.Add(id, asset);
