@@ -15,10 +15,11 @@ namespace Assets.Scripts.Engine.Audio
     {
         private readonly AudioChannelType channelType;
         /// <summary>
-        /// Keyed by sound ID; an entry stays here until Update sees its source is not playing, then
-        /// it is destroyed.
+        /// Keyed by sound ID; an entry stays here until Update sees its source is neither playing
+        /// nor paused, then it is destroyed.
         /// </summary>
         private readonly Dictionary<string, GameAudio> playingAudio;
+        private readonly HashSet<string> pausedAudio = new HashSet<string>();
         private AudioSource oneOffSource;
 
         public AudioChannel(AudioChannelType channelType)
@@ -60,7 +61,7 @@ namespace Assets.Scripts.Engine.Audio
             }
 
             // remove audio sources that are stopped
-            playingAudio.Where(x => !x.Value.AudioSource.isPlaying).ToList().ForEach(x =>
+            playingAudio.Where(x => !x.Value.AudioSource.isPlaying && !pausedAudio.Contains(x.Key)).ToList().ForEach(x =>
             {
                 playingAudio.Remove(x.Key);
                 x.Value.Destroy();
@@ -83,9 +84,8 @@ namespace Assets.Scripts.Engine.Audio
             }
             else
             {
-                // The channel volume is applied here and again inside PlayAudio, so an addressed
-                // one-off plays at volume * Volume squared, e.g. 1.0 * 0.5 * 0.5 = 0.25.
-                PlayAudio(clip, audioID, 0.0f, volume * Volume);
+                // The channel volume is applied inside PlayAudio.
+                PlayAudio(clip, audioID, 0.0f, volume);
             }
         }
 
@@ -150,7 +150,7 @@ namespace Assets.Scripts.Engine.Audio
             }
             
             // Added before Play so the entry exists when Update next runs; Update removes any
-            // source that is not playing.
+            // source that is neither playing nor paused.
             playingAudio.Add(soundID, gameAudio);
             gameAudio.AudioSource.Play();
         }
@@ -162,6 +162,7 @@ namespace Assets.Scripts.Engine.Audio
         public void PauseAllAudio(float fadeOutDuration = 0.0f)
         {
             playingAudio.ForEach(x => PauseAudio(x.Value, fadeOutDuration));
+            pausedAudio.UnionWith(playingAudio.Keys);
         }
 
         /// <summary>
@@ -183,6 +184,7 @@ namespace Assets.Scripts.Engine.Audio
             // Throws KeyNotFoundException for an unknown ID, unlike StopAudio, which ignores
             // unknown IDs.
             PauseAudio(playingAudio[audioID], fadeOutDuration);
+            pausedAudio.Add(audioID);
         }
 
         /// <summary>
@@ -212,6 +214,7 @@ namespace Assets.Scripts.Engine.Audio
         public void ResumeAllAudio(float fadeInDuration = 0.0f)
         {
             playingAudio.ForEach(x => ResumeAudio(x.Value, fadeInDuration));
+            pausedAudio.Clear();
         }
 
         /// <summary>
@@ -223,19 +226,19 @@ namespace Assets.Scripts.Engine.Audio
         {
             // Throws KeyNotFoundException for an unknown ID.
             ResumeAudio(playingAudio[audioID], fadeInDuration);
+            pausedAudio.Remove(audioID);
         }
 
         private void ResumeAudio(GameAudio gameAudio, float fadeInDuration = 0.0f)
         {
             if (fadeInDuration > 0.0f)
             {
-                // gameAudio.Volume already includes the channel volume from PlayAudio, so it is
-                // multiplied by Volume again here: 0.8 at channel 0.5 resumes at 0.2.
-                gameAudio.Fade(0.0f, Volume*gameAudio.Volume, fadeInDuration);
+                // gameAudio.Volume already includes the channel volume from PlayAudio.
+                gameAudio.Fade(0.0f, gameAudio.Volume, fadeInDuration);
             }
             else
             {
-                gameAudio.AudioSource.volume = Volume * gameAudio.Volume;
+                gameAudio.AudioSource.volume = gameAudio.Volume;
             }
             gameAudio.AudioSource.Play();
         }
@@ -247,6 +250,7 @@ namespace Assets.Scripts.Engine.Audio
         public void StopAllAudio(float fadeOutDuration = 0.0f)
         {
             playingAudio.ForEach(x => StopAudio(x.Value, fadeOutDuration));
+            pausedAudio.Clear();
         }
 
         /// <summary>
@@ -259,6 +263,7 @@ namespace Assets.Scripts.Engine.Audio
             if (playingAudio.ContainsKey(audioID))
             {
                 StopAudio(playingAudio[audioID], fadeOutDuration, onComplete);
+                pausedAudio.Remove(audioID);
             }
         }
 
