@@ -16,8 +16,8 @@ namespace Assets.Scripts.Engine.Audio
 
         public void Follow(Transform target)
         {
-            transform.position = Vector3.zero;
-            transform.rotation = Quaternion.identity;
+            transform.localPosition = Vector3.zero;
+            transform.localRotation = Quaternion.identity;
             // With false, the local pose is kept, so the group sits at the target's origin.
             transform.SetParent(target, false);
         }
