@@ -17,6 +17,9 @@ namespace Assets.Scripts.Engine.Audio
 
         private readonly Dictionary<AudioChannelType, AudioChannel> audioChannels;
 
+        // Completion callbacks for positional one-off clips, with the playback time left.
+        private readonly List<KeyValuePair<Action, float>> pendingPlaybackCallbacks = new List<KeyValuePair<Action, float>>();
+
         public AudioManager()
         {
             audioChannels = new Dictionary<AudioChannelType, AudioChannel>();
@@ -55,6 +58,19 @@ namespace Assets.Scripts.Engine.Audio
             base.GameUpdate(dt);
 
             audioChannels.Values.ForEach(x => x.Update(dt));
+
+            for (int i = pendingPlaybackCallbacks.Count - 1; i >= 0; i--)
+            {
+                Action callback = pendingPlaybackCallbacks[i].Key;
+                float remaining = pendingPlaybackCallbacks[i].Value - dt;
+                if (remaining > 0.0f)
+                {
+                    pendingPlaybackCallbacks[i] = new KeyValuePair<Action, float>(callback, remaining);
+                    continue;
+                }
+                pendingPlaybackCallbacks.RemoveAt(i);
+                callback();
+            }
         }
 
         private static GameObject InstantiatePrefab(string path)
@@ -154,8 +170,12 @@ namespace Assets.Scripts.Engine.Audio
         /// <param name="volume">The volume at which to play the audio in the range [0,1]</param>
         public void PlayOneOffAudio(AudioChannelType channel, AudioClip clip, Vector3 point, float volume = 1.0f, Action onPlaybackComplete = null)
         {
-            // onPlaybackComplete is accepted but not passed on.
+            // onPlaybackComplete is invoked from GameUpdate once the clip's length has elapsed.
             audioChannels[channel].PlayOneOffAudio(clip, point, volume);
+            if (onPlaybackComplete != null)
+            {
+                pendingPlaybackCallbacks.Add(new KeyValuePair<Action, float>(onPlaybackComplete, clip.length));
+            }
         }
 
         /// <summary>
