@@ -39,12 +39,14 @@ namespace Assets.Scripts.Engine.Events
 
         public virtual void InvokeHandlers(TEvent evt)
         {
-            // Count is read on each pass, so handlers removed during dispatch shift the indices
-            // and may be skipped.
-            for (int i = 0; i < handlers.Count; ++i)
+            // Runs over a copy, so handlers added or removed during dispatch take effect on the
+            // next event.
+            var handlersCopy = handlers.ToArray();
+            var targetsCopy = targets.ToArray();
+            for (int i = 0; i < handlersCopy.Length; ++i)
             {
-                var handler = handlers[i];
-                var handlerTarget = targets[i];
+                var handler = handlersCopy[i];
+                var handlerTarget = targetsCopy[i];
 
                 InvokeHandler(handler, handlerTarget, evt);
             }
@@ -67,11 +69,11 @@ namespace Assets.Scripts.Engine.Events
             {
                 Type paramType = handlerParams[0].ParameterType;
 
-                // Needs an exact type match; a handler that takes a base type of TEvent is passed
-                // Data instead.
-                if (paramType == typeof(TEvent))
+                // A handler that takes TEvent or an event base type of it is passed the event.
+                if (paramType == typeof(TEvent) ||
+                    (typeof(BaseEvent).IsAssignableFrom(paramType) && paramType.IsAssignableFrom(typeof(TEvent))))
                 {
-                    handler.Invoke(handlerTarget, new TEvent[] { evt });
+                    handler.Invoke(handlerTarget, new object[] { evt });
                 }
                 else
                 {
