@@ -64,8 +64,8 @@ namespace Assets.Scripts.Engine.Events
                 }
                 else if (!evt.BubbleUp)
                 {
-                    // Throws if a child adds or removes a bubble-down action during this call.
-                    foreach (var action in bubbleDownActions)
+                    // A snapshot is iterated, so a child may add or remove a bubble-down action during this call.
+                    foreach (var action in bubbleDownActions.ToArray())
                     {
                         action(evt);
                     }
