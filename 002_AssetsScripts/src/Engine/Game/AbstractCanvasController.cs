@@ -227,8 +227,7 @@ public abstract class AbstractCanvasController : AbstractController {
 
     protected void RemoveButtonListeners(Button[] buttons) {
         foreach (Button button in buttons) {
-            // Only forgets the buttons; their click listeners stay attached.
-            listenedToButtons.Remove(button);
+            RemoveButtonListener(button);
         }
     }
 
