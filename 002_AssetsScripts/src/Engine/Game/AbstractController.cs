@@ -263,8 +263,8 @@ public abstract class AbstractController : AbstractBubbleEventDispatcher {
         if (controller.IsActive) {
             controller.Deactivate();
         }
-        // Unlike Destroy, the child is not destroyed and keeps its Parent reference.
-        children.Remove(controller);
+        // Destroy also unhooks the child from this controller and clears its Parent reference.
+        controller.Destroy();
     }
 
     private void RemoveChild(AbstractController controller) {
@@ -353,6 +353,9 @@ public abstract class AbstractController : AbstractBubbleEventDispatcher {
     /// </summary>
     public Scope GetParentScope(Type type = null) {
         if (type == null) {
+            return Parent.Scope;
+        }
+        if (type.IsInstanceOfType(Parent)) {
             return Parent.Scope;
         }
         return Parent.GetParentScope(type);
