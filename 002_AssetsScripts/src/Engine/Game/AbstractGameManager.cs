@@ -190,8 +190,7 @@ namespace Assets.Scripts.Engine.Game
 
 		protected virtual void OnGameManagerInitialised()
 		{
-			// Losing focus triggers Save, so User must be set before the app can lose focus after
-			// bootstrap, or Save dereferences null.
+			// Losing focus triggers Save, which skips the user save until a User has been set.
 			AddApplicationFocusListener(this, FocusListener);
 
 			// Send the first game started messages to the servers
@@ -207,9 +206,9 @@ namespace Assets.Scripts.Engine.Game
 				List<Type> gameStateTypes =
 					Assembly.GetAssembly(gameStateType).GetTypes().Where(t => t.IsSubclassOf(gameStateType) && !t.IsAbstract).ToList();
 				List<string> gameStateStrings = gameStateTypes.Select(t => t.Name).ToList();
-				// A null StartingGameState picks index 0, which depends on GetTypes order. A name
-				// that matches nothing gives -1 and no state is queued.
-				int indexOfStartingState = StartingGameState != null ? gameStateStrings.IndexOf(StartingGameState) : 0;
+				// A null or empty StartingGameState picks index 0, which depends on GetTypes order. A
+				// name that matches nothing gives -1 and no state is queued.
+				int indexOfStartingState = !string.IsNullOrEmpty(StartingGameState) ? gameStateStrings.IndexOf(StartingGameState) : 0;
 
 				if (indexOfStartingState != -1)
 				{
@@ -382,6 +381,15 @@ namespace Assets.Scripts.Engine.Game
 
 		private void ChangeGameState()
 		{
+			// Take the queued request so a SetNextState call made during this transition stays queued
+			Type stateType = nextStateType;
+			object stateChangeData = nextStateChangeData;
+			ITask stateChangeTasks = additionalStateChangeTasks;
+			nextStateType = null;
+			// Cleared so the extra task from this change is
+			// never replayed on the next one.
+			additionalStateChangeTasks = null;
+
 			// First tear down the old state?
 			if (CurrentGameState != null)
 			{
@@ -393,26 +401,23 @@ namespace Assets.Scripts.Engine.Game
 			// CurrentGameState is already null here, so listeners always receive null.
 			OnGameStateEnded(CurrentGameState);
 
-			AbstractController newGamestate = AbstractController.CreateController(nextStateType, this, null);
+			AbstractController newGamestate = AbstractController.CreateController(stateType, this, null);
 
 			TaskChain complexTransitionTaskChain = new TaskChain();
 
 			// Unloading runs first, once the old state is gone, so its assets can be freed before
 			// the new state loads.
 			complexTransitionTaskChain.Add(new UnloadUnusedAssetsTask());
-			complexTransitionTaskChain.Add(newGamestate.GetInitialisationTasks(nextStateChangeData));
+			complexTransitionTaskChain.Add(newGamestate.GetInitialisationTasks(stateChangeData));
 			// Deferred so activation tasks are built only after the initialisation tasks have run.
-			complexTransitionTaskChain.AddTaskDelegate(() => newGamestate.GetActivationTasks(nextStateChangeData));
+			complexTransitionTaskChain.AddTaskDelegate(() => newGamestate.GetActivationTasks(stateChangeData));
 			// The new state becomes current only after activation, so it receives no updates while
 			// it is still loading.
 			complexTransitionTaskChain.AddFunctionCallTask(() => { CurrentGameState = (AbstractGameState) newGamestate; });
-			if (additionalStateChangeTasks != null) complexTransitionTaskChain.Add(additionalStateChangeTasks);
+			if (stateChangeTasks != null) complexTransitionTaskChain.Add(stateChangeTasks);
 
 			complexTransitionTaskChain.Execute(() =>
 			                                   {
-			                                   	// Cleared so the extra task from this change is
-			                                   	// never replayed on the next one.
-			                                   	additionalStateChangeTasks = null;
 			                                   	HandleNewStateActivationComplete();
 			                                   });
 		}
@@ -444,16 +449,12 @@ namespace Assets.Scripts.Engine.Game
 				                          	if(LoadingScreenFadeComplete!=null)
 				                          		LoadingScreenFadeComplete();
 				                          });
-				// Finished with this flag
-				nextStateType = null;
-
 				// Finish loading loop
 				isLoading = false;
 			}
 			else
 			{
 				// Reset state
-				nextStateType = null;
 				isLoading = false;
 			}
 		}
@@ -553,8 +554,9 @@ namespace Assets.Scripts.Engine.Game
 		public virtual void Save()
 		{
 			UserList.Save();
-			// Throws if no user has been selected yet.
-			User.Save();
+			// Skipped if no user has been selected yet.
+			if (User != null)
+				User.Save();
 		}
 
 		/// <summary>
