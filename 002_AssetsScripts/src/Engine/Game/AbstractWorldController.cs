@@ -100,9 +100,9 @@ namespace Assets.Scripts.Engine.Game
 
 		public override void GameLateUpdate(float dt)
 		{
-			// Late update and debug draw are not guarded by ParentWorldController, so each nested
-			// controller repeats them on the shared world.
-			if(World != null)
+			// Only the top controller late-updates the world. Debug draw is not guarded by
+			// ParentWorldController, so each nested controller repeats it on the shared world.
+			if(ParentWorldController == null && World != null)
 				World.GameLateUpdate(dt);
 
 			base.GameLateUpdate(dt);
@@ -155,7 +155,7 @@ namespace Assets.Scripts.Engine.Game
 							{
 								obj = parentTransform.GetComponent<InteractiveObject>();
 								parentTransform = parentTransform.parent;
-							} while (obj == null && parentTransform.parent != null);
+							} while (obj == null && parentTransform != null);
 
 							if (obj != null)
 								obj.ProcessInput(touch);
