@@ -203,7 +203,7 @@ namespace Assets.Scripts.Engine.Localisation
                             {
                                 // The first text loaded for an ID wins; later files or rows with
                                 // the same ID do not replace it.
-                                if ( !translationDatabase[ lang ].ContainsKey( id ) )
+                                if ( translationDatabase.ContainsKey( lang ) && !translationDatabase[ lang ].ContainsKey( id ) )
                                 {
                                     translationDatabase[ lang ].Add( id, (string) entryPair.Value );
                                 }
