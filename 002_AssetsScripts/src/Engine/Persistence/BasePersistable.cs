@@ -281,6 +281,20 @@ namespace Assets.Scripts.Engine.Persistence
 						assignedValue = existingValues;
 						break;
 					case Persisted.SetOperator.Intersection:
+						var keysToRemove = new List<object>();
+						foreach (var key in existingValues.Keys) {
+							if (!dictionary.Contains(key)) {
+								keysToRemove.Add(key);
+							}
+						}
+						foreach (var key in keysToRemove) {
+							existingValues.Remove(key);
+						}
+						foreach (var key in dictionary.Keys) {
+							if (existingValues.Contains(key)) {
+								existingValues[key] = dictionary[key];
+							}
+						}
 						assignedValue = existingValues;
 						break;
 				}
@@ -363,7 +377,7 @@ namespace Assets.Scripts.Engine.Persistence
 					}
 				}
 			}
-			else if (propertyType == typeof(SimpleJson.JsonNode)) {
+			else if (typeof(SimpleJson.JsonNode).IsAssignableFrom(propertyType) && propertyType.IsInstanceOfType(childNode)) {
 				return childNode;
 			}
 			return null;
