@@ -72,6 +72,7 @@ namespace Assets.Scripts.Engine.Task {
 		public void Execute() {
 			timeStarted = DateTime.Now;
 			try {
+				Aborted = false;
 				IsRunning = true;
 				RunTask();
 			} catch(Exception e) {
