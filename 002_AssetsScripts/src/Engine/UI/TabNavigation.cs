@@ -19,7 +19,18 @@ namespace Assets.Scripts.Engine.UI
             if (UnityEngine.Input.GetKeyDown(KeyCode.Tab))
             {
                 var shift = UnityEngine.Input.GetKey(KeyCode.LeftShift) || UnityEngine.Input.GetKey(KeyCode.RightShift);
-                var current = this.system.currentSelectedGameObject.GetComponent<Selectable>();
+                var selected = this.system.currentSelectedGameObject;
+                if (selected == null)
+                {
+                    return;
+                }
+
+                var current = selected.GetComponent<Selectable>();
+                if (current == null)
+                {
+                    return;
+                }
+
                 var next = shift ? current.FindSelectableOnUp() : current.FindSelectableOnDown();
 
                 if (next != null)
