@@ -115,6 +115,14 @@ namespace Game.Tests
             Assert.True(GameManager.User.IsRegisteredUser);
             Assert.Equal("Ruth", GameManager.User.DisplayName);
             Assert.True(File.Exists(Path.Combine(DataPath, account.Id + ".json")));
+            // Syncing the same account again finds its folder already on the device.
+            Logout();
+            Player.Click("SyncUserButton");
+            Player.Type("Container/Username", account.Username);
+            Player.Type("Container/Password", "secret1");
+            Player.Click("SyncButton");
+            RunUntil(() => Player.Find("SyncButton") == null, "the synced account again");
+            Assert.Equal(account.Id, GameManager.User.ID);
             // A fresh profile is in the tutorial, which only the boot chain starts: the player reopens the app.
             server.Sessions.Clear();
             Reopen();

@@ -87,7 +87,10 @@ namespace Assets.Scripts.Engine.User
 
             string newDirectory = this.Descriptor.CacheDirectory;
 
-            Directory.Move(oldDirectory, newDirectory);
+            if (!Directory.Exists(newDirectory))
+            {
+                Directory.Move(oldDirectory, newDirectory);
+            }
 
             this.Save();
         }
