@@ -133,7 +133,10 @@ namespace Assets.Scripts.Game.Profile
             }
 
             if (other.MissionComplete)
+            {
+                BestPlaythroughState.MissionComplete = true;
                 BestPlaythroughState.LevelSceneName = Definition.SceneName;
+            }
             else
                 BestPlaythroughState.LevelSceneName = other.LevelSceneName;
         }
