@@ -103,7 +103,7 @@ namespace Assets.Scripts.Game
 
                 if (Math.Abs(newValue - originalValue) < LERP_ARRIVAL_THRESHOLD)
                 {
-                    scrollRect.horizontalNormalizedPosition = horizontalTargetValue;
+                    newValue = horizontalTargetValue;
                     isLerpingHorizontally = false;
 
                     if (OnPageChangeComplete != null)
@@ -123,7 +123,7 @@ namespace Assets.Scripts.Game
 
                 if (Math.Abs(newValue - originalValue) < LERP_ARRIVAL_THRESHOLD)
                 {
-                    scrollRect.verticalNormalizedPosition = verticalTargetValue;
+                    newValue = verticalTargetValue;
                     isLerpingVertically = false;
 
                     if (OnPageChangeComplete != null)
