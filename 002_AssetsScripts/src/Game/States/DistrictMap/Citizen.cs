@@ -127,7 +127,7 @@ namespace Assets.Scripts.Game.States.DistrictMap {
 					// Vector perpendicular to movement to apply force
 					Vector3 perpendicularVector = new Vector3(-direction.z, 0, direction.x);
 					// Side to apply force
-					float side = Mathf.Sign(Vector3.Dot(objDirection, direction));
+					float side = -Mathf.Sign(Vector3.Dot(objDirection, perpendicularVector));
 					// Range of object invoking response
 					float objRange = Sensor.Range * 2;
 					// Amount of force to apply
