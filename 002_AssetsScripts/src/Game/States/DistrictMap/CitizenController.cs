@@ -42,6 +42,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
         private const string PATH = "Prefabs/Districts/Citizens/";
 
         private Citizen currentSpeechBubbleCitizen;
+        private GameObject currentSpeechBubble;
         private List<Citizen> citizens;
         private List<SpawnCitizenTask> citizenSpawnTasks;
         private int citizenCount = 0;
@@ -234,8 +235,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
         private void ChooseCitizen(Citizen citizen)
         {
             // Weights for the random pick: with 10 allowed and 4 regulars already, the regular
-            // branch weighs 6. These counts are never decremented when a citizen leaves, so the
-            // weights keep shrinking over a session.
+            // branch weighs 6. These counts are decremented when a citizen leaves.
             int regularCitizensWanted = DistrictDefinition.MaxActiveCitizens - citizenCounts[Citizen.CitizenType.Regular];
             var followings = GameManager.User.ContactList.Following;
             int friendsAvailable = followings.Count(f => citizens.All(c => c.ID != f.Value.Name));
@@ -270,6 +270,8 @@ namespace Assets.Scripts.Game.States.DistrictMap
             // ID holds the contact's name, which HandleCitizenClicked later uses to find the
             // contact again. Regular citizens keep their default ID.
             citizen.ID = pair.Value.Name;
+            citizenCounts[Citizen.CitizenType.Avatar]++;
+            citizen.Type = Citizen.CitizenType.Avatar;
             citizen.name += "Friend: " + pair.Value.Name;
 
             var nameTag = Instantiate(GetLoadedObject(NAME_TAG_ASSET_ID)) as GameObject;
@@ -311,6 +313,10 @@ namespace Assets.Scripts.Game.States.DistrictMap
             // Counting down here frees a slot at once, so GameUpdate may spawn a replacement
             // before the old citizen is removed from the list.
             citizenCount--;
+            if (citizenCounts.ContainsKey(citizen.Type))
+            {
+                citizenCounts[citizen.Type]--;
+            }
             World.RemoveChild(citizen, citizenz =>
             {
                 citizens.Remove(citizen);
@@ -328,6 +334,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
             if (currentSpeechBubbleCitizen != null)
             {
                 var speechBubble = Instantiate(GetLoadedObject(SPEECH_BUBBLE_ASSET_ID)) as GameObject;
+                currentSpeechBubble = speechBubble;
                 var speechBillboardOffset = new Vector3(0f, BILLBOARD_OFFSET);
                 var speechBillboardDef = new BillboardedObjectDefinition(speechBillboardOffset, World.MainCamera, BILLBOARD_CAM_SIZE_RATIO, SPEECH_BUBBLE_DISTANCE_FROM_CAMERA);
                 currentSpeechBubbleCitizen.transform.CreateBillboardedObject(speechBubble.transform, speechBillboardDef);
@@ -345,9 +352,14 @@ namespace Assets.Scripts.Game.States.DistrictMap
         {
             if (currentSpeechBubbleCitizen != null)
             {
-                // This also removes a friend's name tag, since every billboard under the citizen
-                // is cleared.
-                RemoveAnyBillboardedObject(currentSpeechBubbleCitizen);
+                // Only the billboard holding the speech bubble is cleared, so a friend's name tag
+                // stays in place.
+                if (currentSpeechBubble != null)
+                {
+                    currentSpeechBubble.transform.parent = null;
+                    Destroy(currentSpeechBubble);
+                }
+                currentSpeechBubble = null;
                 speechTimer = Random.Range(MIN_SPEECH_BUBBLE_INTERVAL, MAX_SPEECH_BUBBLE_INTERVAL);
                 currentSpeechBubbleCitizen = null;
             }
