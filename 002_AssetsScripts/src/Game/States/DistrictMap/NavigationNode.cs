@@ -164,7 +164,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
 	public void SetNeighborAt(int index, NavigationNode neighbor)
 	{
             // Ignored if the new node is already a neighbour or the index is out of range; a null
-            // neighbor passes the guard and throws on AddNeighbor.
+            // neighbor clears the slot without linking back.
             if (!this.neighbors.Contains(neighbor) && neighbors.Count > index)
             {
                 // The old node is unlinked after the replacement; it is no longer in this list, so
@@ -174,7 +174,10 @@ namespace Assets.Scripts.Game.States.DistrictMap
                 this.neighbors[index] = neighbor;
 
                 // Add this node to the new node's neighbour
-                neighbor.AddNeighbor(this);
+                if (neighbor != null)
+                {
+                    neighbor.AddNeighbor(this);
+                }
 
                 if (oldNode != null)
                 {
