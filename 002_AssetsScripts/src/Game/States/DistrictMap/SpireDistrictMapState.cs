@@ -113,15 +113,16 @@ namespace Assets.Scripts.Game.States.DistrictMap {
 			Notification n = args.Notification;
 			// A notification opens its quiz or mission screen straight away, with the HUD hidden
 			// first so it comes back through the Deactivated handlers. Other notification types
-			// only hide the HUD.
+			// leave the HUD as it is.
 			if (n != null) {
-				tasks.AddFunctionCallTask( DisableHud );
 				switch(n.Type)
 				{
 					case NotificationType.Quiz:
+						tasks.AddFunctionCallTask( DisableHud );
 						tasks.Add(quizController.GetActivationTasks(), true);
 						break;
 					case NotificationType.Bpm:
+						tasks.AddFunctionCallTask( DisableHud );
 						tasks.Add(bpmSelectorController.GetActivationTasks(), true);
 						break;
 				}
