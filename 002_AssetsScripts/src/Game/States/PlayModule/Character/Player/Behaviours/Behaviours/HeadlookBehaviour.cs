@@ -64,6 +64,11 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.Behaviours.Beha
 		{
 			previousNeckRotation = neck.rotation;
 			previousHeadLocalRotation = head.localRotation;
+			if (neckForward == Vector3.zero)
+			{
+				neckForward = neck.forward;
+				headForward = head.forward;
+			}
 			
 			HeadlookBehaviourArgs headlookBehaviorArgs = (HeadlookBehaviourArgs) args;
 
@@ -85,6 +90,8 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.Behaviours.Beha
 			{
 				neck.rotation = neckGoal;
 				head.localRotation = headGoal;
+				startNeck = previousNeckRotation = neckGoal;
+				startHead = previousHeadLocalRotation = headGoal;
 			}
 		}
 
