@@ -446,7 +446,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
 			// Duration is proportional to distance at HOP_FLYING_SEPPD, so a zero-length hop gives
 			// a zero-length tween.
 			float sepDur = (hopTargetPos - Position).magnitude / HOP_FLYING_SEPPD;
-			Player.BeginAbsolutePositionTween(Position, hopTargetPos, sepDur, OnHopComplete);
+			Player.BeginAbsolutePositionTween(Position, hopTargetPos, sepDur, OnHopTransitionOut);
 			Player.BeginAbsoluteRotationTween(CharacterTransform.rotation, hopTargetRot, sepDur);
 			Animator.SetBool(AnimParameters.Hop, false);
 		}
