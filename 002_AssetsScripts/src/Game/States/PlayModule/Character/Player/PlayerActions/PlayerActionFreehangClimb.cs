@@ -110,10 +110,10 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
             if (AutoMovePlanner.CurrentStep != null)
             {
                 var distanceX = GetTweenDistanceX(CurrentStepPosition, LOCO_TO_FREEHANG_DISTANCE)*Player.DirectionX;
+                var distanceY = GetTweenDistanceY(CurrentStepPosition, LOCO_TO_FREEHANG_HEIGHT);
 
-                // This uses a fixed height offset rather than GetTweenDistanceY, so only the
-                // horizontal travel adapts to the step.
-                Player.BeginAdditivePositionTween(new Vector3(distanceX, LOCO_TO_FREEHANG_HEIGHT, 0.0f), LOCO_TO_FREEHANG_DURATION);
+                // Both the horizontal and vertical travel adapt to the step.
+                Player.BeginAdditivePositionTween(new Vector3(distanceX, distanceY, 0.0f), LOCO_TO_FREEHANG_DURATION);
                 Player.AutoMovePlanner.ClearCurrentStep();
             }
             else
