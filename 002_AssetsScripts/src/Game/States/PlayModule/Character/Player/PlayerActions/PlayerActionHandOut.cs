@@ -27,6 +27,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
         private InteractableObject target;
         private Vector3 startPosition;
         private Vector3 startDirection;
+        private bool handOutCompleted;
 
         public PlayerActionHandOut(PlayerController player) : base(player) {}
 
@@ -51,6 +52,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
         public override void Start(PlayerActionArgs args = null)
         {
             base.Start(args);
+            handOutCompleted = false;
 
 
             // The start position and facing are saved so that HandOutComplete can step the player
@@ -119,10 +121,11 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
                 // soon as the chems are picking up, but we also want to exit the animation through Unity
                 // rather than having to script the transition
                 var normalizedTime = Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
-                // This can run on every frame past 0.4, so the objective may be reported more than
-                // once before the state exits.
-                if (normalizedTime >= 0.4f)
+                // The state stays active for several frames past 0.4, so completion is only run once
+                // per start.
+                if (!handOutCompleted && normalizedTime >= 0.4f)
                 {
+                    handOutCompleted = true;
                     HandOutComplete();
                 }
             }
