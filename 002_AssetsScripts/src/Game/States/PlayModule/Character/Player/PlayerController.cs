@@ -634,7 +634,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player
 					transform.position = PositionTweenerAbsolute.Position;
 				}
 				else {
-					CharacterController.Move(PositionTweenerAbsolute.Position - transform.position);
+					CharacterController.Move(targetMove - transform.position);
 				}
 			}
 			// root motion based movement updates
@@ -644,10 +644,9 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player
 					// apply friction to get x velocity to 0 when ignoring root positions
 					float frictionDelta = FallingMoveDeceleration * dt;
 					if(Mathf.Abs(calculatedVelocity.x) > 0.2f) {
-						// Subtracting -frictionDelta from a positive x increases it, so this
-						// branch grows speed away from zero rather than reducing it toward zero;
-						// only the snap below 0.2 stops it.
-						calculatedVelocity.x -= calculatedVelocity.x > 0 ? -frictionDelta : frictionDelta;
+						// Friction is taken off the speed in the direction of travel, reducing it
+						// toward zero; the snap below 0.2 finishes the stop.
+						calculatedVelocity.x -= calculatedVelocity.x > 0 ? frictionDelta : -frictionDelta;
 					}
 					else {
 						calculatedVelocity.x = 0;
