@@ -53,16 +53,17 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.Tweener
             {
                 this.tweenMoveTimer += dt;
 
-                // The callback runs before Cancel. A callback that calls Begin again therefore has
-                // its new tween cancelled at once.
+                // The callback runs after Cancel. A callback that calls Begin again therefore keeps
+                // its new tween running.
                 if (this.tweenMoveTimer >= this.tweenMoveDuration)
                 {
-                    if(this.tweenMoveFinishedCallback != null)
-                    {
-                        this.tweenMoveFinishedCallback();
-                    }
-
+                    Action finishedCallback = this.tweenMoveFinishedCallback;
                     this.Cancel();
+
+                    if(finishedCallback != null)
+                    {
+                        finishedCallback();
+                    }
                 }
             }
         }
