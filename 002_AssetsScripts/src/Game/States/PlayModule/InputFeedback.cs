@@ -17,6 +17,7 @@ namespace Assets.Scripts.Game.States.PlayModule
         SpriteRenderer arrowSpriteRenderer;
 
         Vector3 originalCrossScale;
+        Vector3 arrowBasePosition;
 
         float crossTimer;
         float arrowTimer;
@@ -75,11 +76,10 @@ namespace Assets.Scripts.Game.States.PlayModule
 
             this.arrowTimer += Time.deltaTime;
 
-            // The offset swings between 0.1 and -0.1 and is added every frame. The bob therefore
-            // accumulates and depends on frame rate.
+            // The offset swings between 0.1 and -0.1 around the position given to ShowArrowAt.
             float progress = 0.1f - Mathf.PingPong(this.arrowTimer, ARROW_ANIMATION_SPEED);
 
-            this.arrowSpriteRenderer.transform.position += (Vector3.up * progress);
+            this.arrowSpriteRenderer.transform.position = this.arrowBasePosition + (Vector3.up * progress);
         }
 
         public void ShowCrossAt(Vector2 position)
@@ -108,6 +108,7 @@ namespace Assets.Scripts.Game.States.PlayModule
         public void ShowArrowAt(Vector3 position)
         {
             this.arrowSpriteRenderer.transform.position = position;
+            this.arrowBasePosition = position;
 
             // Reset so every show starts the bob at the same phase.
             this.arrowTimer = 0f;
