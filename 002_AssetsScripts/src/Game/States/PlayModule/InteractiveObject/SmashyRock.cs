@@ -158,7 +158,7 @@ namespace Assets.Scripts.Game.States.PlayModule.InteractiveObject
 
                         OnSmashAudio.PlayAsSFX();
                     }
-                    else
+                    else if (!TargetBrokenPlank.IsFinished)
                     {
                         var pos = TheHook.position;
                         fallingSpeed += Physics.gravity.y * Time.fixedDeltaTime;
