@@ -49,7 +49,7 @@ namespace Assets.Scripts.Game.States.PlayModule.InteractiveObject
                 operationTimer -= Time.deltaTime;
                 Rope.SetFakeRollState(SimpleRopeSimulator.SimpleRopeFakeRoll.RollIn, 10f);
                 transform.rotation = Quaternion.Euler(startRotation.x, startRotation.y,
-                                                      Mathf.Lerp(-90f * (rotations - 1), -90f * rotations, (operationTimer - OperationInterval) / OperationTimePerRotate));
+                                                      Mathf.Lerp(-90f * rotations, -90f * (rotations - 1), (operationTimer - OperationInterval) / OperationTimePerRotate));
                 if (shakingTimer <= 0f)
                     shakingTimer = 1f/ShakingFrequency;
             }
@@ -64,7 +64,7 @@ namespace Assets.Scripts.Game.States.PlayModule.InteractiveObject
                 }
                 else
                     transform.rotation = Quaternion.Euler(startRotation.x, startRotation.y,
-                                                          Mathf.Lerp(releaseRotationZ, 0, releaseTimer / releaseDuration));
+                                                          Mathf.Lerp(0, releaseRotationZ, releaseTimer / releaseDuration));
             }
 
             if (shakingTimer > 0f)
@@ -88,7 +88,7 @@ namespace Assets.Scripts.Game.States.PlayModule.InteractiveObject
 
         public bool ReleaseHandle()
         {
-            if (rotations < 0)
+            if (rotations <= 0)
                 return false;
 
             // Release time scales with turns, e.g. 3 turns at 0.5 s each give 1.5 s.
