@@ -123,10 +123,13 @@ namespace Assets.Scripts.Game.States.PlayModule.NPC
                 // into a facing.
                 var dir = navMeshAgent.desiredVelocity;
                 dir.Normalize();
-                var rot = Quaternion.LookRotation(dir, Vector3.up);
+                if (dir != Vector3.zero)
+                {
+                    var rot = Quaternion.LookRotation(dir, Vector3.up);
 
-                targetRotation = rot;
-                lerpSpeed = VELOCITY_LERP_SPEED;
+                    targetRotation = rot;
+                    lerpSpeed = VELOCITY_LERP_SPEED;
+                }
             }
         }
 
