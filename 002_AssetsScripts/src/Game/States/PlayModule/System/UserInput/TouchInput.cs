@@ -54,7 +54,7 @@ namespace Assets.Scripts.Game.States.PlayModule.System.UserInput
         private readonly int halfScreenX;
 
         /// <summary>
-        /// Slot 0 acts as the template copied into a slot whenever a touch begins.
+        /// Every slot starts from default values whenever a touch begins.
         /// </summary>
         public TouchInput(int maxFingers = 3)
         {
@@ -78,9 +78,8 @@ namespace Assets.Scripts.Game.States.PlayModule.System.UserInput
                 switch (touch.phase)
                 {
                     case TouchPhase.Began:
-                        // The copy takes every field of slot 0, including any request flags still
-                        // set there, not just default values.
-                        var newEvent = touchEvents[0];
+                        // The new slot starts from default values, with no request flags set.
+                        var newEvent = new TouchEvent();
                         newEvent.StartPosition = newEvent.CurrentPosition = touch.position;
                         newEvent.StartTime = Time.time;
                         touchEvents[touch.fingerId] = newEvent;
@@ -108,6 +107,10 @@ namespace Assets.Scripts.Game.States.PlayModule.System.UserInput
                 touchEvents[touch.fingerId].DeltaTime = Time.time - touchEvents[touch.fingerId].StartTime;
                 touchEvents[touch.fingerId].CurrentPosition = touch.position;
             }
+            for (var i = 0; i < touchEvents.Length; i++)
+            {
+                AnalyseTouchesByJalvedexMode(ref touchEvents[i]);
+            }
         }
 
         /// <summary>
@@ -122,21 +125,30 @@ namespace Assets.Scripts.Game.States.PlayModule.System.UserInput
                 // A release within 0.45 s with at most one finger down counts as a perform-action
                 // touch.
                 touchEvent.RequestTouchMove = touchEvent.DeltaTime < BRAKE_THRESHOLD_TIME && Input.touchCount <= 1;
+                touchEvent.IsTouchEnded = false;
+                touchEvent.DeltaTime = 0;
             }
             else
             {
+                var movingLeft = touchEvent.RequestMoveLeft;
+                var movingRight = touchEvent.RequestMoveRight;
+                touchEvent.RequestMoveLeft = touchEvent.RequestMoveRight = false;
+                var otherLeft = GetRequest(PlayerController.PlayerActions.MoveLeft);
+                var otherRight = GetRequest(PlayerController.PlayerActions.MoveRight);
+                touchEvent.RequestMoveLeft = movingLeft;
+                touchEvent.RequestMoveRight = movingRight;
                 // A direction is refused while the opposite one is requested on any finger, so two
                 // held fingers cannot both steer.
                 if (touchEvent.CurrentPosition.x < halfScreenX &&
                     touchEvent.DeltaTime > BRAKE_THRESHOLD_TIME &&
-                    !GetRequest(PlayerController.PlayerActions.MoveRight))
+                    !otherRight)
                 {
                     touchEvent.RequestMoveLeft = true;
                     touchEvent.RequestMoveRight = false;
                 }
                 if (touchEvent.CurrentPosition.x > halfScreenX &&
                     touchEvent.DeltaTime > BRAKE_THRESHOLD_TIME &&
-                    !GetRequest(PlayerController.PlayerActions.MoveLeft))
+                    !otherLeft)
                 {
                     touchEvent.RequestMoveLeft = false;
                     touchEvent.RequestMoveRight = true;
@@ -144,6 +156,7 @@ namespace Assets.Scripts.Game.States.PlayModule.System.UserInput
             }
             // Any swipe jumps, and so does a tap made while another finger is down. The flags are
             // cleared so the same gesture cannot jump twice.
+            touchEvent.RequestJump = false;
             if (touchEvent.IsSwipe || (touchEvent.IsTap && Input.touchCount > 1))
             {
                 touchEvent.RequestJump = true;
