@@ -33,10 +33,10 @@ namespace Assets.Scripts.Game.States.PlayModule.Tilemap
                 var offset = playerGrid - path.Start;
                 // When the player faces left, the pattern is mirrored along rows. The area origin
                 // shifts so the player's grid lands on the mirrored start; with 3 rows the offset
-                // moves back 2.
+                // moves back 2 when the start row is 0.
                 if (!isFacingRight)
                 {
-                    offset.Row -= (path.TotalRows - 1); // flip!
+                    offset.Row -= (path.TotalRows - 1 - 2 * path.Start.Row); // flip!
                 }
 
                 var localMap = map.GenerateMapArea(offset, path.TotalRows, path.TotalColumns);
@@ -67,12 +67,10 @@ namespace Assets.Scripts.Game.States.PlayModule.Tilemap
                 {
                     var localMap = map.GenerateMapArea(start - path.Start, path.TotalRows, path.TotalColumns);
 
-                    if (!PathFinding.IsMapFits(localMap, path.Map, false))
+                    if (PathFinding.IsMapFits(localMap, path.Map, false))
                     {
-                        continue;
+                        return PathFinding.GeneratePlanFromPathAnimation(path, localMap, false);
                     }
-
-                    return PathFinding.GeneratePlanFromPathAnimation(path, localMap, false);
                 }
 
                 // flipped cases
