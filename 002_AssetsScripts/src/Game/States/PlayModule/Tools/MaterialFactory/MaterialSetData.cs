@@ -9,7 +9,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Tools.MaterialFactory
 	    [SerializeField]
 	    private int totalMaterials = 0;
 	    [SerializeField]
-	    private readonly List<MaterialEntity> materialEntities = new List<MaterialEntity>();
+	    private List<MaterialEntity> materialEntities = new List<MaterialEntity>();
 		
 
 		public int TotalMaterials
