@@ -171,8 +171,6 @@ namespace Assets.Scripts.Game.States.PlayModule.UI
 	    {
 	        var localScale = IconTransform.localScale;
 	        localScale.y = IsIconFlip ? -Mathf.Abs(localScale.y) : Mathf.Abs(localScale.y);
-            // This line overwrites the flip just applied, so y always ends positive.
-            localScale.y = Mathf.Abs(localScale.y);
             IconTransform.localScale = localScale;
 	    }
 
