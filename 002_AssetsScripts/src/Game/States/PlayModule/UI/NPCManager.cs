@@ -131,6 +131,8 @@ namespace Assets.Scripts.Game.States.PlayModule.UI
         {
             foreach (Bubble bubble in speechBubbles) 
             {
+                if (!bubble.TargetInWorld)
+                    continue;
                 Vector3 screenPos = CurrentCamera.WorldToScreenPoint (bubble.TargetInWorld.position);
                 screenPos = ScreenPosToCanvasPos(screenPos);
                 if (bubble.GameObject) 
