@@ -84,11 +84,11 @@ namespace Assets.Scripts.Game.States.PlayModule.UI
 
         /// <summary>
         /// Shows a random idle hint for that narrative's own time. Nothing happens when there are
-        /// no idle entries.
+        /// no idle entries or while linear narration is queued or playing.
         /// </summary>
         public void Hint()
         {
-            if (idleNarrative.Count <= 0)
+            if (idleNarrative.Count <= 0 || linearNarrative.Count > 0)
                 return;
 
             var randomIdle = UnityEngine.Random.Range(0, idleNarrative.Count);
