@@ -154,6 +154,7 @@ namespace Assets.Scripts.Game.States.ValtevoMap
         private void ActivateCitizen(GenerousCitizen citizen, int generousCitizenIndex)
         {
             citizen.ButtonHolder.SetActive(true);
+            citizen.Button.onClick.RemoveAllListeners();
             // The closure captures the slot index, so a click resets that slot.
             citizen.Button.onClick.AddListener(() => { CitizenClicked(citizen, generousCitizenIndex); });
         }
