@@ -83,6 +83,7 @@ namespace Assets.Scripts.Game.UI.Controller.Auth
 			// The large preview starts on sticker 0, but profileStickerID only changes when a
 			// toggle turns on, so pressing Accept first sends 0.
 			avatarLarge.sprite = stickers.GetSticker( 0 );
+			acceptButton.onClick.RemoveListener( HandleNextClicked );
 			acceptButton.onClick.AddListener( HandleNextClicked );
 		}
 
