@@ -34,8 +34,8 @@ namespace Assets.Scripts.Game.UI.Controller
         {
             pointerDown = false;
             // Average throws on an empty list, which happens when PointerUp comes before any
-            // Update with the pointer down.
-            velocity = recentVelocities.Average();
+            // Update with the pointer down, so that case gives no spin.
+            velocity = recentVelocities.Count > 0 ? recentVelocities.Average() : 0f;
         }
 
         //Set the flag to start tracking our finger
