@@ -107,6 +107,12 @@ namespace Assets.Scripts.Game.UI.Controller
 				previousScrollCount = playthroughState.NumCollectedScrolls;
 				previousStoryObjectivesCount = playthroughState.NumObjectivesCompleted;
 			}
+			else if ( !flagComplete && progressPopupController.IsActive == false )
+			{
+				previousMissionComplete = playthroughState.MissionComplete;
+				previousScrollCount = playthroughState.NumCollectedScrolls;
+				previousStoryObjectivesCount = playthroughState.NumObjectivesCompleted;
+			}
 		}
 	}
 }
