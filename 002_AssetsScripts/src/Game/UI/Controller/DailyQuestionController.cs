@@ -88,6 +88,8 @@ namespace Assets.Scripts.Game.UI.Controller
             elements.AnsweredState.gameObject.SetActive(false);
 
             SetAnswersInteractable(true);
+            elements.SkipButton.interactable = true;
+            elements.ClaimButton.interactable = true;
 
             ShowQuestion();
 
