@@ -91,7 +91,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Elements {
             //red is start of rainbow
             if (col.r > 0)
             {
-                if (col.g >= 0)
+                if (col.g > 0)
                 {
                     //red to dark green
                     slider = MathUtils.Interpclamp(ONE_SIXTH, 0.5f, col.r, 1f, 0f);
