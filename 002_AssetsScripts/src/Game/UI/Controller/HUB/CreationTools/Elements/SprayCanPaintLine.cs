@@ -20,6 +20,8 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Elements
 
 		private List<Transform> dots;
 
+		private float pendingDots;
+
 		private Material material;
 
 		/// <summary>
@@ -84,11 +86,17 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Elements
 
 		private void Update ()
 		{
-			// Every dot is hidden each frame, so only this frame's dots show. With frame times
-			// below 1/60 s at 60 per second, the cast gives 0 dots.
-			this.dots.ForEach(d => d.gameObject.SetActive(false));
+			// Fractional dots carry over between frames. The previous dots stay shown until at
+			// least one new dot is due, then all are hidden and only the new ones show.
+			this.pendingDots += Time.deltaTime * this.dotsPerSecond;
+			var dotsToInstantiate = (int) this.pendingDots;
+			if (dotsToInstantiate == 0)
+			{
+				return;
+			}
+			this.pendingDots -= dotsToInstantiate;
 
-			var dotsToInstantiate = (int) (Time.deltaTime * this.dotsPerSecond);
+			this.dots.ForEach(d => d.gameObject.SetActive(false));
 			for (var intcounter = 0; intcounter < dotsToInstantiate; ++intcounter)
 			{
 				this.PlaceDot();
