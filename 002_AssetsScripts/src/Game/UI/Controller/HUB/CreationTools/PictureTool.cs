@@ -61,14 +61,16 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools
 				args.Image = savePictureIcon;
 				args.SelectionCallback = SavePictureSelected;
 
-				// With two or more cameras the single item switches cameras instead of saving.
+				AddSelectionItem(captureCategory, args);
+
+				// With two or more cameras a second item switches cameras.
 				if (WebCamTexture.devices.Length > 1)
 				{
-					args.Image = GetLoadedObject<Sprite>(switchCameraAssetID);
-					args.SelectionCallback = SwitchCameraSelected;
+					AddSelectionItemArgs switchArgs = new AddSelectionItemArgs();
+					switchArgs.Image = GetLoadedObject<Sprite>(switchCameraAssetID);
+					switchArgs.SelectionCallback = SwitchCameraSelected;
+					AddSelectionItem(captureCategory, switchArgs);
 				}
-
-				AddSelectionItem(captureCategory, args);
 			}
 
 			// A reactivated layer keeps its existing texture and rotation, so only a fresh layer
