@@ -63,15 +63,13 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts
 				// Cached images are read from the user's cache directory plus the relative local
 				// URL.
 				WWWLoaderTask loaderTask = new WWWLoaderTask(GameManager.User.Descriptor.CacheDirectory + prayerDef.Image.LocalURL);
-				loaderTask.OnResult += (WWW www) => HandleImageLoaded(www.texture);
-				loaderTask.Execute();
+				loaderTask.Execute((WWW www) => HandleImageLoaded(www.texture), HandleLoadError, null);
 			}
 			//Download the original image
 			else
 			{
 				DownloadTexture2DTask downloadTask = new DownloadTexture2DTask(prayerDef.Image.ImageURL);
-				downloadTask.OnResult += (Texture2D loadedImage) => HandleImageLoaded(loadedImage);
-				downloadTask.Execute();
+				downloadTask.Execute((Texture2D loadedImage) => HandleImageLoaded(loadedImage), HandleLoadError, null);
 			}
 		}
 	
@@ -160,7 +158,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts
 		protected void HandleLoadError(object error)
 		{
 			Cleanup();
-			NotifyFault(error + " - whilst loading prayer", error.ToString());
+			NotifyFault(error + " - whilst loading prayer", Convert.ToString(error));
 		}
 	
 		private void Cleanup()
