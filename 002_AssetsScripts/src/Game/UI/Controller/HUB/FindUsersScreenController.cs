@@ -31,6 +31,8 @@ namespace Assets.Scripts.Game.UI.Controller.HUB {
 
 		private bool hasAllUsers = false;
 
+		private bool isPopulating = false;
+
 		private List<Contact> popularUsers;
 		private List<Contact> likedUsers;
 		private List<Contact> activeUsers;
@@ -93,6 +95,12 @@ namespace Assets.Scripts.Game.UI.Controller.HUB {
 		}
 		
 		private void PopulateSuggestedUsers() {
+			if(this.isPopulating) {
+				return;
+			}
+
+			this.isPopulating = true;
+
 			// Cleared first so that an activation during a reload fetches again instead of
 			// reactivating half-built cards.
 			this.hasAllUsers = false;
@@ -141,9 +149,12 @@ namespace Assets.Scripts.Game.UI.Controller.HUB {
 			// Any failed fetch shows a single message instead of the grids; hasAllUsers stays
 			// false, so the next activation retries.
 			taskChain.OnFault += this.OnUserDownloadFailed;
+			taskChain.OnFault += (obj) => { this.isPopulating = false; };
+			taskChain.OnAbort += (obj) => { this.isPopulating = false; };
 			
 			taskChain.Execute(() => {
 				this.hasAllUsers = true;
+				this.isPopulating = false;
 			});
 		}
 		
