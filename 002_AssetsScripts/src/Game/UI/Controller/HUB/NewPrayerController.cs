@@ -57,11 +57,10 @@ namespace Assets.Scripts.Game.UI.Controller.HUB {
             });
 
             // disable the public button while disconnected
-            if (!WebConnectivityUtility.Instance.IsOnline) {
-                Button questionButton = this.RootTransform.GetComponentNamed<Button>("PublicButton");
-                questionButton.interactable = false;
-                questionButton.GetComponent<CanvasGroup>().alpha = 0.5f;
-            }
+            bool isOnline = WebConnectivityUtility.Instance.IsOnline;
+            Button questionButton = this.RootTransform.GetComponentNamed<Button>("PublicButton");
+            questionButton.interactable = isOnline;
+            questionButton.GetComponent<CanvasGroup>().alpha = isOnline ? 1f : 0.5f;
 		}
 
 		private void SetupButton(string buttonName) {
