@@ -116,7 +116,11 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
         {
             updatingPosts = true;
             if (!carryOnFromLastPull)
+            {
                 ClearPrayers();
+                pulledAllPosts = false;
+                dontUpdateTillRefresh = false;
+            }
 
             if (pullingNewsFeed)
             {
