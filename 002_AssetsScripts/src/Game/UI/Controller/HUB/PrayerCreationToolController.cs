@@ -340,13 +340,15 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
             def.SetPrayerImageData(string.Empty, json, rt);
             def.SetPropmtID(promptID);
 
-            activeTool.Deactivate();
+            Type toolType = activeTool.GetType();
+            Layer toolLayer = activeTool.Layer;
+            DeactivateCurrentTool();
             PrayerPreviewController prayerPreviewController = CreateController<PrayerPreviewController>();
             prayerPreviewController.GetInitialiseAndActivateTasks(null, def).Execute();
             // Cancelling the preview reopens the same tool, editing its layer if it had one.
             prayerPreviewController.OnCancel += () =>
             {
-                ActivateTool(activeTool.GetType(), activeTool.Layer != null, activeTool.Layer);
+                ActivateTool(toolType, toolLayer != null, toolLayer);
             };
         }
 
@@ -402,9 +404,10 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
             bool hasDelete = false;
             if (Creator.Layers.Count > 0)
             {
-                // All three actions depend only on the bottom layer being modified, so an empty
+                // All three actions depend on any layer being modified, so an empty
                 // canvas with untouched layers shows them dimmed and not clickable.
-                hasDelete = Creator.Layers[0].LayerModified;
+                foreach (Layer layer in Creator.Layers)
+                    hasDelete |= layer.LayerModified;
                 hasUndo = hasDelete;
                 hasPost = hasDelete;
             }
