@@ -141,10 +141,10 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.ProfileStates
 		{
 			InstantiateRootElement(profileDescAssetID);
 			RootTransform.SetParent(parentTransform);
-			// The fade goes from 1 down to 0 over one second. Deactivate ends this sequence, so it
+			// The fade goes from 0 up to 1 over one second. Deactivate ends this sequence, so it
 			// has to exist before any deactivation.
 			fadeInSequence = CreateAnimationSequence(true);
-			fadeInSequence.Fade(RootTransform, 1f, 0f, FADE_IN_DURATION).Play();
+			fadeInSequence.Fade(RootTransform, FADE_IN_DURATION, 0f, 1f).Play();
 		}
 
 		private void InitialiseUI()
