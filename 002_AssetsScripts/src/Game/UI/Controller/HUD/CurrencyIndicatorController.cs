@@ -35,6 +35,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
         private Image currencyIcon;
 
         private RectTransform rightContainer;
+        private Vector3 rightContainerHomePosition;
 
         private int currencyAmount;
 
@@ -56,6 +57,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
             // rightContainer is bound to the object named LeftContainer, and the enter and exit
             // tweens move it.
             rightContainer = RootTransform.GetComponentNamed<RectTransform>(LEFT_CONTAINER_NAME);
+            rightContainerHomePosition = rightContainer.localPosition;
         }
 
         public override TaskChain GetActivationTasks(object activationData = null)
@@ -132,6 +134,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
             {
                 if (onComplete != null) onComplete();
                 Deactivate();
+                rightContainer.localPosition = rightContainerHomePosition;
             });
         }
     }
