@@ -88,8 +88,8 @@ namespace Assets.Scripts.Game.UI.Controller.HorizontalContentSelector
 
             QuizInfo quizInfo = quizData.Get( quiz.ID );
             
-            // With no saved result the factual canvas keeps its prefab defaults, and the
-            // description is not set either.
+            // With no saved result the factual canvas keeps its prefab defaults for the score,
+            // time bonus and correct answers.
             if( quizInfo != null )
             {
                 // Any missing key shows zero. Stored values are integers, and the time bonus is in
@@ -104,9 +104,9 @@ namespace Assets.Scripts.Game.UI.Controller.HorizontalContentSelector
                 }
                 factualElements.SetTimeBonus( timeBonus );
                 factualElements.SetCorrectAnswers( ( quizInfo.FactualInfo.ContainsKey("CorrectAnswers") ) ? quizInfo.FactualInfo["CorrectAnswers"] : 0, quiz.Questions.Count );
-                
-                factualElements.SetDescription( quiz.Description.Value );
             }
+
+            factualElements.SetDescription( quiz.Description.Value );
         }
 
         private void ActivateProfileQuiz()
