@@ -438,7 +438,7 @@ namespace Assets.Scripts.Engine.Game
 				float loadingScreenDelay = CurrentGameState.LoadingScreenDelay;
 				float fadeTime = CurrentGameState.LoadingScreenFadeTime;
 
-				// Display everything on top of the loading screen
+				// Keep the loading screen in front of the new state while it fades out
 				loadingController.ForceToTop();
 				// Force the loading screen to fade out
 				loadingController.FadeOut(loadingScreenDelay, fadeTime, CurrentGameState.OnLoadingScreenFadeStarted,

@@ -80,10 +80,10 @@ namespace Assets.Scripts.Game.UI.Controller
 		}
 
 		/// <summary>
-		/// SetAsFirstSibling places it first among its siblings, which in Unity UI renders behind
-		/// later siblings.
+		/// SetAsLastSibling places it last among its siblings, which in Unity UI renders in front
+		/// of earlier siblings.
 		/// </summary>
-		public void ForceToTop() { RootTransform.SetAsFirstSibling(); }
+		public void ForceToTop() { RootTransform.SetAsLastSibling(); }
 
 		public void FadeOut( float delay, float fadeTime, System.Action onFadeStarted = null, System.Action onComplete = null )
 		{
