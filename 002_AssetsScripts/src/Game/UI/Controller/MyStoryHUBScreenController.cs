@@ -148,14 +148,13 @@ namespace Assets.Scripts.Game.UI.Controller
             // while the current tab is still activating.
             this.AddEventListener(MyStoryHUBScreenController.TO_PROFILE, (obj) => this.TriggerStateSwitch(() => this.ToProfile(obj)));
             this.AddEventListener(MyStoryHUBScreenController.TO_COMMUNITY_FEED, (obj) => {
-                // Waits three frames before switching; despite the event name, it opens the
-                // profile tab with the event data.
+                // Waits three frames before switching to the community feed tab.
                 var wrapupTask = new TaskChain();
                 wrapupTask.Add(new WaitTillEndOfFrameTask(),true);
                 wrapupTask.Add(new WaitTillEndOfFrameTask(),true);
                 wrapupTask.Add(new WaitTillEndOfFrameTask(),true);
                 wrapupTask.AddFunctionCallTask(() =>
-                       this.TriggerStateSwitch(() => this.ToProfile(obj)), true);
+                       this.TriggerStateSwitch(() => this.ToCommunityFeed()), true);
                 wrapupTask.Execute();
             });
             this.AddEventListener(MyStoryHUBScreenController.TO_STORY_RESPONSE, (obj) =>
