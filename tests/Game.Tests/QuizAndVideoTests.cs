@@ -217,7 +217,7 @@ namespace Game.Tests
             Answer("Solving puzzles");
             Assert.Equal("Trait_4_Name", Info("disciple_quiz").Trait);
             Answer("Nurse");
-            Continue();
+            Continue("TotalScore \"5\"");
 
             Assert.Equal("Trait_2_Name", Info("disciple_quiz").Trait);
             Assert.Equal(wallet + 5, Wallet);

@@ -99,7 +99,7 @@ namespace Assets.Scripts.Game.UI.Controller
 
             firebugIcon = parent.GetComponentNamed<Image>("FirebugIcon").transform;
             var scoreText = parent.GetComponentNamed<Text>("TotalScore");
-            scoreText.text = string.Format("{0}", GameConfig.RewardValues.Quiz.Firebugs);
+            scoreText.text = string.Format("{0}", quizModel.IsComplete ? GameConfig.RewardValues.QuizRepeat.Firebugs : GameConfig.RewardValues.Quiz.Firebugs);
 
             var continueButton = parent.GetComponentNamed<Button>("ContinueButton");
             AddButtonListener(continueButton, () =>
