@@ -120,9 +120,13 @@ namespace Assets.Scripts.Game.UI.Controller.Rewards
 
 			float animationTime = relativeAnimationDistance / FIREBUG_ANIMATION_SPEED;
 			// Integer division drops any remainder: 23 at 5 per visual gives 4 icons. Fewer than
-			// CurrencyPerVisual gives 0, so the interval below divides by zero and no icon arrives
-			// to complete.
+			// CurrencyPerVisual gives 0, so no icon flies and the bar animates away at once.
 			int amountOfVisuals = amountToTransfer / this.args.CurrencyPerVisual;
+			if ( amountOfVisuals <= 0 )
+			{
+				currencyIndicatorController.AnimateAway( args.OnComplete );
+				return;
+			}
 
 			float interval = FIREBUG_ANIMATION_SPAWN_DURATION / amountOfVisuals;
 
