@@ -71,7 +71,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
         private Dictionary<Vector3, int> offscreenIcons;
         /// <summary>
         /// Events whose localised content has been requested by a click, kept so each one is
-        /// requested once.
+        /// requested once while the screen is open.
         /// </summary>
         private readonly Stack<TimelineEvent> loadEventsStack; 
 
@@ -419,6 +419,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
             base.Deactivate();
             // Unloads the localised content of every story, not only the ones this screen loaded.
             this.gameDefinitions.BibleStories.Values.ForEach(bs => bs.UnloadLocaliseContent());
+            this.loadEventsStack.Clear();
             
         }
 
