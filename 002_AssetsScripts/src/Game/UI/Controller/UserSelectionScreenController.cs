@@ -51,7 +51,7 @@ namespace Assets.Scripts.Game.UI.Controller
 				var user = Manager.UserList.KnownUsers [i];
 
 				var userItem = UnityEngine.Object.Instantiate (GetLoadedObject (userTemplateID)) as GameObject;
-				userItem.transform.SetParent (parent);
+				userItem.transform.SetParent (parent, false);
 				AddButtonListener (userItem.GetFirstInChildren<Button> (), () =>
 				{
 					if (OnUserSelected != null)
