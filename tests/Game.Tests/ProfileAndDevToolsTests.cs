@@ -180,7 +180,7 @@ namespace Game.Tests
             Assert.Equal(0, GameManager.Profile.TutorialData.PhasesComplete);
         }
 
-        /// <summary>J39 rule: Lock Districts locks every district; Clear Cache forgets the player, so the next start asks for a new one.</summary>
+        /// <summary>J39 rule: Lock Districts locks every district, and the free Museum unlocks again at once; Clear Cache forgets the player, so the next start asks for a new one.</summary>
         [Fact]
         public void DebugLockDistrictsAndClearCache()
         {
@@ -189,6 +189,14 @@ namespace Game.Tests
             HoldThreeFingers();
             ClickEntry("Lock Districts");
             Assert.All(GameManager.Profile.DistrictData.Districts, d => Assert.False(d.Value.IsUnlocked));
+            // Reopened, the map shows them locked; the Museum costs nothing, less than one firebug icon, so it unlocks at once.
+            Player.Pause(true);
+            Restart();
+            RunUntil(() => In<ValtevoMapState>() && Player.Find("theHallOfMemory/Locked/UnlockButton") != null, "the map with the Museum locked");
+            Player.Click("theHallOfMemory/Locked/UnlockButton");
+            RunUntil(() => Player.Find("theHallOfMemory/Unlocked") != null, "the unlocked Museum");
+            Assert.True(GameManager.Profile.DistrictData.Districts["TheMuseum"].IsUnlocked);
+            HoldThreeFingers();
             ClickEntry("Clear Cache");
             Restart();
             RunUntil(() => Player.Find("nextButton") != null, "the avatar screen");

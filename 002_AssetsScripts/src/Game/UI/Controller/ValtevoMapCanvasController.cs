@@ -191,7 +191,7 @@ namespace Assets.Scripts.Game.UI.Controller
 				float firebugSpawnRate = FIREBUG_ANIMATION_SPAWN_DURATION / cost;
 				// Integer division drops any remainder. A cost of 12 gives 2 icons and 10 shown
 				// deducted, while the full 12 is spent on arrival. A cost below 5 gives 0 icons,
-				// so no arrival event ever completes the unlock.
+				// so the spend and unlock happen at once below.
 				int firebugCount = cost / CURRENCY_PER_VISUAL_FIREBUG;
 
 				firebugsPendingArrival = firebugCount;
@@ -200,15 +200,24 @@ namespace Assets.Scripts.Game.UI.Controller
 				flyingFirebugController.SetEndPosition(endPosition);
 				// These handlers are detached in HandleFirebugArrived once the count reaches zero,
 				// which stops them running again on a later unlock.
-				flyingFirebugController.OnFirebugSpawned += HandleFlyingFirebugSpawned;
-				flyingFirebugController.OnFirebugArrived += HandleFirebugArrived;
-				flyingFirebugController.QueueFirebugsToSpawn(firebugCount, firebugSpawnRate);
+				if (firebugCount > 0)
+				{
+					flyingFirebugController.OnFirebugSpawned += HandleFlyingFirebugSpawned;
+					flyingFirebugController.OnFirebugArrived += HandleFirebugArrived;
+					flyingFirebugController.QueueFirebugsToSpawn(firebugCount, firebugSpawnRate);
+				}
 				flyingFirebugController.SetFlightDuration(flyingFirebugsDuration);
 
 				districtBeingUnlocked = districtInfo;
 				// This is set last, after the flight is queued. It stays true until the flip
 				// animation in UnlockDistrict finishes.
 				animationInProgress = true;
+
+				if (firebugCount == 0)
+				{
+					new SpendFirebugsTransactionTask("DistrictUnlock", cost).Execute();
+					UnlockDistrict(districtInfo, null);
+				}
 				
 				new SendMixPanelEventTask("District unlocked", new[]
 				{
