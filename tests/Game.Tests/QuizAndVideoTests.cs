@@ -146,7 +146,7 @@ namespace Game.Tests
             RunUntil(() => Player.Find("videoTitleText") != null, "the video list");
             Player.Click("mostViewedVideosToggle");
             var titles = Object.FindObjectsOfType<Text>().Where(t => t.name == "videoTitleText").OrderBy(t => t.transform.parent.GetSiblingIndex()).Select(t => t.text);
-            Assert.Equal(new[] { "Part 2", "Intro" }, titles);
+            Assert.Equal(new[] { "Intro", "Part 2" }, titles);
 
             Player.Click(Object.FindObjectsOfType<Text>().First(t => t.text == "Intro").transform.parent.Find("button").gameObject);
             RunUntil(() => Player.Find("Intro/detailsText") != null, "the video's details");

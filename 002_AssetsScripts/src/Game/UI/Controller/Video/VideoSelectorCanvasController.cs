@@ -111,8 +111,8 @@ namespace Assets.Scripts.Game.UI.Controller.Video
 			AddButtonListener(elements.closeButton, ()=>ToValtevo());
 
 			// Categories are added on activation, so ChangeVideoCategory can resolve one.
-			categories.Add(MOST_VIEWED_CATEGORY_NAME, new VideoCategory(MOST_VIEWED_LOCALISATION_ID));
-			categories.Add(NEWEST_CATEGORY_NAME, new VideoCategory(NEWEST_LOCALISATION_ID));
+			categories[MOST_VIEWED_CATEGORY_NAME] = new VideoCategory(MOST_VIEWED_LOCALISATION_ID);
+			categories[NEWEST_CATEGORY_NAME] = new VideoCategory(NEWEST_LOCALISATION_ID);
 
 			// Newest is the category shown first.
 			ChangeVideoCategory(NEWEST_CATEGORY_NAME);
@@ -129,8 +129,8 @@ namespace Assets.Scripts.Game.UI.Controller.Video
 				videos = returnedVideos;
 
 				var sorted = videos.ToList();
-				// Sorts by ascending view count.
-				sorted.Sort((v1, v2) => v1.ViewCount - v2.ViewCount);
+				// Sorts by descending view count.
+				sorted.Sort((v1, v2) => v2.ViewCount - v1.ViewCount);
 
 				categories[MOST_VIEWED_CATEGORY_NAME].SetVideos(sorted);
 				var newests = videos.ToList();
@@ -270,11 +270,13 @@ namespace Assets.Scripts.Game.UI.Controller.Video
 		{
 			base.Deactivate ();
 
-			// Tiles are destroyed here, but videoElements keeps their entries.
+			// Tiles are destroyed here, and their entries are removed from videoElements.
 			foreach (var video in videoElements.Values)
 			{
 				video.Destroy ();
 			}
+			videoElements.Clear ();
+			selectedVideo = null;
 
 			coverImageDownloader.CancelDownloads ();
 		}
