@@ -61,6 +61,7 @@ namespace Assets.Scripts.Game.UI.Elements
                 if (canvasGroup.alpha <= 0.1f)
                 {
                     canvasGroup.alpha = 0;
+                    endAnimating = false;
                     EndAnimating();
                 }
             }
