@@ -30,7 +30,7 @@ namespace Assets.Scripts.Game.UI.Elements
                     newSize.x = newSize.y * ratio;
                     break;
                 case AspectRatioFitterType.WidthControlsHeight:
-                    newSize.y = newSize.x * ratio;
+                    newSize.y = newSize.x / ratio;
                     break;
             }
 
