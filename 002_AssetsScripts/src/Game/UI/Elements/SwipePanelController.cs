@@ -104,9 +104,9 @@ namespace Assets.Scripts.Game.UI.Elements
 							// drag, which moves screenIndex back by one.
 							float val = startSwipeVal - scrollRect.normalizedPosition.y;
 							float diff = Mathf.Abs(val);
-							// With 4 screens one screen is 0.25 of the normalized range, so a drag
-							// must exceed 0.0625 to change screen.
-							float swipeLength = 1f / numScreens;
+							// With 4 screens one screen is a third of the normalized range, so a drag
+							// must exceed about 0.083 to change screen.
+							float swipeLength = 1f / (numScreens - 1);
 							if(diff > swipeLength * 0.25f)
 							{
 								if(val >= 0)
@@ -118,8 +118,9 @@ namespace Assets.Scripts.Game.UI.Elements
 									screenIndex++;
 								}
 
-								// screenIndex is not clamped here, so the target can fall outside
-								// 0 to 1 after repeated swipes past either end.
+								// screenIndex is clamped to the real screens, so the target stays
+								// within 0 to 1 after repeated swipes past either end.
+								screenIndex = Mathf.Clamp(screenIndex, 0, numScreens - 1);
 								targetSwipeVal = swipeLength * screenIndex;
 							}
 						}
