@@ -91,12 +91,13 @@ namespace Assets.Scripts.Game.Web
 		}
 
 		/// <summary>
-		/// Resumes by resending the head of the queue, including any entry that failed earlier.
+		/// Resumes by resending the head of the queue, including any entry that failed earlier,
+		/// unless a send is still in flight; that chain carries on by itself.
 		/// </summary>
 		public void BeginProcessing()
 		{
 			IsProcessing = true;
-            if (Queue.Count > 0)
+            if (Queue.Count > 0 && _currentTransaction == null)
 			{
                 SendTransaction(Queue[0]);
 			}
