@@ -10,10 +10,12 @@ namespace Assets.Scripts.Engine.Events
         /// </summary>
         public override void InvokeHandlers(T evt)
         {
-            for (int i = 0; i < handlers.Count; ++i)
+            var handlersCopy = handlers.ToArray();
+            var targetsCopy = targets.ToArray();
+            for (int i = 0; i < handlersCopy.Length; ++i)
             {
-                var handler = handlers[i];
-                var handlerTarget = targets[i];
+                var handler = handlersCopy[i];
+                var handlerTarget = targetsCopy[i];
 
                 if (evt.KeepBubbling)
                 {
