@@ -49,12 +49,8 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
                 taskChain.Add (responseController.GetActivationTasks (), /*runInParallel:*/true);
             }
 
-            // pull cms content if online
-            if (!WebConnectivityUtility.Instance.IsOnline) {
-                pulledCMSContent = true;
-            }
-
-            if (pulledCMSContent == false) {
+            // pull cms content if online; an offline activation leaves it to the next one
+            if (pulledCMSContent == false && WebConnectivityUtility.Instance.IsOnline) {
                 // Pull CMS content
                 taskChain.Add (GetHubPromptsTasks (), /*runInParallel:*/false);
                 taskChain.Add (GetNewsUpdatesTasks (), /*runInParallel:*/false);
