@@ -382,7 +382,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
 			if (animTime >= STEP_MOVE_DELAY && previousStepAnimTime < STEP_MOVE_DELAY)
 			{
 				Player.BeginAbsolutePositionTween(Position,
-					stepTargetPos, STEP_AIRTIME, OnStepComplete,
+					stepTargetPos, STEP_AIRTIME, OnStepTransitionOut,
 					Engine.Tween.Easings.Ease.GetPowerInOut(2));
 			}
 			if (animTime >= STEP_ROTATION_DELAY && previousStepAnimTime < STEP_ROTATION_DELAY)
