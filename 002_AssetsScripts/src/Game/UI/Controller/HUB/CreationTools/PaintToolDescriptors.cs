@@ -21,8 +21,8 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools
 				{"diamond", "para"}
 			};
 
-			// Each shape gets a medium and an extra-large entry. The value is the brush name
-			// passed to SolidPaintLine, and the key is the icon name.
+			// Each shape gets a medium and an extra-large entry. The key is the brush name
+			// passed to SolidPaintLine, and the value is the icon name.
 			foreach (var type in brushTypes.Keys) {
 				var shape = brushTypes[type];
 				// A list index matters. Entry 0 (medium circle) is the tool chosen on activation.
