@@ -144,7 +144,8 @@ namespace Assets.Scripts.Game.States.PlayModule
 
 		/// <summary>
 		/// Quit callbacks run before the playthrough is marked quit and the next state is chosen;
-		/// the event raised at the end is the one this state listens for.
+		/// the event raised at the end goes to the global event system, not to the bubble event
+		/// system this state listens on, so it does not come back here.
 		/// </summary>
 		private void ToDistrictMap()
 		{
