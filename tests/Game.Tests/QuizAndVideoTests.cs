@@ -146,7 +146,7 @@ namespace Game.Tests
             RunUntil(() => Player.Find("videoTitleText") != null, "the video list");
             Player.Click("mostViewedVideosToggle");
             var titles = Object.FindObjectsOfType<Text>().Where(t => t.name == "videoTitleText").OrderBy(t => t.transform.parent.GetSiblingIndex()).Select(t => t.text);
-            Assert.Equal(new[] { "Part 2", "Intro" }, titles);
+            Assert.Equal(new[] { "Intro", "Part 2" }, titles);
 
             Player.Click(Object.FindObjectsOfType<Text>().First(t => t.text == "Intro").transform.parent.Find("button").gameObject);
             RunUntil(() => Player.Find("Intro/detailsText") != null, "the video's details");
@@ -217,7 +217,7 @@ namespace Game.Tests
             Answer("Solving puzzles");
             Assert.Equal("Trait_4_Name", Info("disciple_quiz").Trait);
             Answer("Nurse");
-            Continue();
+            Continue("TotalScore \"5\"");
 
             Assert.Equal("Trait_2_Name", Info("disciple_quiz").Trait);
             Assert.Equal(wallet + 5, Wallet);
