@@ -174,9 +174,9 @@ namespace Assets.Scripts.Engine.Cameras
                 shakeTimer += dt;
                 noiseTimer += dt;                
 
-                float noiseX = Mathf.PerlinNoise(noiseTimer * BASE_SHAKE_STRENGTH, 0.0f);
+                float noiseX = Mathf.PerlinNoise(noiseTimer * BASE_SHAKE_SPEED, 0.0f);
                 // Only the Y sample uses the speed multiplier.
-                float noiseY = Mathf.PerlinNoise(0.0f, noiseTimer * BASE_SHAKE_STRENGTH * shakeSpeedMultiplier);
+                float noiseY = Mathf.PerlinNoise(0.0f, noiseTimer * BASE_SHAKE_SPEED * shakeSpeedMultiplier);
 
                 var amplitudeX = (noiseX - 0.5f) * BASE_SHAKE_STRENGTH * shakeStrengthMultiplier;
                 var amplitudeY = (noiseX - 0.5f) * BASE_SHAKE_STRENGTH * shakeStrengthMultiplier;
