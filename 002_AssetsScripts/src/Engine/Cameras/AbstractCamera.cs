@@ -178,21 +178,21 @@ namespace Assets.Scripts.Engine.Cameras
                 // Only the Y sample uses the speed multiplier.
                 float noiseY = Mathf.PerlinNoise(0.0f, noiseTimer * BASE_SHAKE_SPEED * shakeSpeedMultiplier);
 
+                var rotationAmp = (noiseX - 0.5f) * BASE_SHAKE_STRENGTH * shakeStrengthMultiplier;
                 var amplitudeX = (noiseX - 0.5f) * BASE_SHAKE_STRENGTH * shakeStrengthMultiplier;
-                var amplitudeY = (noiseX - 0.5f) * BASE_SHAKE_STRENGTH * shakeStrengthMultiplier;
-                var rotationAmp = (noiseY - 0.5f) * BASE_SHAKE_STRENGTH * shakeStrengthMultiplier;
+                var amplitudeY = (noiseY - 0.5f) * BASE_SHAKE_STRENGTH * shakeStrengthMultiplier;
 
                 // Quadratic decay: at half duration, amplitude is scaled by 0.25; at the end, by
                 // 0.
                 var shakeFraction = 1.0f - (shakeTimer / shakeDuration);
+                rotationAmp *= shakeFraction * shakeFraction;
                 amplitudeX *= shakeFraction * shakeFraction;
                 amplitudeY *= shakeFraction * shakeFraction;
-                rotationAmp *= shakeFraction * shakeFraction;
 
-                transform.RotateAround(centre, transform.forward, amplitudeX * 0.5f);
+                transform.RotateAround(centre, transform.forward, rotationAmp * 0.5f);
                 var pos = transform.position;
-                pos.x += amplitudeY;
-                pos.y += rotationAmp;
+                pos.x += amplitudeX;
+                pos.y += amplitudeY;
                 transform.position = pos;
 
                 if (shakeTimer >= shakeDuration)
