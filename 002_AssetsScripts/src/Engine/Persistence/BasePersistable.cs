@@ -329,28 +329,27 @@ namespace Assets.Scripts.Engine.Persistence
 			if (dictionary == null) {
 				dictionary = new Dictionary<string, object>();
 			}
-			// Argument 0 is the key type and argument 1 is the value type.
-			var dictionaryValueType       = property.PropertyType.GetGenericArguments()[0];
-			var dictionaryValueElemtType  = property.PropertyType.GetGenericArguments()[1];
-			var dictionaryType            = typeof(Dictionary<,>).MakeGenericType(new Type[] { dictionaryValueType, dictionaryValueElemtType });
+			var dictionaryKeyType         = property.PropertyType.GetGenericArguments()[0];
+			var dictionaryValueType       = property.PropertyType.GetGenericArguments()[1];
+			var dictionaryType            = typeof(Dictionary<,>).MakeGenericType(new Type[] { dictionaryKeyType, dictionaryValueType });
 			var dictionaryInstance        = (IDictionary) dictionaryType.GetConstructor(Type.EmptyTypes).Invoke(null);
 			var childArray                = childNode.AsArray;
-			foreach (var dictionaryValue in childArray) {
-				var dictionaryKey         = InstanciateValue(dictionaryValueType, dictionaryValue[DICTIONARY_KEY_IDENTIFIER]);
-				var dictionaryValueObject = dictionaryValue[DICTIONARY_VALUE_IDENTIFIER];
+			foreach (var pairNode in childArray) {
+				var dictionaryKey         = InstanciateValue(dictionaryKeyType, pairNode[DICTIONARY_KEY_IDENTIFIER]);
+				var dictionaryValueObject = pairNode[DICTIONARY_VALUE_IDENTIFIER];
 				object dictionaryElement = null;
 				if (dictionary.Contains(dictionaryKey)) {
-					if (typeof(BasePersistable).IsAssignableFrom(dictionaryValueElemtType)) {
+					if (typeof(BasePersistable).IsAssignableFrom(dictionaryValueType)) {
 						dictionaryElement = dictionary[dictionaryKey];
 						var persistableVal = (BasePersistable) dictionaryElement;
 						persistableVal.FromJson(dictionaryValueObject.AsObject);
 					}
 					else {
-						dictionaryElement = InstanciateValue(dictionaryValueElemtType, dictionaryValueObject);
+						dictionaryElement = InstanciateValue(dictionaryValueType, dictionaryValueObject);
 					}
 				}
 				else {
-					dictionaryElement = InstanciateValue(dictionaryValueElemtType, dictionaryValueObject);
+					dictionaryElement = InstanciateValue(dictionaryValueType, dictionaryValueObject);
 				}
 				if (dictionaryElement != null) {
 					dictionaryInstance.Add(dictionaryKey, dictionaryElement);
