@@ -157,9 +157,9 @@ namespace Assets.Scripts.Engine.Commerce
 
             int start = Mathf.Max(max < 0 ? 0 : entriesOfType.Count - max, 0);
             int count = Mathf.Min(entriesOfType.Count, max < 0 ? entriesOfType.Count : max);
-            var last10FacesWorns = entriesOfType.GetRange(start, count);
+            var selectedEntries = entriesOfType.GetRange(start, count);
 
-            foreach (InventoryEntry entry in last10FacesWorns)
+            foreach (InventoryEntry entry in selectedEntries)
             {
                 products.Add(entry.Product);
             }
