@@ -443,9 +443,9 @@ namespace Assets.Scripts.Engine.Assets {
         private void LoadNextAsset() {
             if (assetsToLoad.Count > 0) {
                 Asset assetToLoad = assetsToLoad[0];
-                ITask downloadAssetTask = loadAssetTasks[assetToLoad.AssetID];
-                currentLoadTask = downloadAssetTask;
-                downloadAssetTask.Execute();
+                ITask loadTask = loadAssetTasks[assetToLoad.AssetID];
+                currentLoadTask = loadTask;
+                loadTask.Execute();
             } else {
                 currentLoadTask = null;
             }
