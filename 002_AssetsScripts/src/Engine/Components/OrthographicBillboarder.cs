@@ -36,9 +36,9 @@ namespace Assets.Scripts.Engine.Components
                 Transform t = TargetCamera.transform;
                 // A point one unit along the camera's forward, so the object faces the way the
                 // camera looks, not toward the camera's position.
-                Vector3 cameraPosition = transform.position + t.forward;
+                Vector3 lookTarget = transform.position + t.forward;
 
-                transform.LookAt(cameraPosition);
+                transform.LookAt(lookTarget);
                 // Snaps to the parent every frame before the offset is applied, so offsets do not
                 // add up.
                 transform.localPosition = Vector3.zero;
@@ -47,11 +47,11 @@ namespace Assets.Scripts.Engine.Components
 
                 if (moveToCamera)
                 {
-                    Vector3 localTextMeshProPosition = t.InverseTransformPoint(transform.position);
+                    Vector3 positionInCameraSpace = t.InverseTransformPoint(transform.position);
                     // Keeps the screen position but puts the object at a fixed depth in front of
                     // the camera.
-                    localTextMeshProPosition.z = distanceFromCamera;
-                    transform.position = t.TransformPoint(localTextMeshProPosition);
+                    positionInCameraSpace.z = distanceFromCamera;
+                    transform.position = t.TransformPoint(positionInCameraSpace);
                 }
 
                 float camSize = TargetCamera.orthographicSize;
