@@ -20,7 +20,7 @@ public class IntegrationTestAssetDB : AssetDatabase
     {
         // Version is fixed at "1"; the failure reason is turned into a string before being passed
         // to onFail.
-        CreateDownloadAsset(assetID, AssetType.Texture, url, "1", onSuccess, (object obj) => { onFail((object)obj.ToString()); });            
+        CreateDownloadAsset(assetID, AssetType.Texture, url, "1", onSuccess, (object obj) => { onFail(obj.ToString()); });            
     }
 
     public void LoadAssetTest(List<AssetID> assetsToLoad, Action<Dictionary<AssetID, Asset>> onSuccess, Action<object> onFail)

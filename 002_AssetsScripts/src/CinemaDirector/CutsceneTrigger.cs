@@ -57,7 +57,7 @@ namespace CinemaDirector
             }
 
             CutsceneCanvasController cutsceneCanvasPrefab = Resources.Load<CutsceneCanvasController>(UICanvasNames.CutsceneCanvas.StringID);
-            cutsceneCanvasController = Instantiate(cutsceneCanvasPrefab) as CutsceneCanvasController;
+            cutsceneCanvasController = Instantiate(cutsceneCanvasPrefab);
         }
 
 		/// <summary>

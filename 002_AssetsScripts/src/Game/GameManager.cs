@@ -237,7 +237,7 @@ namespace Assets.Scripts.Game
 
             tasks.Add(new FunctionCallTask(() =>
             {
-                ((CubeProfile) User.Profile).BPMData.PopulateProfile(GameDefinitions);
+                Profile.BPMData.PopulateProfile(GameDefinitions);
             }, taskName: "PopulateProfileWithBPMs"));
 
             return tasks;

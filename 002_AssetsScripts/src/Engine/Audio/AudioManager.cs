@@ -75,7 +75,7 @@ namespace Assets.Scripts.Engine.Audio
 
         private static GameObject InstantiatePrefab(string path)
         {
-            return UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path)) as GameObject;
+            return UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
         }
 
         public bool GetChannelMuteState(AudioChannelType channel)

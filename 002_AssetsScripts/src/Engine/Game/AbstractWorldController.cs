@@ -139,7 +139,7 @@ namespace Assets.Scripts.Engine.Game
 					if (touch.TouchState == GameTouchState.Began || touch.TouchState == GameTouchState.Ended)
 					{
 						RaycastHit hit;
-						Ray ray = World.MainCamera.ScreenPointToRay((Vector3) touch.TouchPosition);
+						Ray ray = World.MainCamera.ScreenPointToRay(touch.TouchPosition);
 
 						if (Physics.Raycast(ray, out hit, World.MainCamera.farClipPlane,
 						                    worldInteractiveObjectLayer.value))

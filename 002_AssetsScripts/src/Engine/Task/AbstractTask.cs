@@ -63,7 +63,7 @@ namespace Assets.Scripts.Engine.Task {
 				// The lookup is cached in a static field, which C# keeps separately for each
 				// closed generic type, so AbstractTask<object> and AbstractTask<Asset> each search
 				// once. While no manager exists, every access searches the scene again.
-				return (AbstractGameManager) (gameManager == null ? gameManager = GameObject.FindObjectOfType<AbstractGameManager>() : gameManager);
+				return gameManager == null ? gameManager = GameObject.FindObjectOfType<AbstractGameManager>() : gameManager;
 			}
 		}
 
