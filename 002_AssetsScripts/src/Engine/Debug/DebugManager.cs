@@ -21,8 +21,8 @@ namespace Assets.Scripts.Engine.Debug
         /// <summary>
         /// Must match the length of debugStates; a DebugType cast past 14 throws in SetDebugState.
         /// </summary>
-        public int NumDebugTypes { get { return 15; } }
-        private bool[] debugStates = new bool[15];
+        public int NumDebugTypes { get { return (int)DebugType.Count; } }
+        private bool[] debugStates = new bool[(int)DebugType.Count];
 
         private PooledList<DebugText2D> debugText2D = new PooledList<DebugText2D>();
         private PooledList<GameObject> debugText3D = new PooledList<GameObject>();
