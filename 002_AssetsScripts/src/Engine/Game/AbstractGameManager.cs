@@ -110,11 +110,11 @@ namespace Assets.Scripts.Engine.Game
 		/// </summary>
 		protected T GetGameComponent<T>() where T : AbstractGameComponent
 		{
-			Type GameComoponentT = typeof(T);
+			Type componentType = typeof(T);
 
 			foreach (var component in gameComponents.Values)
 			{
-				if (GameComoponentT.IsInstanceOfType(component))
+				if (componentType.IsInstanceOfType(component))
 					return (T) component;
 			}
 
