@@ -31,16 +31,16 @@ namespace Assets.Scripts.Engine.UI
 
             if (this.isVertical)
             {
-                float signX = bounds.size.x * 100;
-                scaleMulti = (rect.width / signX);
+                float spriteWidth = bounds.size.x * 100;
+                scaleMulti = (rect.width / spriteWidth);
                 float adjustedHeight = rect.height / scaleMulti;
                 float padAmount = adjustedHeight - rect.height;
                 padding = padAmount / 2.0f / parentRect.height;
             }
             else
             {
-                float signY = bounds.size.y * 100;
-                scaleMulti = (rect.height / signY);
+                float spriteHeight = bounds.size.y * 100;
+                scaleMulti = (rect.height / spriteHeight);
                 float adjustedWidth = rect.width / scaleMulti;
                 float padAmount = adjustedWidth - rect.width;
                 padding = padAmount / 2.0f / parentRect.width;
