@@ -121,21 +121,21 @@ namespace CinemaDirector
 
         private void TransitionIntoCutsceneComplete()
         {
-            PlayModuleAccessor mixpanel = PlayModuleAccessor.Get;
+            PlayModuleAccessor playModule = PlayModuleAccessor.Get;
 
-            mixpanel.SendMixPanelEvent("Bpm cutscene start", Pairing.Of("Bpm cutscene name", Cutscene.name));
+            playModule.SendMixPanelEvent("Bpm cutscene start", Pairing.Of("Bpm cutscene name", Cutscene.name));
             // The timer uses the start event's name, which is the key OnCutsceneFinished reads
             // back for "Time taken".
-            mixpanel.BeginMixPanelTimer("Bpm cutscene start");
+            playModule.BeginMixPanelTimer("Bpm cutscene start");
             // Playback waits until the camera blend into StartCamera completes.
             Cutscene.Play();
         }
 
         private void OnCutsceneFinished(object obj, CutsceneEventArgs args)
         {
-            PlayModuleAccessor mixpanel = PlayModuleAccessor.Get;
+            PlayModuleAccessor playModule = PlayModuleAccessor.Get;
 
-            mixpanel.SendMixPanelEvent("Bpm cutscene end", Pairing.Of("Bpm cutscene name", Cutscene.name), Pairing.Of("Time taken", mixpanel.GetElapsedTime("Bpm cutscene start")));
+            playModule.SendMixPanelEvent("Bpm cutscene end", Pairing.Of("Bpm cutscene name", Cutscene.name), Pairing.Of("Time taken", playModule.GetElapsedTime("Bpm cutscene start")));
             BPMManager.Instance.CameraManager.MainCamera.Fusion(lastGamePlayCamera, FusionOutFinished, -1);
             BPMManager.Instance.Player.LeavingCutscene();
             BPMManager.Instance.UserInput.UIInput.UIFadeIn();
