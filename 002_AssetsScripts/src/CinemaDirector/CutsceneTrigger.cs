@@ -74,7 +74,7 @@ namespace CinemaDirector
 	        Cutscene.CutsceneFinished += OnCutsceneFinished;
 		}
 
-		//Umpire the delayed starting of a cutscene
+		//Handle the delayed starting of a cutscene
 		void FixedUpdate()
 		{
 			if (triggered)
