@@ -28,9 +28,9 @@ namespace Assets.Scripts.Engine.Assets.Task {
         /// </summary>
         protected void HandleLoaderLoaded(WWW www) {
             if (asset.Type == AssetType.AssetBundle) {
-                Object[] spriteBundle = www.assetBundle.LoadAll(typeof(GameObject));
+                Object[] loadedObjects = www.assetBundle.LoadAll(typeof(GameObject));
 
-                asset.LoadedObjs = spriteBundle;
+                asset.LoadedObjs = loadedObjects;
                 asset.Bundle = www.assetBundle;
 
             } else if (asset.Type == AssetType.Texture) {
