@@ -16,8 +16,8 @@ namespace Assets.Scripts.Engine.Tween
         private readonly bool rotateY;
         private readonly bool rotateZ;
 
-        public RotateAnimation(GameObject parent, float duration, Vector3 from, Vector3 to,
-            Func<float, float> easingFunction) : base(parent, duration, easingFunction)
+        public RotateAnimation(GameObject targetObject, float duration, Vector3 from, Vector3 to,
+            Func<float, float> easingFunction) : base(targetObject, duration, easingFunction)
         {
             this.from = from;
             this.to = to;

@@ -9,8 +9,8 @@ namespace Assets.Scripts.Engine.Tween
         private readonly Vector3 from;
         private readonly Vector3 to;
 
-        public ScaleAnimation(GameObject parent, float duration, Vector3 from, Vector3 to,
-            Func<float, float> easingFunction) : base(parent, duration, easingFunction)
+        public ScaleAnimation(GameObject targetObject, float duration, Vector3 from, Vector3 to,
+            Func<float, float> easingFunction) : base(targetObject, duration, easingFunction)
         {
             this.from = from;
             this.to = to;

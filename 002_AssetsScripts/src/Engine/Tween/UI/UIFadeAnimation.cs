@@ -10,9 +10,9 @@ namespace Assets.Scripts.Engine.Tween.UI
         private readonly float from;
         private readonly float to;
 
-        public UIFadeAnimation([NotNull] GameObject parent, float duration, float from, float to,
+        public UIFadeAnimation([NotNull] GameObject targetObject, float duration, float from, float to,
             Func<float, float> easingFunction)
-            : base(parent, duration, easingFunction)
+            : base(targetObject, duration, easingFunction)
         {
             this.from = from;
             this.to = to;
