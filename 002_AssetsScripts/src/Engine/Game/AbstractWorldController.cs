@@ -22,10 +22,10 @@ namespace Assets.Scripts.Engine.Game
 		{
 			get
 			{
-				AbstractWorldController Parent = ParentWorldController;
+				AbstractWorldController parentWorldController = ParentWorldController;
 
-				if(Parent != null)
-					return Parent.World;
+				if(parentWorldController != null)
+					return parentWorldController.World;
 				else
 					return world;
 			}
