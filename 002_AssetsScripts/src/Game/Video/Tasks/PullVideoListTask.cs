@@ -27,7 +27,7 @@ namespace Assets.Scripts.Game.Video.Tasks
         /// </summary>
         protected override void HandleResult(Response response)
         {
-            List<VideoDescriptor> npcInfos = new List<VideoDescriptor>();
+            List<VideoDescriptor> videoDescriptors = new List<VideoDescriptor>();
 
             JsonArray videoArray = response.AsJson["videos"].AsArray;
 
@@ -35,10 +35,10 @@ namespace Assets.Scripts.Game.Video.Tasks
             {
                 VideoDescriptor videoDesc = new VideoDescriptor();
                 videoDesc.FromJson(videoInfo);
-                npcInfos.Add(videoDesc);
+                videoDescriptors.Add(videoDesc);
             }
 
-            NotifyResult(npcInfos);
+            NotifyResult(videoDescriptors);
         }
 
         private static string GetUrl(int fromIndex)
