@@ -38,10 +38,10 @@ namespace Assets.Scripts.Game.Character
         public string BodyPartID { get; private set; }
         public string PartName { get; private set; }
 
-        private void SetValues(string characterID, string bodyPartName, string partName)
+        private void SetValues(string characterID, string bodyPartID, string partName)
         {
             this.CharacterID = characterID;
-            this.BodyPartID = bodyPartName;
+            this.BodyPartID = bodyPartID;
             this.PartName = partName;
         }
 
