@@ -100,10 +100,10 @@ namespace Assets.Scripts.Game.Tutorial.Controllers
 
             // Only the parent comes back; the component keeps the scale and position it had on
             // this canvas, and its sibling order is not restored.
-            foreach (RectTransform grabber in originalParents.Keys)
+            foreach (RectTransform component in originalParents.Keys)
             {
-                RectTransform parent = originalParents[grabber];
-                grabber.SetParent(parent);
+                RectTransform parent = originalParents[component];
+                component.SetParent(parent);
             }
         }
     }
