@@ -33,18 +33,16 @@ namespace Assets.Scripts.Game.States.PlayModule.System
 				cullingMaskRoamButton.onClick.AddListener(BPMManager.Instance.CameraManager.RoamingCullingMasks);
 			}
 
-			// The child named "GraphicQualityDecrease" lowers the quality level, whatever the
-			// variable name says; the next button does the opposite.
-			Button graphicQualityIncreaseButton = transform.FindChild("GraphicQualityDecrease").GetComponent<Button>();
-			if ( graphicQualityIncreaseButton != null )
-			{
-				graphicQualityIncreaseButton.onClick.AddListener( QualitySettings.DecreaseLevel );
-			}
-			
-			Button graphicQualityDecreaseButton = transform.FindChild("GraphicQualityIncrease").GetComponent<Button>();
+			Button graphicQualityDecreaseButton = transform.FindChild("GraphicQualityDecrease").GetComponent<Button>();
 			if ( graphicQualityDecreaseButton != null )
 			{
-				graphicQualityDecreaseButton.onClick.AddListener( QualitySettings.IncreaseLevel );
+				graphicQualityDecreaseButton.onClick.AddListener( QualitySettings.DecreaseLevel );
+			}
+			
+			Button graphicQualityIncreaseButton = transform.FindChild("GraphicQualityIncrease").GetComponent<Button>();
+			if ( graphicQualityIncreaseButton != null )
+			{
+				graphicQualityIncreaseButton.onClick.AddListener( QualitySettings.IncreaseLevel );
 			}
 			
 			Button postProcessingDoFButton = transform.FindChild("PostProcessingDoF").GetComponent<Button>();
