@@ -147,8 +147,8 @@ namespace Assets.Scripts.Game.States.DistrictMap
 
         private void CalculateNewCameraTargetPosition(GameTouch gameTouch)
         {
-            var cameraX = ScreenPositionToFraction(gameTouch.TouchPosition);
-            var delta = cameraX - activeTouches[gameTouch.FingerID];
+            var touchFraction = ScreenPositionToFraction(gameTouch.TouchPosition);
+            var delta = touchFraction - activeTouches[gameTouch.FingerID];
 
             // Pan distance scales with orthographic size, so one swipe covers the same screen
             // share at any zoom. It is negated so the map follows the finger.

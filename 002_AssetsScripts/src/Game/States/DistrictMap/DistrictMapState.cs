@@ -157,8 +157,8 @@ namespace Assets.Scripts.Game.States.DistrictMap
 
             // Activated with empty positions and no target; real start and end points are set on
             // each generous citizen tap.
-            var arrowHelperArgs = new FlyingFirebugControllerArgs(null, Vector2.zero, Vector2.zero, 1.0f, 1.0f);
-            flyingFirebugController.Activate(activationData: arrowHelperArgs);
+            var flyingFirebugArgs = new FlyingFirebugControllerArgs(null, Vector2.zero, Vector2.zero, 1.0f, 1.0f);
+            flyingFirebugController.Activate(activationData: flyingFirebugArgs);
 
             //hud links
             tasks.AddFunctionCallTask(()=>

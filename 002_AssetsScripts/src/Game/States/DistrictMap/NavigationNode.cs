@@ -95,8 +95,8 @@ namespace Assets.Scripts.Game.States.DistrictMap
                 {
                     if (node != null)
                     {
-                        Vector3 dirToPlayer = node.transform.position - transform.position;
-                        UnityEngine.Debug.DrawRay(this.transform.position, dirToPlayer, Color.red);
+                        Vector3 dirToNeighbor = node.transform.position - transform.position;
+                        UnityEngine.Debug.DrawRay(this.transform.position, dirToNeighbor, Color.red);
                     }
                 }
             }

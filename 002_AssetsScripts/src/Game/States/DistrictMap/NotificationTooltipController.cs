@@ -59,7 +59,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
 		private void UpdateNotificationsOfType(NotificationType notificationType)
 		{
 			var notifications = notificationData.Notifications.Where(n => n.Type == notificationType).ToList();
-			var unreadStatues = notifications.Where(n => !n.Acknowledged).ToList();
+			var unreadNotifications = notifications.Where(n => !n.Acknowledged).ToList();
 			foreach (var tooltip in tooltips[notificationType])
 			{
 				// A tooltip is visible when any notification of its type exists; with
@@ -67,7 +67,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
 				var active = notifications.Count > 0;
 				if (tooltip.hideIfAcknowledged && active)
 				{
-					active = unreadStatues.Count > 0;
+					active = unreadNotifications.Count > 0;
 				}
 				tooltip.gameObject.SetActive(active);
 			}

@@ -63,11 +63,11 @@ namespace Assets.Scripts.Game.States.PlayModule
 		{
 			var args = ( PlayModuleStateArgs )activationData;
 
-            var world = ( ( GameManager )this.gameManager ).Profile.BPMData;
+            var bpmData = ( ( GameManager )this.gameManager ).Profile.BPMData;
 			
 			// Each activation starts a new playthrough for the given ID; activationData must be a
 			// PlayModuleStateArgs.
-			this.bpmPlaythroughState = world.StartNewPlaythrough( args.PlayModuleID );
+			this.bpmPlaythroughState = bpmData.StartNewPlaythrough( args.PlayModuleID );
 			this.bpmDefinition = this.bpmPlaythroughState.Definition;
 
 			var tasks = base.GetActivationTasks( activationData );
@@ -81,7 +81,7 @@ namespace Assets.Scripts.Game.States.PlayModule
             accessorArgs.MixPanelAnalytics = this.gameManager.MixpanelAnalytics;
 			// Saving merges the playthrough into the stored record for this ID, so the ID must
 			// already exist in BPMs.
-			accessorArgs.SaveProgressEvent = world.BPMs[ args.PlayModuleID ].Merge;
+			accessorArgs.SaveProgressEvent = bpmData.BPMs[ args.PlayModuleID ].Merge;
             
 			accessorArgs.CreatePlayerAvatar = this.playModuleController.InstantiatePlayerAvatar;
 			accessorArgs.OnComplete = this.MissionOver;

@@ -45,8 +45,8 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 			donatedPost.Donate();
 
 			//Send Persisted Object
-			string localURL = string.Format(Endpoints.DonateFirebugs, donatedPost.PostID);
-			WebServiceTransaction transaction = new WebServiceTransaction(localURL, Endpoints.DonateFirebugs);
+			string url = string.Format(Endpoints.DonateFirebugs, donatedPost.PostID);
+			WebServiceTransaction transaction = new WebServiceTransaction(url, Endpoints.DonateFirebugs);
             ((GameManager)GameManager).WebServiceTransactionProcessor.ProcessTransaction(transaction);
 
             this.NotifyResult("Donated " + AMOUNT_TO_DONATE + " firebugs to creator " + donatedPost.Creator + " for post " + donatedPost.PostID);

@@ -34,13 +34,13 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 			// postsAfterId is used as a list index, not a post ID: 4 starts at index 5, and any
 			// negative value starts at 0.
 			int indexStart = postsAfterId >= 0 ? postsAfterId + 1 : 0;
-			// This is a count despite its name, capped by the posts left: 20 posts, start 5, page
-			// 15 gives 15; start 18 gives 2.
-			int indexEnd = Mathf.Min(postsPerPage, localPosts.Count - indexStart);
+			// The number of posts to take, capped by the posts left: 20 posts, start 5, page 15
+			// gives 15; start 18 gives 2.
+			int postCount = Mathf.Min(postsPerPage, localPosts.Count - indexStart);
 
 			// GetRange throws if indexStart is past the end of the list, because the count then
 			// goes negative.
-			List<PrayerDef> pulledPosts = localPosts.GetRange(indexStart, indexEnd);
+			List<PrayerDef> pulledPosts = localPosts.GetRange(indexStart, postCount);
 			NotifyResult("Local posts pulled", pulledPosts);
 		}
 

@@ -219,8 +219,8 @@ namespace Assets.Scripts.Game.States.PlayModule.System.UserInput
         /// </summary>
         private static Directions GetDirection(Vector2 start, Vector2 end)
         {
-            var share = end - start;
-            var angle = Mathf.Atan2(share.y, share.x) * Mathf.Rad2Deg;
+            var swipeDelta = end - start;
+            var angle = Mathf.Atan2(swipeDelta.y, swipeDelta.x) * Mathf.Rad2Deg;
             var absoluteAngle = Mathf.Abs(angle);
             var direction = Directions.C;
             // This compares the absolute angle, so the sign of the raw angle is what separates up

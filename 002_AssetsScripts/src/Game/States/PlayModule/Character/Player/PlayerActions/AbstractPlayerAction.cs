@@ -445,9 +445,9 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
 		{
 			// Duration is proportional to distance at HOP_FLYING_SEPPD, so a zero-length hop gives
 			// a zero-length tween.
-			float sepDur = (hopTargetPos - Position).magnitude / HOP_FLYING_SEPPD;
-			Player.BeginAbsolutePositionTween(Position, hopTargetPos, sepDur, OnHopTransitionOut);
-			Player.BeginAbsoluteRotationTween(CharacterTransform.rotation, hopTargetRot, sepDur);
+			float hopDuration = (hopTargetPos - Position).magnitude / HOP_FLYING_SEPPD;
+			Player.BeginAbsolutePositionTween(Position, hopTargetPos, hopDuration, OnHopTransitionOut);
+			Player.BeginAbsoluteRotationTween(CharacterTransform.rotation, hopTargetRot, hopDuration);
 			Animator.SetBool(AnimParameters.Hop, false);
 		}
 

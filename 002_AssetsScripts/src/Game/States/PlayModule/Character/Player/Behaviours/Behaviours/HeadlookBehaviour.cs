@@ -147,7 +147,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.Behaviours.Beha
 			float distance = Quaternion.Angle(startNeck, neckGoal);
 			// Durations come from angle over 160 deg/s, e.g. 80 degrees takes 0.5 s; neck and head
 			// share the longer one so they finish together.
-			float neckStarTime = distance / MAX_ROTATION_VELOCITY;
+			float neckDuration = distance / MAX_ROTATION_VELOCITY;
 			float dotHead = MathUtils.UnitDot(headTarget, neckTarget);
 			float angleInDegHead = Mathf.Acos(dotHead) * Mathf.Rad2Deg;
 			// The sign flips so a target above the neck's level tilts the head up.
@@ -156,9 +156,9 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.Behaviours.Beha
 			headGoal = Quaternion.Euler(angleInDegHead, 0, 0);
 
 			float headDistance = Quaternion.Angle(startHead, headGoal);
-			float headStarTime = headDistance / MAX_ROTATION_VELOCITY;
+			float headDuration = headDistance / MAX_ROTATION_VELOCITY;
 
-			lerpTime = Mathf.Max(headStarTime, neckStarTime);
+			lerpTime = Mathf.Max(headDuration, neckDuration);
 			lerpTimer = 0;
 		}
 
