@@ -17,7 +17,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
 		/// Hop flight speed in units per second; the tween duration is distance divided by this, so
 		/// a 7-unit hop lasts 2 seconds.
 		/// </summary>
-		private const float HOP_FLYING_SEPPD = 3.5f;
+		private const float HOP_FLYING_SPEED = 3.5f;
 		private const float STEP_AIRTIME = 0.45f;
 		/// <summary>
 		/// Both delays are normalized step-animation time, so the tweens begin 10% into the step
@@ -443,9 +443,9 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
 
 		private void OnHopInAirBegin()
 		{
-			// Duration is proportional to distance at HOP_FLYING_SEPPD, so a zero-length hop gives
+			// Duration is proportional to distance at HOP_FLYING_SPEED, so a zero-length hop gives
 			// a zero-length tween.
-			float hopDuration = (hopTargetPos - Position).magnitude / HOP_FLYING_SEPPD;
+			float hopDuration = (hopTargetPos - Position).magnitude / HOP_FLYING_SPEED;
 			Player.BeginAbsolutePositionTween(Position, hopTargetPos, hopDuration, OnHopTransitionOut);
 			Player.BeginAbsoluteRotationTween(CharacterTransform.rotation, hopTargetRot, hopDuration);
 			Animator.SetBool(AnimParameters.Hop, false);
