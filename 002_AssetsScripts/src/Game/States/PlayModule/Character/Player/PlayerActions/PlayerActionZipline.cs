@@ -63,7 +63,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Character.Player.PlayerActions
 
         private void ZiplineSwingBegin()
         {
-            @Animator.SetBool(AnimParameters.BeginZipline, false);
+            Animator.SetBool(AnimParameters.BeginZipline, false);
 
             // Collision and gravity are switched off so the tween alone moves the player;
             // collision returns on landing and gravity only in ZiplineSwingEnd.
