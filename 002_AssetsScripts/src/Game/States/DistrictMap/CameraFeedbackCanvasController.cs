@@ -74,7 +74,7 @@ namespace Assets.Scripts.Game.States.DistrictMap {
 			if (alpha > this.ACTIVATION_THRESHOLD) {
 				// Lit sides are held at full time every frame, so the fade only starts after the
 				// value falls back to the threshold or below.
-				this.fadeoutTimesRemaining[side] = 1.0f;
+				this.fadeoutTimesRemaining[side] = FADEOUT_TIME;
 			}
 
 			Color color = edge.color;

@@ -8,7 +8,7 @@ namespace Assets.Scripts.Game.States.MyStoryHUB.Tasks
 	class PullUserPostsTask
 		: AbstractPullPostsTask
 	{
-		public PullUserPostsTask(int userID = -1, int postsAfterID = -1, int postsPerPage = 5)
+		public PullUserPostsTask(int userID = -1, int postsAfterID = -1, int postsPerPage = POSTS_PER_PAGE)
 			: base(GetPullPostsURL(userID, postsAfterID, postsPerPage), HttpVerb.Get, true)
 		{
 		}
