@@ -83,8 +83,7 @@ namespace Assets.Scripts.Game.States.DistrictMap
 
         private void Init(object initData)
         {
-            var gameManager = (GameManager) GameManager;
-            var profile = gameManager.Profile;
+            var profile = GameManager.Profile;
 
             // initData must be the district key string; a missing key makes the Districts lookup
             // throw.

@@ -137,7 +137,7 @@ namespace Assets.Scripts.Game.States.PlayModule
                     this.MixPanelAnalytics.SendEvent("Bpm area complete", new KeyValuePair<string, object>[] {
                         Pairing.Of( "Bpm id", this.PlaythroughState.Definition.ID ),
                         Pairing.Of( "Area name", lastLevelSceneName ),
-                        Pairing.Of( "Time taken", (object)this.MixPanelAnalytics.GetElapsedTime( "Bpm area start" ) ) } );
+                        Pairing.Of( "Time taken", this.MixPanelAnalytics.GetElapsedTime( "Bpm area start" ) ) } );
                 }
 				// Progress is saved with the new area name already set, before the load starts.
 				this.SaveProgress();
