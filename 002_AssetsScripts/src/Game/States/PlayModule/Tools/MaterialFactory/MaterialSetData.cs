@@ -78,7 +78,7 @@ namespace Assets.Scripts.Game.States.PlayModule.Tools.MaterialFactory
 			var randomFactor = Random.Range(1, totalWeight);
 			var leftBoundary = 1;
 			var rightBoundary = materialEntities[0].WeightFactor;
-			// The last entry is never tested in the loop; line 555 picks it as the fallback.
+			// The last entry is never tested in the loop; the return below picks it as the fallback.
 			for(var idx = 0; idx < totalMaterials - 1; idx++)
 			{
 				// Determine whether random factor is lied inside the range of each material entity weight factor
