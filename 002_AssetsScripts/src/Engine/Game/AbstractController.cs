@@ -58,7 +58,6 @@ public abstract class AbstractController : AbstractBubbleEventDispatcher {
     }
 
     protected GoogleAnalyticsDispatcher GoogleAnalytics { get { return gameManager.GoogleAnalytics; } }
-    protected AbstractGameManager jy { get { return gameManager; } }
     protected AbstractGameManager gm { get { return gameManager; } }
     protected AbstractGameManager GM { get { return gameManager; } }
     protected AbstractGameManager Manager { get { return gameManager; } }

@@ -62,7 +62,7 @@ namespace Assets.Scripts.Game.UI.Controller
             MixPanelHelper.MixPanelEvent(tasks, "Factual quiz start", Pairing.Of("Quiz id", quizModel.ID));
             tasks.AddFunctionCallTask(() =>
             {
-                jy.MixpanelAnalytics.BeginTimer("Factual quiz start");
+                Manager.MixpanelAnalytics.BeginTimer("Factual quiz start");
             });
             return tasks;
         }
@@ -361,7 +361,7 @@ namespace Assets.Scripts.Game.UI.Controller
                 new LogFaithMetricEventTask("FACTQUIZCOMPLETE", quizModel.ID).Execute();
                 new SendMixPanelEventTask("Factual quiz complete", Pairing.Of("Quiz id", quizModel.ID),
                     Pairing.Of("Quiz Score", FactualQuizModel.GetCorrectCount()),
-                    Pairing.Of("Time taken", jy.MixpanelAnalytics.GetElapsedTime("Factual quiz start")))
+                    Pairing.Of("Time taken", Manager.MixpanelAnalytics.GetElapsedTime("Factual quiz start")))
                     .Execute();
                 base.OnContinueClicked();
             };

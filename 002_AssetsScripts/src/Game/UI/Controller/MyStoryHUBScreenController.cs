@@ -87,7 +87,7 @@ namespace Assets.Scripts.Game.UI.Controller
             {
                 case (StoryHUBDestination.Followers):
                     {
-                        chain.AddFunctionCallTask(() => this.TriggerStateSwitch(() => this.ToProfile(new MyStoryProfileControllerArgs(new MyStoryHUBUser(jy.User), true, MyStoryProfileDestination.Followers))), true);
+                        chain.AddFunctionCallTask(() => this.TriggerStateSwitch(() => this.ToProfile(new MyStoryProfileControllerArgs(new MyStoryHUBUser(Manager.User), true, MyStoryProfileDestination.Followers))), true);
                         break;
                     }
                 case (StoryHUBDestination.CreatePrayer):
@@ -246,7 +246,7 @@ namespace Assets.Scripts.Game.UI.Controller
         private void ToProfile()
         {
             this.UpdateHUBTabs(this.profileButton);
-            this.SwitchSubState<MyStoryProfileController>(new MyStoryProfileControllerArgs(new MyStoryHUBUser(jy.User),false,MyStoryProfileDestination.Default));
+            this.SwitchSubState<MyStoryProfileController>(new MyStoryProfileControllerArgs(new MyStoryHUBUser(Manager.User),false,MyStoryProfileDestination.Default));
         }
 
         private void ToFindUsers()
@@ -274,7 +274,7 @@ namespace Assets.Scripts.Game.UI.Controller
 
         private void ToMap()
         {
-            jy.SetNextState<ValtevoMapState>();
+            Manager.SetNextState<ValtevoMapState>();
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace Assets.Scripts.Game.UI.Controller
         {
             // A listener is added on every activation, so repeated activations within the same
             // game state would stack listeners.
-            jy.CurrentGameState.AddEventListener("LoadingScreenComplete", ()=>this.RootTransform.GetComponent<AnimatedNarrativeTextController>().Animate(this.Deactivate, this.jy.AudioManager));
+            Manager.CurrentGameState.AddEventListener("LoadingScreenComplete", ()=>this.RootTransform.GetComponent<AnimatedNarrativeTextController>().Animate(this.Deactivate, this.Manager.AudioManager));
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Assets.Scripts.Game.UI.Controller
             MixPanelHelper.MixPanelEvent(tasks, "Profile quiz start", Pairing.Of("Quiz id", quizModel.ID));
             // Starts the timer whose elapsed time is read back as "Time taken" when the quiz
             // completes.
-            tasks.AddFunctionCallTask(() => jy.MixpanelAnalytics.BeginTimer("Profile quiz start"));
+            tasks.AddFunctionCallTask(() => Manager.MixpanelAnalytics.BeginTimer("Profile quiz start"));
             return tasks;
         }
 
@@ -141,7 +141,7 @@ namespace Assets.Scripts.Game.UI.Controller
                     }
                     profile.RankData.AddXP(experienceReward);
                     new LogFaithMetricEventTask("PROFILECOMPLETE", quizModel.ID).Execute();
-                    new SendMixPanelEventTask ("Profile quiz complete", Pairing.Of("Quiz id", quizModel.ID), Pairing.Of("Profile result", ProfilingQuizModel.GetMostSelectedIndex()), Pairing.Of("Time taken", jy.MixpanelAnalytics.GetElapsedTime("Profile quiz start"))).Execute();
+                    new SendMixPanelEventTask ("Profile quiz complete", Pairing.Of("Quiz id", quizModel.ID), Pairing.Of("Profile result", ProfilingQuizModel.GetMostSelectedIndex()), Pairing.Of("Time taken", Manager.MixpanelAnalytics.GetElapsedTime("Profile quiz start"))).Execute();
                     base.OnContinueClicked();
                 };
 

@@ -146,7 +146,7 @@ namespace Assets.Scripts.Game.UI.Controller
         private void PlayMusic()
         {
             AudioClip clip = GetLoadedObject(AudioDefines.Music.ValtevoTheme) as AudioClip;
-            jy.AudioManager.PlayLoopingAudio(AudioChannelType.Music, clip,
+            Manager.AudioManager.PlayLoopingAudio(AudioChannelType.Music, clip,
                                              AudioDefines.Music.ValtevoTheme.StringID);
         }
     }

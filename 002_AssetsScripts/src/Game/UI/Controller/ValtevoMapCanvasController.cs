@@ -118,7 +118,7 @@ namespace Assets.Scripts.Game.UI.Controller
 		{
 			elements = RootTransform.GetComponent<ValtevoMapCanvasElements>();
 
-			CubeProfile profile = (CubeProfile)jy.User.Profile;
+			CubeProfile profile = (CubeProfile)Manager.User.Profile;
 			bool notificationsExist = NotificationHelper.NotificationsExistForSpireButton(profile.NotificationData);
 			elements.theSpireNotificationObj.SetActive(notificationsExist);
 
@@ -272,13 +272,13 @@ namespace Assets.Scripts.Game.UI.Controller
 			if (districtInfo.IsUnlocked)
 			{
 				var args = new DistrictMapStateChangeArgs(districtInfo.DistrictID);
-				jy.SetNextState<DistrictMapState>(args);
+				Manager.SetNextState<DistrictMapState>(args);
 			}
 		}
 
 		private void HandleTheSpireButtonClicked()
 		{			
-			jy.SetNextState<SpireDistrictMapState>();
+			Manager.SetNextState<SpireDistrictMapState>();
 		}
 
 		#endregion

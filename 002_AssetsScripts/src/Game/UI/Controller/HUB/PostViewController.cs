@@ -88,7 +88,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
 
                 // Uses a sticker already held by the game manager instead of downloading the
                 // profile picture.
-                var preDownloadedSticker = ((GameManager) jy).ProfileStickers.GetSticker(prayerDef.Creator.ProfileStickerID);
+                var preDownloadedSticker = ((GameManager) Manager).ProfileStickers.GetSticker(prayerDef.Creator.ProfileStickerID);
                 prayerViewCreator.SetProfilePic(preDownloadedSticker);
                 prayerViewCreator.SelectProfileButton.onClick.AddListener(() =>
                 {
@@ -126,11 +126,11 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
         {
             // Audio is read from the user's cache directory joined with the prayer's local path,
             // then played once on the SFX channel.
-            var task = new WWWLoaderTask(jy.User.Descriptor.CacheDirectory + prayerDef.Audio.LocalURL);
+            var task = new WWWLoaderTask(Manager.User.Descriptor.CacheDirectory + prayerDef.Audio.LocalURL);
             task.Execute((WWW obj) =>
             {
                 var audioClip = obj.GetAudioClip(false);
-                jy.AudioManager.PlayOneOffAudio(AudioChannelType.SFX, audioClip);
+                Manager.AudioManager.PlayOneOffAudio(AudioChannelType.SFX, audioClip);
             });
         }
     }

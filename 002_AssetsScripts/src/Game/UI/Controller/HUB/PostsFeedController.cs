@@ -256,7 +256,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
                     // user.
                     pullPostsTask = new PullNewsFeedPostsTask(postIndex, 5);
                 }
-                else if (targetUserID == jy.User.ID)
+                else if (targetUserID == Manager.User.ID)
                 {
                     pullPostsTask = new PullLocalUserPostsTask(postIndex, 15);
                 }
@@ -266,7 +266,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
                 }
             }
             // offline JSON data only stored for the local user, so currently only offline do we pull the local user's url
-            else if (!pullingNewsFeed && targetUserID == jy.User.ID) 
+            else if (!pullingNewsFeed && targetUserID == Manager.User.ID) 
             {
                 pullPostsTask = new PullLocalUserPostsTask(postIndex, 15);
             }
@@ -327,7 +327,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
             {
                 // The local user's posts are paged by position in the list, everyone else's by the
                 // last post's ID, so lastPostID means a different thing per feed.
-                if (targetUserID == jy.User.ID)
+                if (targetUserID == Manager.User.ID)
                     lastPostID = posts.Count + downloadedPosts.Count - 1;
                 else
                     lastPostID = downloadedPosts.Last().PrayerID;

@@ -336,7 +336,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
             PrayerDef def = new PrayerDef();
             def.SetVisibility(prayerVisibilityType);
             def.SetInspirationID(prayerInspirationType);
-            def.SetCreator(jy.User.ID, jy.User.DisplayName, jy.User.ProfilePictureID);
+            def.SetCreator(Manager.User.ID, Manager.User.DisplayName, Manager.User.ProfilePictureID);
             def.SetPrayerImageData(string.Empty, json, rt);
             def.SetPropmtID(promptID);
 

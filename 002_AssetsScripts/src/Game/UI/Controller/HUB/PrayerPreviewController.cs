@@ -164,7 +164,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
 
         private void PostPublished()
         {
-            jy.SetNextState<MyStoryHUBState>(new MyStoryHUBArgs(StoryHUBDestination.UserProfile));
+            Manager.SetNextState<MyStoryHUBState>(new MyStoryHUBArgs(StoryHUBDestination.UserProfile));
         }
 
         private void StartAudioRecording()

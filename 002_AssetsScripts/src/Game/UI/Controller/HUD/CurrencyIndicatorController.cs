@@ -87,7 +87,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
 
         private void ActivateUI()
         {
-            jy.User.Wallet.OnCurrencyAmountChanged += UpdateLabelToCurrencyAmount;
+            Manager.User.Wallet.OnCurrencyAmountChanged += UpdateLabelToCurrencyAmount;
             UpdateLabelToCurrencyAmount();
         }
 
@@ -95,14 +95,14 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
         {
             base.Deactivate();
 
-            jy.User.Wallet.OnCurrencyAmountChanged -= UpdateLabelToCurrencyAmount;
+            Manager.User.Wallet.OnCurrencyAmountChanged -= UpdateLabelToCurrencyAmount;
 
             Instance = null;
         }
 
         private void UpdateLabelToCurrencyAmount()
         {
-            SetCurrencyAmount(jy.User.Wallet.Currency);
+            SetCurrencyAmount(Manager.User.Wallet.Currency);
         }
 
         /// <summary>

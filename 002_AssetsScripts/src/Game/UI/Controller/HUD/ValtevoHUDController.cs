@@ -148,7 +148,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
 
         public void HandleProfileClicked()
         {
-            jy.SetNextState<ProfileState>();
+            Manager.SetNextState<ProfileState>();
         }
 
         private void HandleSettingDeactivated(AbstractController controller)
@@ -161,7 +161,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
 
         private void HandleMyStoryClicked()
         {
-            jy.SetNextState<MyStoryHUBState>(new MyStoryHUBArgs(StoryHUBDestination.CreatePrayer));
+            Manager.SetNextState<MyStoryHUBState>(new MyStoryHUBArgs(StoryHUBDestination.CreatePrayer));
         }
 
         private void HandleMapClicked()
@@ -171,7 +171,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
 
         private void OpenRegistration()
         {
-            jy.SetNextState<RegisterState>();
+            Manager.SetNextState<RegisterState>();
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
             // known.
             if (args.ShowMapButton)
             {
-                bool mapNotificationNeeded = NotificationHelper.NotificationsExistForHudMapButton(jy, args.DistrictID);
+                bool mapNotificationNeeded = NotificationHelper.NotificationsExistForHudMapButton(Manager, args.DistrictID);
                 elements.mapNotificationIcon.SetActive(mapNotificationNeeded);
             }
 

@@ -95,7 +95,7 @@ namespace Assets.Scripts.Game.UI.Controller.NpcInteraction
                 // The asset ID must match the one loaded during activation, including the "Audio/"
                 // prefix.
                 var audioClip = this.GetLoadedObject<AudioClip>(new AssetID("Audio/" + this.args.AudioFilePath));
-                this.jy.AudioManager.PlayOneOffAudio(AudioChannelType.SFX, audioClip, VOICEOVER_VOLUME, VOICEOVER_ID);
+                this.Manager.AudioManager.PlayOneOffAudio(AudioChannelType.SFX, audioClip, VOICEOVER_VOLUME, VOICEOVER_ID);
             }
 
             this.elements.dialogueText.text = this.args.DialogueText;
@@ -108,7 +108,7 @@ namespace Assets.Scripts.Game.UI.Controller.NpcInteraction
         private void HandleExitClicked()
         {
             // Fades out the voice-over first, so it never plays on after the overlay is dismissed.
-            this.jy.AudioManager.StopAudio(AudioChannelType.SFX, VOICEOVER_ID, CUTOFF_FADE_DURATION);
+            this.Manager.AudioManager.StopAudio(AudioChannelType.SFX, VOICEOVER_ID, CUTOFF_FADE_DURATION);
 
             if (this.args.ExitClickedHandler != null)
             {

@@ -63,7 +63,7 @@ namespace Assets.Scripts.Game.UI.Controller.Quiz
             // before true, and is stable within each group.
             var args = new HorizontalContentSelectorArgs
             {
-                Content = cast.Quizes.Cast<AbstractContentItemDefinition>().OrderBy(q=> jy.User.Inventory.GetItemByID(q.ID) == null).ToArray(),
+                Content = cast.Quizes.Cast<AbstractContentItemDefinition>().OrderBy(q=> Manager.User.Inventory.GetItemByID(q.ID) == null).ToArray(),
                 OnBackClicked = BackButtonClicked,
                 OnCloseClicked = CloseButtonClicked,
                 OnContentItemCreated = OnContentItemCreated

@@ -81,7 +81,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
             {
                 notificationData.RemoveNotification(NotificationType.Prompt, definition.ID);
                 var args = new States.MyStoryHUB.MyStoryHUBArgs(Game.States.MyStoryHUB.StoryHUBDestination.ResponsePrayer, definition.Question.Value);
-                jy.SetNextState<States.MyStoryHUB.MyStoryHUBState>(args);
+                Manager.SetNextState<States.MyStoryHUB.MyStoryHUBState>(args);
             });
         }
 

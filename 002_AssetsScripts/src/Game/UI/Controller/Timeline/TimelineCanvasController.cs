@@ -146,7 +146,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
 
         private void ActivateUI()
         {
-            jy.AudioManager.StopAllAudio();
+            Manager.AudioManager.StopAllAudio();
             this.DisplayRootMenu();
             this.AddButtonListener(elements.backButton, () => this.DisplayRootMenu());
             this.AddButtonListener(elements.closeButton, () => BubbleEventUp("CloseState"));
@@ -281,7 +281,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
 
             eventIconElements.audioIcon.gameObject.SetActive(false);
 
-            bool contentUnlocked = jy.User.Inventory.GetItemByID(evt.ContentID) != null;
+            bool contentUnlocked = Manager.User.Inventory.GetItemByID(evt.ContentID) != null;
 
             if (contentUnlocked)
             {
