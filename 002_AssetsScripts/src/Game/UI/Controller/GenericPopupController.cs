@@ -48,11 +48,11 @@ namespace Assets.Scripts.Game.UI.Controller
 
             taskChain.Add(CreateLoadAssetsTask(new AssetID[] {
                 UICanvasNames.GenericPopup, ButtonAssetID
-            }), /*runInParallel:*/true);
+            }), /*abortOnFail:*/true);
 
             // InitialiseUI runs as a task after the asset load so the canvas and button prefab are
             // available when it instantiates them.
-            taskChain.AddFunctionCallTask(() => {InitialiseUI(args);}, /*runInParallel:*/true);
+            taskChain.AddFunctionCallTask(() => {InitialiseUI(args);}, /*abortOnFail:*/true);
 
             return taskChain;
         }

@@ -46,7 +46,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
 
             // Hooks are attached during initialisation and removed in Destroy; the two must stay
             // paired or handlers outlive the controller.
-            taskChain.AddFunctionCallTask(() => {AddConnectivityHooks(); }, /*runInParallel*/true);
+            taskChain.AddFunctionCallTask(() => {AddConnectivityHooks(); }, /*abortOnFail:*/true);
 
             return taskChain;
         }
@@ -83,7 +83,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
 
         // Web Service Utilities
         protected TaskChain CreateHUBWebServiceTaskChain () {
-            var chain = new TaskChain(null, /*logErrors: */true, /*raiseTimeoutException*/true);
+            var chain = new TaskChain(null, /*abortOnFail:*/true, /*useCoroutine:*/true);
             chain.TaskName = "HUB Web Service Task Chain";
 
             // Broadcast start of UPDATE and add to active list
@@ -97,7 +97,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
                 activeHUBTasks.Add(chain);
             };
 
-            chain.Add(notifyTimer, /*runInParallel:*/true);
+            chain.Add(notifyTimer, /*abortOnFail:*/true);
 
             // Automatically notify HUB when Task is End (finished, aborted, faulted)
             chain.OnResult += (obj) => {
@@ -127,14 +127,14 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
         }
 
         protected TaskChain CreateNoContentTextTasks (RectTransform parent, string localisedTextID) {
-            var taskChain = new TaskChain (null, /*logErrors: */true, false);
+            var taskChain = new TaskChain (null, /*abortOnFail:*/true, false);
 
             // Any earlier notice is removed first so only one exists at a time.
             DestroyNoContentObject ();
 
             taskChain.Add (CreateLoadAssetsTask (new AssetID[] {
                 noContentAvailableAssetID
-            }), /*runInParallel:*/true);
+            }), /*abortOnFail:*/true);
 
             taskChain.AddFunctionCallTask (() => {
                 noContentAvailableObj = UnityEngine.Object.Instantiate (GetLoadedObject (noContentAvailableAssetID)) as GameObject;

@@ -59,10 +59,10 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
             {
                 taskChain.Add(CreateLoadAssetsTask (new AssetID[] {
                     new AssetID (ScreenElementName)
-                }), /*runInParallel:*/true);
+                }), /*abortOnFail:*/true);
             }
 
-            taskChain.AddFunctionCallTask(InitialiseUI, /*runInParallel:*/true);
+            taskChain.AddFunctionCallTask(InitialiseUI, /*abortOnFail:*/true);
 
             return taskChain;
         }

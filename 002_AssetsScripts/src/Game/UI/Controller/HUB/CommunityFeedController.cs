@@ -35,7 +35,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
             taskChain.AddTaskDelegate(() => {
                 // Delegated so scrollRect is read after the base InitialiseUI has set it.
                 return feedController.GetInitialisationTasks(new PostsFeedControllerArgs(scrollRect, WipePosts, null, OnPostDownloadFailed));
-            }, /*runInParallel*/true);
+            }, /*abortOnFail:*/true);
 
             return taskChain;
         }
@@ -46,14 +46,14 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
 
             // Activate cached responses
             foreach (var responseController in storyResponseControllers) {
-                taskChain.Add (responseController.GetActivationTasks (), /*runInParallel:*/true);
+                taskChain.Add (responseController.GetActivationTasks (), /*abortOnFail:*/true);
             }
 
             // pull cms content if online; an offline activation leaves it to the next one
             if (pulledCMSContent == false && WebConnectivityUtility.Instance.IsOnline) {
                 // Pull CMS content
-                taskChain.Add (GetHubPromptsTasks (), /*runInParallel:*/false);
-                taskChain.Add (GetNewsUpdatesTasks (), /*runInParallel:*/false);
+                taskChain.Add (GetHubPromptsTasks (), /*abortOnFail:*/false);
+                taskChain.Add (GetNewsUpdatesTasks (), /*abortOnFail:*/false);
 
                 // Mark content as pulled
                 taskChain.AddFunctionCallTask (() => {
@@ -63,7 +63,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
                 });
             }
 
-            taskChain.Add (feedController.GetActivationTasks (), /*runInParallel:*/true);
+            taskChain.Add (feedController.GetActivationTasks (), /*abortOnFail:*/true);
 
             // If no posts, populate the news feed
             taskChain.AddFunctionCallTask (ActivateUI);
@@ -73,7 +73,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
         }
 
         private TaskChain GetHubPromptsTasks () {
-            var taskChain = new TaskChain (null, /*logErrors:*/true);
+            var taskChain = new TaskChain (null, /*abortOnFail:*/true);
 
             // Pull hub prompts
             List<HubPrompt> hubPrompts = null;
@@ -83,12 +83,12 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
                 hubPrompts = prompts;
             };
 
-            taskChain.Add (pullHubPromptsTask, /*runInParallel:*/false);
+            taskChain.Add (pullHubPromptsTask, /*abortOnFail:*/false);
 
 			// Delegated so hubPrompts is read only after the pull task has returned it.
 			taskChain.AddTaskDelegate (() => {
 
-                var delegateChain = new TaskChain (null, /*logErrors:*/true);
+                var delegateChain = new TaskChain (null, /*abortOnFail:*/true);
                 foreach (HubPrompt hubPrompt in hubPrompts) {
 
 					// Prompts already answered in the player profile get no response controller.
@@ -102,7 +102,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
 						storyResponseControllers.Add(storyResponseController);
 
 						// Initialise and activate
-						delegateChain.Add(storyResponseController.GetInitialiseAndActivateTasks(null, storyResponseControllerArgs), /*runInParallel:*/true);
+						delegateChain.Add(storyResponseController.GetInitialiseAndActivateTasks(null, storyResponseControllerArgs), /*abortOnFail:*/true);
 					}
 
                 }
@@ -114,7 +114,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
         }
 
         private TaskChain GetNewsUpdatesTasks () {
-            var chain = new TaskChain (null, /*logErrors:*/true);
+            var chain = new TaskChain (null, /*abortOnFail:*/true);
 
             List <string> newsUpdates = null;
 
@@ -123,15 +123,15 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
                 newsUpdates = updates;
             };
 
-            chain.Add(pullNewsUpdatesTask, /*runInParallel*/false);
+            chain.Add(pullNewsUpdatesTask, /*abortOnFail:*/false);
 
             chain.AddTaskDelegate (() => {
-                var delegateChain = new TaskChain (null, /*logErrors:*/true);
+                var delegateChain = new TaskChain (null, /*abortOnFail:*/true);
 
                 foreach (var update in newsUpdates) {
                     var createTextPostTask = new CreateTextPostTask (update, feedController.ScrollRect.content);
 
-                    delegateChain.Add (createTextPostTask, /*runInParallel:*/true);
+                    delegateChain.Add (createTextPostTask, /*abortOnFail:*/true);
                 }
 
                 return delegateChain;
