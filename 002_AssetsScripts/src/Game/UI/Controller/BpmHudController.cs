@@ -84,30 +84,28 @@ namespace Assets.Scripts.Game.UI.Controller
 		{
 			base.GameUpdate( dt );
 
-			// Despite their names, these flags are true when a value has not changed since the
-			// last popup.
-			bool flagComplete = playthroughState.MissionComplete == previousMissionComplete;
-			bool scrollComplete = previousScrollCount == playthroughState.NumCollectedScrolls;
-			bool objectiveComplete = previousStoryObjectivesCount == playthroughState.NumObjectivesCompleted;
+			bool missionFlagUnchanged = playthroughState.MissionComplete == previousMissionComplete;
+			bool scrollsUnchanged = previousScrollCount == playthroughState.NumCollectedScrolls;
+			bool objectivesUnchanged = previousStoryObjectivesCount == playthroughState.NumObjectivesCompleted;
 
 			// The popup opens when scrolls or objectives changed and the mission flag did not; a
 			// change to the mission flag alone never opens it.
-			bool missionComplete = !scrollComplete || !objectiveComplete;
-			bool showPopup = missionComplete && flagComplete;
+			bool countsChanged = !scrollsUnchanged || !objectivesUnchanged;
+			bool showPopup = countsChanged && missionFlagUnchanged;
 
 			// While the popup is active the stored values are left as they are, so changes keep
 			// building up and show in the next popup.
 			if ( showPopup && progressPopupController.IsActive == false )
 			{
 				// Each argument is inverted so that it means "changed". The flag argument is
-				// always false here, because showPopup needs flagComplete.
-				progressPopupController.Activate( null, new BpmProgressPopupCanvasControllerArgs( playthroughState, !scrollComplete, !flagComplete, !objectiveComplete ) );
+				// always false here, because showPopup needs missionFlagUnchanged.
+				progressPopupController.Activate( null, new BpmProgressPopupCanvasControllerArgs( playthroughState, !scrollsUnchanged, !missionFlagUnchanged, !objectivesUnchanged ) );
 
 				previousMissionComplete = playthroughState.MissionComplete;
 				previousScrollCount = playthroughState.NumCollectedScrolls;
 				previousStoryObjectivesCount = playthroughState.NumObjectivesCompleted;
 			}
-			else if ( !flagComplete && progressPopupController.IsActive == false )
+			else if ( !missionFlagUnchanged && progressPopupController.IsActive == false )
 			{
 				previousMissionComplete = playthroughState.MissionComplete;
 				previousScrollCount = playthroughState.NumCollectedScrolls;
