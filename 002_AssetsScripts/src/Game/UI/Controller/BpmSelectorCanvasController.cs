@@ -92,13 +92,13 @@ namespace Assets.Scripts.Game.UI.Controller {
 			// the star.
 			var hasCompletedBpm = progressData.CompletedCount > 0;
 
-			var numScrolls = progressData.ScrollsCount;
-			var numCollectedScrolls = bpmDefinition.NumScrolls;
-			var hasAllScrolls = numScrolls >= numCollectedScrolls;
+			var numCollectedScrolls = progressData.ScrollsCount;
+			var numScrolls = bpmDefinition.NumScrolls;
+			var hasAllScrolls = numCollectedScrolls >= numScrolls;
 
-			var numObjectives = progressData.ObjectivesCount;
-			var numCompletedObjectives = bpmDefinition.Objectives.Count;
-			var hasCompletedAllObjectives = numObjectives >= numCompletedObjectives;
+			var numCompletedObjectives = progressData.ObjectivesCount;
+			var numObjectives = bpmDefinition.Objectives.Count;
+			var hasCompletedAllObjectives = numCompletedObjectives >= numObjectives;
 
 			contentItem.SetStars( hasCompletedBpm, hasAllScrolls, hasCompletedAllObjectives );
 			
