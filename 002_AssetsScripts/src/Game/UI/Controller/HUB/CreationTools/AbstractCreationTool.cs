@@ -464,12 +464,12 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools {
                                 float scaleFactor = (curDist / defaultScaleDistance);
 
                                 // Clamps the default limits against the current area of this object.
-                                float maxReductionScale = this.MaxLayerScale / defaultObjectScaleMaxDim;
-                                float maxExpansionScale = this.MinLayerScale / defaultObjectScaleMaxDim;
+                                float maxExpansionScale = this.MaxLayerScale / defaultObjectScaleMaxDim;
+                                float maxReductionScale = this.MinLayerScale / defaultObjectScaleMaxDim;
                                 // The factor is limited so the largest axis stays between
                                 // MinLayerScale and MaxLayerScale. Example: max dim 2 and
                                 // MaxLayerScale 4 allow a factor up to 2.
-                                objTransform.localScale = defaultObjectScale * Mathf.Max(Mathf.Min (scaleFactor, maxReductionScale), maxExpansionScale);
+                                objTransform.localScale = defaultObjectScale * Mathf.Max(Mathf.Min (scaleFactor, maxExpansionScale), maxReductionScale);
 
                                 Vector2 pMid = Vector2.Lerp (p0, p1, 0.5f);
                                 
@@ -477,10 +477,10 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools {
                                 
                                 Vector2 depthBasedFustrumSize = cam.CalculateViewableDims (Mathf.Abs (objTransform.position.z - cam.transform.position.z));
 
-                                float depthBasedMaxY = depthBasedFustrumSize.x * 0.5f;
-                                float depthBasedMaxX = depthBasedFustrumSize.y * 0.5f;
+                                float depthBasedMaxX = depthBasedFustrumSize.x * 0.5f;
+                                float depthBasedMaxY = depthBasedFustrumSize.y * 0.5f;
                                 
-                                Vector3 projectedDest = new Vector3 (Mathf.Lerp (-depthBasedMaxY, depthBasedMaxY, coordinateNormalised.x), Mathf.Lerp (-depthBasedMaxX, depthBasedMaxX, coordinateNormalised.y), Mathf.Abs (objTransform.position.z - cam.transform.position.z));
+                                Vector3 projectedDest = new Vector3 (Mathf.Lerp (-depthBasedMaxX, depthBasedMaxX, coordinateNormalised.x), Mathf.Lerp (-depthBasedMaxY, depthBasedMaxY, coordinateNormalised.y), Mathf.Abs (objTransform.position.z - cam.transform.position.z));
                                 
                                 Vector3 destPos = cam.transform.position + projectedDest;
                                 // Moves 20% of the way toward the pinch midpoint each frame, which
