@@ -79,12 +79,12 @@ namespace Assets.Scripts.Game.UI.Controller
                 chain.Add (new LoadSceneTask (sceneName));
 
                 chain.Add (new FunctionCallTask ((onComplete) => {
-                    float fadeSpeed = 3f; // Speed of fade transition in seconds.
-                    float fadeAlpha = 1f; // Alpha value from which the fade starts.
+                    float fadeDelay = 3f; // Seconds before the fade starts.
+                    float fadeTime = 1f; // Seconds the fade takes.
                     var accessor = PlayModuleAccessor.Get;
-                    // The fade starts from fully opaque and its speed is 3; the chain waits for
+                    // The fade starts after 3 seconds and lasts 1 second; the chain waits for
                     // onComplete, so the loading screen is destroyed only after the fade finishes.
-                    loadingScreen.FadeOut (fadeSpeed, fadeAlpha, () => accessor.NotifyLoadingScreenFadeStarted (), () => {
+                    loadingScreen.FadeOut (fadeDelay, fadeTime, () => accessor.NotifyLoadingScreenFadeStarted (), () => {
                         accessor.NotifyLoadingScreenFadeComplete ();
                         onComplete ();
                     });
