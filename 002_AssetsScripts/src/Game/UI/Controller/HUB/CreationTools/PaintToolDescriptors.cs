@@ -26,10 +26,10 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools
 			foreach (var type in brushTypes.Keys) {
 				var shape = brushTypes[type];
 				// A list index matters. Entry 0 (medium circle) is the tool chosen on activation.
-				var toolLarge = new PaintToolDescriptor(GetBrushSizeSpriteAssetID("m", shape), PaintToolDescriptors.SIZE_M, 1, type);
+				var toolMedium = new PaintToolDescriptor(GetBrushSizeSpriteAssetID("m", shape), PaintToolDescriptors.SIZE_M, 1, type);
 				var toolXl = new PaintToolDescriptor(GetBrushSizeSpriteAssetID("xl", shape), PaintToolDescriptors.SIZE_XL, 1, type);
 
-				paintToolDescriptors.Add(toolLarge);
+				paintToolDescriptors.Add(toolMedium);
 				paintToolDescriptors.Add(toolXl);
 			}
 
