@@ -108,7 +108,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools
             base.Deactivate();
         }
 
-        public Layer CreateLayer<T>(Type prayerType) where T : Layer
+        public Layer CreateLayer<T>(Type toolType) where T : Layer
         {
             // Each new layer sits 0.1 units further toward the camera than the last, along the
             // background's forward axis. The first is at 0.1 and the third at 0.3, so later layers
@@ -125,7 +125,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools
             // Otherwise GetConstructor returns null and Invoke throws.
             object[] constructorArgs = {
                 layerObj,
-                prayerType
+                toolType
             };
             // GetTypeArray uses the runtime types, so the GameObject argument must match the
             // constructor's parameter type exactly.
