@@ -186,9 +186,9 @@ namespace Assets.Scripts.Game.UI.Controller
 				float travelSpeedInFractionsOfScreensPerSecond = 1.0f / FIREBUG_ANIMATION_SPEED;
 				float flyingFirebugsDuration = screenDistanceFractionOfScreen / travelSpeedInFractionsOfScreensPerSecond;
 
-				// The value passed as the spawn rate is seconds per currency unit. A cost of 100
+				// The value passed as the spawn interval is seconds per currency unit. A cost of 100
 				// gives 2.0/100 = 0.02. If cost is zero, this float division gives infinity.
-				float firebugSpawnRate = FIREBUG_ANIMATION_SPAWN_DURATION / cost;
+				float firebugSpawnInterval = FIREBUG_ANIMATION_SPAWN_DURATION / cost;
 				// Integer division drops any remainder. A cost of 12 gives 2 icons and 10 shown
 				// deducted, while the full 12 is spent on arrival. A cost below 5 gives 0 icons,
 				// so the spend and unlock happen at once below.
@@ -204,7 +204,7 @@ namespace Assets.Scripts.Game.UI.Controller
 				{
 					flyingFirebugController.OnFirebugSpawned += HandleFlyingFirebugSpawned;
 					flyingFirebugController.OnFirebugArrived += HandleFirebugArrived;
-					flyingFirebugController.QueueFirebugsToSpawn(firebugCount, firebugSpawnRate);
+					flyingFirebugController.QueueFirebugsToSpawn(firebugCount, firebugSpawnInterval);
 				}
 				flyingFirebugController.SetFlightDuration(flyingFirebugsDuration);
 
