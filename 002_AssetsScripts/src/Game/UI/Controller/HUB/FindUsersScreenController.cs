@@ -166,12 +166,12 @@ namespace Assets.Scripts.Game.UI.Controller.HUB {
 			VerticalLayoutGroup layoutGroup = this.scrollRect.content.GetComponent<VerticalLayoutGroup>();
 			layoutGroup.spacing = Screen.height * BORDER_SIZE_FRACTION;
 
-			float throwawayWidth = this.scrollRect.content.rect.width - (layoutGroup.padding.left + layoutGroup.padding.right);
+			float contentWidth = this.scrollRect.content.rect.width - (layoutGroup.padding.left + layoutGroup.padding.right);
 
 			GameObject textObject = InstantiatePrefab(this.suggestedUsersTitleAssetID, this.scrollRect.content, false);
 			LayoutElement textObjectLayoutEement = textObject.GetComponent<LayoutElement>();
 
-			textObjectLayoutEement.preferredWidth = throwawayWidth;
+			textObjectLayoutEement.preferredWidth = contentWidth;
 			textObjectLayoutEement.preferredHeight = Screen.height * TITLE_TEXT_HEIGHT_FRACTION;
 
 			LocalisedText title = textObject.GetFirstInChildren<LocalisedText>();
@@ -188,7 +188,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB {
 			gridLayout.constraintCount = 2;
 			// Two columns share the width left after three borders (left, middle, right). Example:
 			// width 1000, screen height 1000 gives border 30 and cells 455 wide by 150 high.
-			gridLayout.cellSize = new Vector2((throwawayWidth - borderSize * 3f) * 0.5f, USER_PROFILE_HEIGHT_FRACTION * Screen.height);
+			gridLayout.cellSize = new Vector2((contentWidth - borderSize * 3f) * 0.5f, USER_PROFILE_HEIGHT_FRACTION * Screen.height);
 			gridLayout.padding.left = borderSize;
 			gridLayout.padding.right = borderSize;
 			gridLayout.spacing = new Vector2(borderSize, borderSize);

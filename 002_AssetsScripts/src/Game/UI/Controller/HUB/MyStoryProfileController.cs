@@ -95,16 +95,15 @@ namespace Assets.Scripts.Game.UI.Controller.HUB {
 			taskChain.AddFunctionCallTask(InitialiseUI, true);
 			
 			taskChain.AddTaskDelegate(() => {
-				// Despite the name, this is the shorter screen side; the header is 22.5% of it,
-				// e.g. 225 on a 1000x1600 screen.
-				int borderSize = Mathf.Min(Screen.height, Screen.width);
+				// The header is 22.5% of the shorter screen side, e.g. 225 on a 1000x1600 screen.
+				int shortestScreenSide = Mathf.Min(Screen.height, Screen.width);
 
-				float profileDescriptionControllerHeight = borderSize * PROFILE_DESC_HEIGHT_FRACTION;
-				float throwawayWidth = 800f;
+				float profileDescriptionControllerHeight = shortestScreenSide * PROFILE_DESC_HEIGHT_FRACTION;
+				float profileDescriptionWidth = 800f;
 
 				return this.profileDescriptionController.GetInitialisationTasks(
 					new ProfileDescriptionControllerInitArgs(this.scrollRect.content,
-					new Vector2(throwawayWidth, profileDescriptionControllerHeight), false));
+					new Vector2(profileDescriptionWidth, profileDescriptionControllerHeight), false));
             });
 
 			taskChain.AddTaskDelegate(() => {
