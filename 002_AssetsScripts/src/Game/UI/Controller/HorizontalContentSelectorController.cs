@@ -172,14 +172,14 @@ namespace Assets.Scripts.Game.UI.Controller
             HorizontalContentPageItem contentPageItem = UnityEngine.Object.Instantiate( elements.ContentPageOptionPrefab ) as HorizontalContentPageItem;
             // Priority: owned items are available and may be marked new, unowned BPMs are locked
             // by rank, everything else is unavailable.
-            bool notificationData = ( this.notificationData.Get( definition.ID ) != null );
+            bool isNew = ( this.notificationData.Get( definition.ID ) != null );
             if( inventory.GetItemByID( definition.ID ) != null )
             {
                 // The label is the content type name plus a running number, so SetContentType must
                 // be called before activation.
                 contentPageItem.SetAvailable( contentTypeViewName + " " + contentItemCounter,
                                               definition.Name.Value,
-                                              notificationData );
+                                              isNew );
             }
             else if( definition.ContentType == "Bpm" )
             {

@@ -45,17 +45,17 @@ namespace Assets.Scripts.Game.UI.Controller
         /// </summary>
         public override TaskChain GetActivationTasks( object activationData = null )
         {
-            TaskChain initTasks = base.GetActivationTasks( activationData );
+            TaskChain activationTasks = base.GetActivationTasks( activationData );
 
-            initTasks.Add( this.CreateLoadAssetsTask( UICanvasNames.RegistrationScreen ), true );
+            activationTasks.Add( this.CreateLoadAssetsTask( UICanvasNames.RegistrationScreen ), true );
             
-            initTasks.AddFunctionCallTask( this.SetupUI, true );
+            activationTasks.AddFunctionCallTask( this.SetupUI, true );
 
-            initTasks.AddFunctionCallTask(this.GALogScreenLoaded, true);
+            activationTasks.AddFunctionCallTask(this.GALogScreenLoaded, true);
             
-            MixPanelHelper.MixPanelEvent( initTasks, "Account registration started" );
+            MixPanelHelper.MixPanelEvent( activationTasks, "Account registration started" );
 
-            return initTasks;
+            return activationTasks;
         }
         
         private void SetupUI()

@@ -42,14 +42,14 @@ namespace Assets.Scripts.Game.UI.Controller
 					chain.AddFunctionCallTask(SetupUI, true);
 				}
 
-				DownloadTexture2DTask texture = new DownloadTexture2DTask(args.Prompt.ImageUrl);
-				texture.OnResult += delegate(Texture2D texture1) {
-					this.backgroundTexture = texture1;	
+				DownloadTexture2DTask downloadTextureTask = new DownloadTexture2DTask(args.Prompt.ImageUrl);
+				downloadTextureTask.OnResult += delegate(Texture2D downloadedTexture) {
+					this.backgroundTexture = downloadedTexture;	
 				};
 
 				// The download is chained before ActivateUI so backgroundTexture is set by the
 				// time it is assigned to the image.
-				chain.Add(texture, true);
+				chain.Add(downloadTextureTask, true);
 
 				chain.AddFunctionCallTask(ActivateUI, true);
 				chain.AddFunctionCallTask(GALogScreenLoaded, true);

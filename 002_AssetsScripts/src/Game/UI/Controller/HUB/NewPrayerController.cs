@@ -58,9 +58,9 @@ namespace Assets.Scripts.Game.UI.Controller.HUB {
 
             // disable the public button while disconnected
             bool isOnline = WebConnectivityUtility.Instance.IsOnline;
-            Button questionButton = this.RootTransform.GetComponentNamed<Button>("PublicButton");
-            questionButton.interactable = isOnline;
-            questionButton.GetComponent<CanvasGroup>().alpha = isOnline ? 1f : 0.5f;
+            Button publicButton = this.RootTransform.GetComponentNamed<Button>("PublicButton");
+            publicButton.interactable = isOnline;
+            publicButton.GetComponent<CanvasGroup>().alpha = isOnline ? 1f : 0.5f;
 		}
 
 		private void SetupButton(string buttonName) {

@@ -63,7 +63,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
         }
 
         private PrayerVisibilityType prayerVisibilityType;
-        private string prayerInspirationType;
+        private string prayerInspirationID;
         private int promptID;
 
         public RectTransform UICanvasTransform { get; private set; }
@@ -108,7 +108,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
         {
             PrayerCreationToolControllerArgs data = (PrayerCreationToolControllerArgs)activationData;
             prayerVisibilityType = data.VisibilityType;
-            prayerInspirationType = data.InspirationID;
+            prayerInspirationID = data.InspirationID;
             promptID = data.PromptID;
 
             TaskChain chain = base.GetActivationTasks(activationData);
@@ -335,7 +335,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
 
             PrayerDef def = new PrayerDef();
             def.SetVisibility(prayerVisibilityType);
-            def.SetInspirationID(prayerInspirationType);
+            def.SetInspirationID(prayerInspirationID);
             def.SetCreator(Manager.User.ID, Manager.User.DisplayName, Manager.User.ProfilePictureID);
             def.SetPrayerImageData(string.Empty, json, rt);
             def.SetPropmtID(promptID);

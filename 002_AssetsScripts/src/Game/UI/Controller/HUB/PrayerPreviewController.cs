@@ -80,7 +80,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
 
             // The select and deselect triggers sit on the same object as the input field, so
             // focusing the box hides the placeholder title and leaving it empty shows it again.
-            var chompyEventTrigger = RootTransform.GetComponentNamed<EventTrigger>("DescriptionBox");
+            var descriptionEventTrigger = RootTransform.GetComponentNamed<EventTrigger>("DescriptionBox");
             var selectedEntry = new EventTrigger.Entry
             {
                 eventID = EventTriggerType.Select
@@ -90,7 +90,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
             {
                 DescriptionSelected();
             });
-            chompyEventTrigger.delegates.Add(selectedEntry);
+            descriptionEventTrigger.delegates.Add(selectedEntry);
 
             // Every keystroke is written straight into the prayer, so the posted text is whatever
             // the box holds at post time.
@@ -105,7 +105,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB
             {
                 DescriptionDeselected(descriptionInputField.text);
             });
-            chompyEventTrigger.delegates.Add(deslectedEntry);
+            descriptionEventTrigger.delegates.Add(deslectedEntry);
 
             addDescriptionTitleText = RootTransform.GetComponentNamed<Text>("DefaultText");
 

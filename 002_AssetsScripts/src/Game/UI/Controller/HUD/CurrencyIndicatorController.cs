@@ -34,8 +34,8 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
         private Text currencyLabel;
         private Image currencyIcon;
 
-        private RectTransform rightContainer;
-        private Vector3 rightContainerHomePosition;
+        private RectTransform leftContainer;
+        private Vector3 leftContainerHomePosition;
 
         private int currencyAmount;
 
@@ -54,10 +54,9 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
         {
             currencyLabel = RootTransform.GetComponentNamed<Text>(CURRENCY_TEXT_NAME);
             currencyIcon = RootTransform.GetComponentNamed<Image>(CURRENCY_ICON_NAME);
-            // rightContainer is bound to the object named LeftContainer, and the enter and exit
-            // tweens move it.
-            rightContainer = RootTransform.GetComponentNamed<RectTransform>(LEFT_CONTAINER_NAME);
-            rightContainerHomePosition = rightContainer.localPosition;
+            // The enter and exit tweens move the container named LeftContainer.
+            leftContainer = RootTransform.GetComponentNamed<RectTransform>(LEFT_CONTAINER_NAME);
+            leftContainerHomePosition = leftContainer.localPosition;
         }
 
         public override TaskChain GetActivationTasks(object activationData = null)
@@ -81,8 +80,8 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
         private AnimationSequence GetEnterAnimation()
         {
             return CreateAnimationSequence().Activate(RootTransform)
-                .MoveRelative(rightContainer, 0f, Vector3.up * Screen.height)
-                .MoveRelative(rightContainer, ANIMATION_TIME, Vector3.down * Screen.height);
+                .MoveRelative(leftContainer, 0f, Vector3.up * Screen.height)
+                .MoveRelative(leftContainer, ANIMATION_TIME, Vector3.down * Screen.height);
         }
 
         private void ActivateUI()
@@ -127,14 +126,14 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
         public void AnimateAway(Action onComplete = null)
         {
             AnimationSequence sequence = CreateAnimationSequence()
-                .MoveRelative(rightContainer, ANIMATION_TIME, Vector3.up * Screen.height);
+                .MoveRelative(leftContainer, ANIMATION_TIME, Vector3.up * Screen.height);
 
             // onComplete runs before Deactivate, so Instance is still set during the callback.
             sequence.Play(() =>
             {
                 if (onComplete != null) onComplete();
                 Deactivate();
-                rightContainer.localPosition = rightContainerHomePosition;
+                leftContainer.localPosition = leftContainerHomePosition;
             });
         }
     }

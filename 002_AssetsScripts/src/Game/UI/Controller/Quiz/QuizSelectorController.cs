@@ -55,15 +55,15 @@ namespace Assets.Scripts.Game.UI.Controller.Quiz
         {
             var chain = base.GetActivationTasks(activationData);
             // Activation data is required; a null value fails when reading QuizType.
-            var cast = (QuizSelectorArgs)activationData;
+            var selectorArgs = (QuizSelectorArgs)activationData;
 
-            quizType = cast.QuizType;
+            quizType = selectorArgs.QuizType;
 
             // OrderBy on a bool puts quizzes found in the inventory first, since false sorts
             // before true, and is stable within each group.
             var args = new HorizontalContentSelectorArgs
             {
-                Content = cast.Quizes.Cast<AbstractContentItemDefinition>().OrderBy(q=> Manager.User.Inventory.GetItemByID(q.ID) == null).ToArray(),
+                Content = selectorArgs.Quizes.Cast<AbstractContentItemDefinition>().OrderBy(q=> Manager.User.Inventory.GetItemByID(q.ID) == null).ToArray(),
                 OnBackClicked = BackButtonClicked,
                 OnCloseClicked = CloseButtonClicked,
                 OnContentItemCreated = OnContentItemCreated

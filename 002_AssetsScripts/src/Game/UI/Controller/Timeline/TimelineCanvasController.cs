@@ -407,8 +407,8 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
             {
                 // timelineIcons holds every event passed to the details controller, since only
                 // icon clicks select events.
-                RectTransform iconRectTransform2 = this.timelineIcons[this.detailsController.CurrentTimelineEvent].RectTransform;
-                iconRectTransform2.localScale = Vector3.one;
+                RectTransform iconRectTransform = this.timelineIcons[this.detailsController.CurrentTimelineEvent].RectTransform;
+                iconRectTransform.localScale = Vector3.one;
 
                 this.detailsController.ClearCurrentEvent();
             }

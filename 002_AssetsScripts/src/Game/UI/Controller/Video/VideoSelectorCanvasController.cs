@@ -271,9 +271,9 @@ namespace Assets.Scripts.Game.UI.Controller.Video
 			base.Deactivate ();
 
 			// Tiles are destroyed here, and their entries are removed from videoElements.
-			foreach (var video in videoElements.Values)
+			foreach (var tile in videoElements.Values)
 			{
-				video.Destroy ();
+				tile.Destroy ();
 			}
 			videoElements.Clear ();
 			selectedVideo = null;

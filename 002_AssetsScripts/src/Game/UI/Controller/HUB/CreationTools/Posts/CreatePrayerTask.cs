@@ -78,18 +78,18 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts
 		{
 			prayerCreator.DeserialiseLayers(prayerDef.Image.StickerJsonData);
 		
-			List<AssetID> sassAssets = new List<AssetID>();
+			List<AssetID> requiredAssets = new List<AssetID>();
 			// Iterates a copy because layers with no sticker ID are removed from the live list
 			// during the loop.
 			foreach(Layer layer in prayerCreator.Layers.ToList())
 			{
-				layer.GetRequiredAssets(sassAssets);
+				layer.GetRequiredAssets(requiredAssets);
 			
 			
 				if(layer is StickerLayer)
 				{
-					StickerLayer sasslayer = (StickerLayer) layer;
-					string stickerID = sasslayer.StickerID;
+					StickerLayer stickerLayer = (StickerLayer) layer;
+					string stickerID = stickerLayer.StickerID;
 				
 					if(stickerID == null)
 					{
@@ -104,14 +104,14 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts
 
 						((StickerLayer)layer).StickerAssetID = stickerSpriteID;
 					
-						sassAssets.Add(stickerSpriteID);
+						requiredAssets.Add(stickerSpriteID);
 					}
 				}
 			}
 		
 			// Load the required assets
-			LoadAssetsTask lat = new LoadAssetsTask(sassAssets);
-			lat.Execute(OnAssetsLoaded, HandleLoadError, null);
+			LoadAssetsTask loadAssetsTask = new LoadAssetsTask(requiredAssets);
+			loadAssetsTask.Execute(OnAssetsLoaded, HandleLoadError, null);
 		}
 	
 		//load the camera and layers
@@ -130,7 +130,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts
 		}
 	
 		//creates the prayer post with the final texture
-		private void HandleImageLoaded(Texture _tex)
+		private void HandleImageLoaded(Texture texture)
 		{
 			// After an abort no post is created and no result is reported.
 			if (!Aborted)
@@ -138,10 +138,10 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts
 				post = (Prayer) AbstractController.CreateController(typeof(Prayer), GameManager, prayerCreator.Parent);
 			
 				// Clamp prevents edge pixels from wrapping to the opposite side.
-				_tex.wrapMode = TextureWrapMode.Clamp;
+				texture.wrapMode = TextureWrapMode.Clamp;
 				// Storing the texture lets a later run of this definition reuse it without loading
 				// again.
-				prayerDef.Image.Texture = _tex;
+				prayerDef.Image.Texture = texture;
 			
 				postActivationTasks = post.GetInitialiseAndActivateTasks(null, prayerDef);
 				postActivationTasks.Execute(() =>
