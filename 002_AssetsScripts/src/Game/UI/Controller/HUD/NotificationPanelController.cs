@@ -286,9 +286,9 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
                         BuildNotification(notification);
                     totalNotifications++;
                 }
-                // Stops after six shown types, which matches MAX_TOTAL_NOTIFICATIONS and the row
-                // height computed in BuildNotification.
-                if (totalNotifications >= 6)
+                // Stops after MAX_TOTAL_NOTIFICATIONS shown types, which matches the row height
+                // computed in BuildNotification.
+                if (totalNotifications >= MAX_TOTAL_NOTIFICATIONS)
                     break;
             }
         }
