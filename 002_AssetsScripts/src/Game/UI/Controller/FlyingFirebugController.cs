@@ -103,7 +103,7 @@ namespace Assets.Scripts.Game.UI.Controller
                 firebugs = new PooledList<AnimatedFirebug>(() =>
                 {
                     var firebug = new AnimatedFirebug();
-                    firebug.Init((RectTransform) container.transform, GetLoadedObject(FIREBUG_SPRITE) as Sprite);
+                    firebug.Init(container, GetLoadedObject(FIREBUG_SPRITE) as Sprite);
                     return firebug;
                 });
 

@@ -121,7 +121,7 @@ namespace Assets.Scripts.Game.UI.Controller
                 Image image = newButton.GetComponent<Image> ();
                 // The material is copied so setting the colour tints only this button, not every
                 // user of the shared material.
-                image.material = UnityEngine.Object.Instantiate (image.material) as Material;
+                image.material = UnityEngine.Object.Instantiate (image.material);
                 image.material.color = option.Colour;
 
                 newButtonRectTransform.offsetMin = Vector3.zero;

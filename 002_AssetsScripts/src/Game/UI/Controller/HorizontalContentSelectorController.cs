@@ -169,7 +169,7 @@ namespace Assets.Scripts.Game.UI.Controller
         public HorizontalContentPageItem CreatePageItem( AbstractContentItemDefinition definition )
         {
             contentItemCounter++;
-            HorizontalContentPageItem contentPageItem = UnityEngine.Object.Instantiate( elements.ContentPageOptionPrefab ) as HorizontalContentPageItem;
+            HorizontalContentPageItem contentPageItem = UnityEngine.Object.Instantiate( elements.ContentPageOptionPrefab );
             // Priority: owned items are available and may be marked new, unowned BPMs are locked
             // by rank, everything else is unavailable.
             bool isNew = ( this.notificationData.Get( definition.ID ) != null );

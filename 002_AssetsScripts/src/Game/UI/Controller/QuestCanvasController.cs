@@ -148,7 +148,7 @@ namespace Assets.Scripts.Game.UI.Controller
                 rewardObject.transform.localScale = Vector3.one;
 
                 Image icon = rewardObject.GetComponentNamed<Image>("Icon");
-                icon.sprite = GetLoadedObject((AssetID)UIDefines.PRODUCT_ICONS[product.Type]) as Sprite;
+                icon.sprite = GetLoadedObject(UIDefines.PRODUCT_ICONS[product.Type]) as Sprite;
                 SetupRewardElement(reward, product);
             }
 
@@ -185,7 +185,7 @@ namespace Assets.Scripts.Game.UI.Controller
             rewardObject.transform.localScale = Vector3.one;
 
             Image icon = rewardObject.GetComponentNamed<Image>("Icon");
-            icon.sprite = GetLoadedObject((AssetID)UIDefines.PRODUCT_ICONS["XP"]) as Sprite;
+            icon.sprite = GetLoadedObject(UIDefines.PRODUCT_ICONS["XP"]) as Sprite;
             Image iconBG = reward.GetComponentNamed<Image>("Circle");
             iconBG.material = GetLoadedObject(UIDefines.PRODUCT_ICONS_COLOURS["XP"]) as Material;
 
@@ -207,7 +207,7 @@ namespace Assets.Scripts.Game.UI.Controller
 
         private void ActivateRewardPopup(string rewardType, string rewardName, string rewardDescription)
         {
-            canvasElements.PopupIcon.sprite = GetLoadedObject((AssetID)UIDefines.PRODUCT_ICONS[rewardType]) as Sprite;
+            canvasElements.PopupIcon.sprite = GetLoadedObject(UIDefines.PRODUCT_ICONS[rewardType]) as Sprite;
             canvasElements.PopupTitle.text = rewardName;
             // Scales the description's bottom anchor by the ratio of needed text height to current
             // box height; if the text needs 200 units in a 100 unit box, anchorMin.y doubles.

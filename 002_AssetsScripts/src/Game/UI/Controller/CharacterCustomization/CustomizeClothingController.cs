@@ -74,7 +74,7 @@ namespace Assets.Scripts.Game.UI.Controller.CharacterCustomization {
 		}
 
 		private void CreateClothingElement(string clothingID) {
-			var clothingButton = Object.Instantiate(elements.LoadedBodyPartElement) as Button;
+			var clothingButton = Object.Instantiate(elements.LoadedBodyPartElement);
 			clothingButton.onClick.AddListener(() => SelectItem(clothingButton, clothingID));
 			clothingButton.transform.SetParent(clothingGroup.transform);
 
@@ -103,7 +103,7 @@ namespace Assets.Scripts.Game.UI.Controller.CharacterCustomization {
 		}
 
 		private void CreateColorElement(Color color) {
-			var colorButton = Object.Instantiate(elements.LoadedColourElement) as Button;
+			var colorButton = Object.Instantiate(elements.LoadedColourElement);
 			colorButton.onClick.AddListener(() => SelectColor(colorButton, color));
 			colorButton.transform.SetParent(colorGroup.transform);
 

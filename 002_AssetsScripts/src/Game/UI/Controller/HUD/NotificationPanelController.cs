@@ -107,7 +107,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
 
             notificationElements = new Dictionary<Notification, GameObject>();
             mergedNotifications = new Dictionary<NotificationType, Notification>();
-            var cubeProfile = (CubeProfile)(object)gameManager.User.Profile;
+            var cubeProfile = (CubeProfile)gameManager.User.Profile;
             notificationData = cubeProfile.NotificationData;
             walletTransactions = cubeProfile.WalletTransactions;
 
@@ -380,7 +380,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
 
         private void DisplayRewardsForDonations()
         {
-            NotificationData notifications = ((CubeProfile)(object)GameManager.User.Profile).NotificationData;
+            NotificationData notifications = ((CubeProfile)GameManager.User.Profile).NotificationData;
             // Takes every donation, including acknowledged ones. Each gets its own rewards popup.
             IEnumerable<Notification> donations = notifications.Notifications.Where(x => x.Type == NotificationType.Donation);
 
@@ -443,7 +443,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUD
                 finalBackgroundAlpha = 1f;
                 blocksRaycastsNumber = 0;
             }
-            var audioClip = (AudioClip)(object)GetLoadedObject (audioClipID);
+            var audioClip = (AudioClip)GetLoadedObject (audioClipID);
             GameManager.AudioManager.PlayOneOffAudio (AudioChannelType.SFX, audioClip);
 
             //Display this panel above everything else that might be open currently (eg. if Sandbox map is open, this panel needs to be displayed in front of that map)

@@ -68,7 +68,7 @@ namespace Assets.Scripts.Game.UI.Controller.ProfilePictureSelection
         private void GenerateProfileSelectionButtons()
         {
             foreach (Sprite sticker in this.profilePictures.stickers) {
-                GameObject newButtonObj = (GameObject)GameObject.Instantiate(this.profileCanvasElements.profileSquarePrefab);
+                GameObject newButtonObj = GameObject.Instantiate(this.profileCanvasElements.profileSquarePrefab);
 
                 newButtonObj.transform.SetParent(this.profileCanvasElements.pictureGrid, false);
 

@@ -454,7 +454,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
 
                         if(!overlayedNotifications.ContainsKey(pos))
                         {
-                            GameObject notification = UnityEngine.Object.Instantiate(element.notification.gameObject) as GameObject;
+                            GameObject notification = UnityEngine.Object.Instantiate(element.notification.gameObject);
 
                             //Conversion
                             {

@@ -129,7 +129,7 @@ namespace Assets.Scripts.Game.UI.Controller.Timeline
                 // stays as it was the last time they were shown.
                 if (!this.promptsDictionary.ContainsKey(this.CurrentTimelineEvent.ContentID))
                 {
-                    GameObject parentContainer = (GameObject)UnityEngine.Object.Instantiate(elements.prompts);
+                    GameObject parentContainer = UnityEngine.Object.Instantiate(elements.prompts);
                     parentContainer.name = this.CurrentTimelineEvent.ContentID;
                     parentContainer.transform.SetParent(elements.detailsPanel, worldPositionStays: false);
 

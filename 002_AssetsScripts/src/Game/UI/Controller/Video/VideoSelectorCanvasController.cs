@@ -201,7 +201,7 @@ namespace Assets.Scripts.Game.UI.Controller.Video
 
 		private VideoTile CreateVideoTile(VideoDescriptor video)
 		{
-			var tile = (VideoTile) UnityEngine.Object.Instantiate(elements.videoTilePrefab);
+			var tile = UnityEngine.Object.Instantiate(elements.videoTilePrefab);
 			tile.SetVideoDescriptor(video);
 
 			return tile;
@@ -211,7 +211,7 @@ namespace Assets.Scripts.Game.UI.Controller.Video
 		{
 			// Each selection makes a new panel; older ones stay until its cover has faded in.
 			var newController = CreateController<VideoDetailsController> ();
-			var panel = (RectTransform) UnityEngine.Object.Instantiate (elements.detailsPanel);
+			var panel = UnityEngine.Object.Instantiate (elements.detailsPanel);
 			panel.SetParent (elements.detailsPanel.parent, false);
 			var initArgs = new VideoDetailsInitArgs (panel, video, coverImageDownloader);
 

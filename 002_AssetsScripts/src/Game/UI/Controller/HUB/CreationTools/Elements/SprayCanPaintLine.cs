@@ -57,7 +57,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Elements
 
 		private Transform CreateDot ()
 		{
-			var newDot = ((GameObject)Instantiate(this.sphere.gameObject)).transform;
+			var newDot = Instantiate(this.sphere.gameObject).transform;
 			newDot.SetParent(this.transform);
 			newDot.transform.position = this.transform.position;
 

@@ -102,7 +102,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts
 						// to load.
 						SpriteAssetID stickerSpriteID = ((GameManager)GameManager).GameDefinitions.StickerCatalogue.Get(stickerID);
 
-						((StickerLayer)layer).StickerAssetID = stickerSpriteID;
+						stickerLayer.StickerAssetID = stickerSpriteID;
 					
 						requiredAssets.Add(stickerSpriteID);
 					}

@@ -72,7 +72,7 @@ namespace Assets.Scripts.Game.UI.Controller.HUB.CreationTools.Posts
 
 		private void SetupUI()
 		{
-			GameObject prayerGO = UnityEngine.Object.Instantiate(PrefabPrayer) as GameObject;
+			GameObject prayerGO = UnityEngine.Object.Instantiate(PrefabPrayer);
 			SetRootElement(prayerGO.GetComponent<RectTransform>());
 
 			prefabElements = prayerGO.GetComponent<PrayerPrefabElements>();
