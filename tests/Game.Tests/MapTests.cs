@@ -88,7 +88,15 @@ namespace Game.Tests
         {
             StartOnMap(user => user.ContactList.AddFollowing(new Assets.Scripts.Engine.Contact.Contact(42, "Friend")));
             EnterDistrict("theHallOfMemory/Unlocked");
-            RunUntil(() => Object.FindObjectsOfType<MonoBehaviour>().Any(c => c.name.EndsWith("Friend: Friend")), "the followed user's citizen", 300);
+            // Who walks in is random, a followed user among the first four citizens 14 times in 15:
+            // a player who meets none goes back to the map and enters again.
+            System.Func<bool> friendShown = () => Object.FindObjectsOfType<MonoBehaviour>().Any(c => c.name.EndsWith("Friend: Friend"));
+            for (int entry = 1; entry < 4 && !Player.RunUntil(friendShown, 60); entry++)
+            {
+                Go("mapButton", "ValtevoMapState");
+                EnterDistrict("theHallOfMemory/Unlocked");
+            }
+            RunUntil(friendShown, "the followed user's citizen", 300);
             Assert.Equal("Friend", Player.Find("NameTag(Clone)").GetComponentInChildren<UnityEngine.UI.Text>().text);
             // The Spire was never lit, so the district is dark and citizens say the dark phrase.
             RunUntil(() => Player.Find("SpeechBubble(Clone)") != null, "a speech bubble", 120);
