@@ -17,8 +17,8 @@ namespace Assets.Scripts.Engine.Audio
 
         private readonly Dictionary<AudioChannelType, AudioChannel> audioChannels;
 
-        // Completion callbacks for positional one-off clips, with the playback time left.
-        private readonly List<KeyValuePair<Action, float>> pendingPlaybackCallbacks = new List<KeyValuePair<Action, float>>();
+        // Times the completion callbacks of positional one-off clips.
+        private readonly TimerManager playbackTimers = new TimerManager();
 
         public AudioManager()
         {
@@ -58,19 +58,7 @@ namespace Assets.Scripts.Engine.Audio
             base.GameUpdate(dt);
 
             audioChannels.Values.ForEach(x => x.Update(dt));
-
-            for (int i = pendingPlaybackCallbacks.Count - 1; i >= 0; i--)
-            {
-                Action callback = pendingPlaybackCallbacks[i].Key;
-                float remaining = pendingPlaybackCallbacks[i].Value - dt;
-                if (remaining > 0.0f)
-                {
-                    pendingPlaybackCallbacks[i] = new KeyValuePair<Action, float>(callback, remaining);
-                    continue;
-                }
-                pendingPlaybackCallbacks.RemoveAt(i);
-                callback();
-            }
+            playbackTimers.Update(dt);
         }
 
         private static GameObject InstantiatePrefab(string path)
@@ -174,7 +162,7 @@ namespace Assets.Scripts.Engine.Audio
             audioChannels[channel].PlayOneOffAudio(clip, point, volume);
             if (onPlaybackComplete != null)
             {
-                pendingPlaybackCallbacks.Add(new KeyValuePair<Action, float>(onPlaybackComplete, clip.length));
+                playbackTimers.RequestTimer(clip.length, onPlaybackComplete);
             }
         }
 
