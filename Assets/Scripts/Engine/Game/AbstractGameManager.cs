@@ -381,13 +381,13 @@ namespace Assets.Scripts.Engine.Game
 
 		private void ChangeGameState()
 		{
-			// Take the queued request so a SetNextState call made during this transition stays queued
+			// Take the queued request so a SetNextState call made during this transition stays
+			// queued.
 			Type stateType = nextStateType;
 			object stateChangeData = nextStateChangeData;
 			ITask stateChangeTasks = additionalStateChangeTasks;
 			nextStateType = null;
-			// Cleared so the extra task from this change is
-			// never replayed on the next one.
+			// Cleared so the extra task from this change is never replayed on the next one.
 			additionalStateChangeTasks = null;
 
 			// First tear down the old state?
