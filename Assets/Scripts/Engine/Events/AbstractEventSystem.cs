@@ -47,30 +47,30 @@ namespace Assets.Scripts.Engine.Events
         }
 
         /// <summary>
-        /// Matches on the method alone, so if two objects register the same method, the first
-        /// registered one is removed whatever instance was meant.
+        /// Matches on the method and its target, so when two objects register the same method,
+        /// only the given instance's registration is removed.
         /// </summary>
-        protected void RemoveEventHandler(string eventName, MethodInfo handler)
+        protected void RemoveEventHandler(string eventName, MethodInfo handler, object handlerTarget)
         {
             if (handlers.ContainsKey(eventName))
             {
-                handlers[eventName].RemoveHandler(handler);
+                handlers[eventName].RemoveHandler(handler, handlerTarget);
             }
         }
 
         public void RemoveEventListener(string eventName, Action handler)
         {
-            RemoveEventHandler(eventName, handler.Method);
+            RemoveEventHandler(eventName, handler.Method, handler.Target);
         }
 
         public void RemoveEventListener(string eventName, Action<TEvent> handler)
         {
-            RemoveEventHandler(eventName, handler.Method);
+            RemoveEventHandler(eventName, handler.Method, handler.Target);
         }
 
         public void RemoveEventListener(string eventName, Action<object> handler)
         {
-            RemoveEventHandler(eventName, handler.Method);
+            RemoveEventHandler(eventName, handler.Method, handler.Target);
         }
 
         public void RemoveAllEventListeners(string eventName = null)

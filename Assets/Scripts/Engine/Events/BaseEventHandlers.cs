@@ -25,10 +25,14 @@ namespace Assets.Scripts.Engine.Events
             targets.Add(handlerTarget);
         }
 
-        public void RemoveHandler(MethodInfo handler)
+        public void RemoveHandler(MethodInfo handler, object handlerTarget)
         {
-            // Removes only the first match.
+            // Removes only the first match of this method on this target.
             int index = handlers.IndexOf(handler);
+            while (index != -1 && targets[index] != handlerTarget)
+            {
+                index = handlers.IndexOf(handler, index + 1);
+            }
 
             if (index != -1)
             {

@@ -114,7 +114,7 @@ namespace Assets.Scripts.Game.UI.Controller.Quiz
         }
 
         /// <summary>
-        /// Unlike the profile path, the description is only set when saved data exists.
+        /// The description comes from the definition, so it is set whether or not saved data exists.
         /// </summary>
         private void SetupFactualQuiz()
         {
@@ -126,8 +126,8 @@ namespace Assets.Scripts.Game.UI.Controller.Quiz
                 SetScore(persistedQuizData);
                 SetTimeBonus(persistedQuizData);
                 SetCorrectAnswers(persistedQuizData);
-                SetFactualDescription();
             }
+            SetFactualDescription();
 
             factualContainer.gameObject.SetActive(true);
         }
