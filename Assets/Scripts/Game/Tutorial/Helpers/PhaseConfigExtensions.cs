@@ -13,9 +13,9 @@ namespace Assets.Scripts.Game.Tutorial.Helpers
     {
         public static void OverrideButton(this PhaseControllerArgs config, ComponentGrabber<Button> buttonGrabber, Action overrideAction, bool removeDefaultBehaviour = false)
         {
-            // The button completes the phase; overrideAction is never used.
+            // The button runs overrideAction when clicked.
             config.AddChild<ButtonFunctionOverrider>(
-                new ButtonFunctionOverriderArgs(buttonGrabber, new UnityAction(config.CompletePhase),
+                new ButtonFunctionOverriderArgs(buttonGrabber, new UnityAction(overrideAction),
                     removeDefaultBehaviour));
         }
 
