@@ -26,8 +26,8 @@ namespace Assets.Scripts.Game.UI.Controller.CharacterCustomization
 
         protected override void RunTask()
         {
-            // On a null or empty change set, or a null user, nothing is applied and NotifyResult
-            // is never called, so the task never reports back.
+            // On a null or empty change set, or a null user, nothing is applied, but the task
+            // still reports back.
             if (newClothingData != null && newClothingData.Count > 0 && userToChange != null)
             {
                 foreach (var clothingChange in newClothingData)
@@ -39,10 +39,9 @@ namespace Assets.Scripts.Game.UI.Controller.CharacterCustomization
                     var request = new SaveClothingOnlineTask(userToChange.Clothes);
                     request.Execute();
                 }
-                // Reached only when at least one change was applied; the result is notified
-                // without waiting for any online save.
-                NotifyResult();
             }
+            // The result is notified without waiting for any online save.
+            NotifyResult();
 
         }
     }
