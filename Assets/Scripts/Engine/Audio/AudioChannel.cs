@@ -137,7 +137,7 @@ namespace Assets.Scripts.Engine.Audio
             audioSource.mute = Mute;
             audioSource.loop = loop;
             float newVolume = volume * Volume;
-            GameAudio gameAudio = new GameAudio(audioSource, newVolume);
+            GameAudio gameAudio = new GameAudio(audioSource, volume);
             // A fade starts at 0, and the source's volume is written by GameAudio.Update on later
             // frames.
             if (fadeDuration > 0.0f)
@@ -233,12 +233,12 @@ namespace Assets.Scripts.Engine.Audio
         {
             if (fadeInDuration > 0.0f)
             {
-                // gameAudio.Volume already includes the channel volume from PlayAudio.
-                gameAudio.Fade(0.0f, gameAudio.Volume, fadeInDuration);
+                // gameAudio.Volume is the sound's own volume, so the channel volume is applied here.
+                gameAudio.Fade(0.0f, gameAudio.Volume * Volume, fadeInDuration);
             }
             else
             {
-                gameAudio.AudioSource.volume = gameAudio.Volume;
+                gameAudio.AudioSource.volume = gameAudio.Volume * Volume;
             }
             gameAudio.AudioSource.Play();
         }
@@ -317,9 +317,9 @@ namespace Assets.Scripts.Engine.Audio
             Volume = volume;
             foreach (var source in playingAudio.Values)
             {
-                // The raw channel value replaces each source's volume without its per-sound
-                // factor, and a running fade overwrites it on the next Update.
-                source.AudioSource.volume = volume;
+                // Each source keeps its own volume factor; a running fade overwrites it on the next
+                // Update.
+                source.AudioSource.volume = source.Volume * volume;
             }
         }
     }

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Assets.Scripts.Engine.Audio
 {
     /// <summary>
-    /// Pairs an AudioSource with its base volume, already scaled by the channel at creation, and
-    /// any active fade.
+    /// Pairs an AudioSource with its own volume, before the channel volume is applied, and any
+    /// active fade.
     /// </summary>
     class GameAudio
     {
