@@ -50,7 +50,8 @@ namespace Assets.Scripts.Game.States.PlayModule.System
             MainCamera.EnableUpdate = false;
 
             fadeTimer = FadeDelay + FadeDuration;
-            fusionTimer = FusionDelay;
+            // Kept above zero so a zero delay still fuses, on the first Update.
+            fusionTimer = Mathf.Max(FusionDelay, Mathf.Epsilon);
 
             isPlayed = true;
         }
