@@ -207,7 +207,8 @@ namespace Assets.Scripts.Game.States.PlayModule.System.UserInput
 
             if (touchEvent.DeltaTime > BRAKE_THRESHOLD_TIME && touchEvent.SwipeDirection == Directions.C)
             {
-                touchEvent.RequestBrake = true;
+                // Brakes only while the finger is down; its release clears the brake.
+                touchEvent.RequestBrake = !touchEvent.IsTouchEnded;
                 touchEvent.RequestMoveLeft = touchEvent.RequestMoveRight = false;
             }
         }
