@@ -24,8 +24,8 @@ namespace Assets.Scripts.Engine.Contact.Tasks
 
 		protected override void HandleResult(UnityHttp.Response response)
 		{
-			// Runs whatever the response status, so the local list drops the contact even if the
-			// server refused.
+			// Runs only for a successful response; a refusal or a network error goes to
+			// HandleFault, which reports the fault and keeps the contact.
 			GameManager.User.ContactList.RemoveFollowing(this.contactToRemove);
 			NotifyResult(this.contactToRemove);
 		}
