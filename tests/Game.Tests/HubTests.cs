@@ -296,12 +296,15 @@ namespace Game.Tests
             Player.Click("ContactsGrid/ProfileDesc(Clone)/SelectProfileButton");
             RunUntil(() => Player.Find("MyStoryProfileCanvas/Feed/Content/PostsHolder/LeftPosts/PrefabPrayer(Clone)") != null, "ann's profile again");
             Assert.Equal("Following", Player.Find("FollowOrEditButton/Text").GetComponent<Text>().text);
+            Player.Click("InfoPanel/Following"); // ann follows no one: her empty list takes the place of the own following's card for her
+            RunUntil(() => Player.Screen().Contains("\"No followers yet.\""), "ann's empty following");
             Player.Click("FollowOrEditButton");
             Player.Run(1);
             Assert.Contains((me, ann.Id), server.Follows);
             Player.Click("FollowOrEditButton");
             RunUntil(() => !server.Follows.Contains((me, ann.Id)), "the unfollow on the server");
             RunUntil(() => GameManager.User.ContactList.Following.Count == 0, "the contact removed");
+            RunUntil(() => Player.Find("FollowOrEditButton/Text").GetComponent<Text>().text == "Follow", "ann's profile offering the follow again");
             Assert.Empty(Player.Errors);
         }
 
